@@ -4,10 +4,7 @@ using UnityEngine.UI;
 using Random = UnityEngine.Random;
 using Rewired;
 using Assets.Scripts;
-using Assets.Scripts.Props;
-using Assets.Scripts.Items;
 using Assets.Scripts.Bosses;
-using Assets.Scripts.NPCS;
 
 public partial class MainGameScript2 : MonoBehaviour
 {

@@ -1,9 +1,6 @@
 using Assets.Scripts;
 using Assets.Scripts.Bosses;
-using Assets.Scripts.Particles;
-using Assets.Scripts.Particles.Lightning;
 using Assets.Scripts.SoundAssets;
-using Assets.Scripts.SoundAssets.Music;
 using Rewired;
 using System;
 using System.Collections.Generic;

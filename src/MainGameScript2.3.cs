@@ -1,9 +1,7 @@
 using UnityEngine;
 using Assets.Scripts;
-using Assets.Scripts.Maps;
-using Assets.Scripts.StaticScenes;
 using Rewired;
-using Assets.Scripts.Effects;
+using static Assets.Scripts.Effects;
 using Assets.Scripts.SoundAssets;
 
 /// <summary>

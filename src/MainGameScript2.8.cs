@@ -1,8 +1,5 @@
 using Assets.Scripts;
 using Assets.Scripts.Bosses;
-using Assets.Scripts.Levels;
-using Assets.Scripts.Maps;
-using Assets.Scripts.MenuScripts;
 using Assets.Scripts.SoundAssets;
 using Rewired;
 using System;

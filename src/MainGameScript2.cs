@@ -1,13 +1,9 @@
   using Assets.Scripts;
 using Assets.Scripts.Bosses;
-using Assets.Scripts.Enemies;
-using Assets.Scripts.Effects;
-using Assets.Scripts.Music;
+using static Assets.Scripts.Effects;
 using Assets.Scripts.NPC;
-using Assets.Scripts.NPC.Corineo;
 using Assets.Scripts.SoundAssets;
 using Assets.Scripts.TheaterScreens;
-using Assets.Scripts.Traps;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
 using System;
-using Assets.Scripts.Bosses.SuperBaduk;
+using static Assets.Scripts.Bosses.SuperBaduk;
 using UnityEngine;
 
 namespace Assets.Scripts

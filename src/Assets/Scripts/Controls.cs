@@ -21,7 +21,7 @@ namespace Assets.Scripts
         public static bool _isLeftPressedAutomatically;
 
         public static int playerId = 0; 
-        public static Player _player;
+        public static Rewired.Player _player;
 
         public static void ActivateRewired()
         {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Bosses;
-using Assets.Scripts.Effects;
+using static Assets.Scripts.Effects;
 using Rewired;
 using UnityEngine;
 

@@ -1,12 +1,7 @@
 namespace Assets.Scripts
 {
-    using Assets.Scripts.BlackSunStage;
-    using Assets.Scripts.BlackSunStage.Boss;
-    using Assets.Scripts.Effects;
-    using Assets.Scripts.Logic.Managers;
-    using Assets.Scripts.UI.InGame.HUD;
+    using static Assets.Scripts.Effects;
     using Assets.Scripts.Bosses;
-    using Assets.Scripts.Characters.Player;
     using Assets.Scripts.Logic;
     using Assets.Scripts.SoundAssets;
     using System;

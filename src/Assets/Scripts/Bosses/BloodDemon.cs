@@ -1,5 +1,4 @@
-using Assets.Scripts.Effects;
-using Assets.Scripts.ObjectPool;
+using static Assets.Scripts.Effects;
 using Assets.Scripts.SoundAssets;
 using System;
 

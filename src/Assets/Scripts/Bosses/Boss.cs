@@ -1,5 +1,4 @@
-using Assets.Scripts.Effects;
-using Assets.Scripts.Effects.Checkers;
+using static Assets.Scripts.Effects;
 using Assets.Scripts.SoundAssets;
 using UnityEngine;
 using System;

@@ -1,6 +1,3 @@
-using Assets.Scripts.Effects.Checkers;
-using Assets.Scripts.Enemies;
-using Assets.Scripts.Projectiles;
 using Assets.Scripts.SoundAssets;
 using UnityEngine;
 namespace Assets.Scripts.Bosses

@@ -1,7 +1,5 @@
 using System;
-using Assets.Scripts.ProjectileScripts;
 using Assets.Scripts.SoundAssets;
-using Assets.Scripts.TileMapScripts;
 using UnityEngine;
 
 namespace Assets.Scripts.Bosses

@@ -1,6 +1,5 @@
 using System;
-using Assets.Scripts.Effects;
-using Assets.Scripts.Enemies;
+using static Assets.Scripts.Effects;
 using UnityEngine;
 using Assets.Scripts.SoundAssets;
 

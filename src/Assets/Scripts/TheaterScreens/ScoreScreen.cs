@@ -1,5 +1,3 @@
-using Assets.Scripts.GUI.InGameGUIScripts;
-using Assets.Scripts.SaveLoadScripts;
 using Assets.Scripts.SoundAssets;
 using System.Collections.Generic;
 using System.Linq;

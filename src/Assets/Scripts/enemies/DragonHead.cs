@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Bosses;
-using Assets.Scripts.Effects;
+using static Assets.Scripts.Effects;
 using UnityEngine;
 
 namespace Assets.Scripts.enemies

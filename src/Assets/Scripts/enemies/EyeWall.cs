@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.constants;
 using Assets.Scripts.SoundAssets;
 using UnityEngine;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Assets.Scripts.SoundAssets;
 using UnityEngine;
-using Effects;
+using static Assets.Scripts.Effects;
 using Random = UnityEngine.Random;
 
 namespace Assets.Scripts.enemies

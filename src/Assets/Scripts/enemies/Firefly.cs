@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using Assets.Scripts.SoundAssets;
-using Effects;
+using static Assets.Scripts.Effects;
 
 namespace Assets.Scripts.enemies
 {

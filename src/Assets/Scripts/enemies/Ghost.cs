@@ -1,5 +1,3 @@
-using Assets.Scripts.MyScreenPanels;
-using Assets.Scripts.Objects;
 using Assets.Scripts.SoundAssets;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
-using Assets.Scripts.Effects;
-using Assets.Scripts.MyScreenPanels;
-using Assets.Scripts.Objects;
+using static Assets.Scripts.Effects;
 using Assets.Scripts.SoundAssets;
 using System;
 using Rewired;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 
-using Assets.Scripts.rewired;
 using Assets.Scripts.SoundAssets;
 using Rewired;
 using UnityEngine;

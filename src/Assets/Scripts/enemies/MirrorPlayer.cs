@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Effects;
+using static Assets.Scripts.Effects;
 using Assets.Scripts.SoundAssets;
 
 namespace Assets.Scripts.enemies

@@ -1,8 +1,7 @@
 using System;
 using Assets.Scripts;
-using Assets.Scripts.Effects;
+using static Assets.Scripts.Effects;
 using Assets.Scripts.SoundAssets;
-using Assets.Scripts.Utils;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

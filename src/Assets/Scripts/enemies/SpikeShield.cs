@@ -1,6 +1,6 @@
 using UnityEngine;
 using Assets.Scripts.SoundAssets;
-using Effects;
+using static Assets.Scripts.Effects;
 using System.Collections.Generic;
 
 namespace Assets.Scripts.enemies

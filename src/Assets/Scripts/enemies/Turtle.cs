@@ -1,8 +1,7 @@
 namespace Assets.Scripts.enemies
 {
     using System.Collections.Generic;
-    using Assets.Scripts.Effects;
-    using Effects;
+    using static Assets.Scripts.Effects;
     using UnityEngine;
 
     /// <summary>

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Assets.Scripts.Effects;
+using static Assets.Scripts.Effects;
 using Assets.Scripts.SoundAssets;
 using System;
 

@@ -48,9 +48,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Active itself and under active parents: only such objects are found and updated.
+        /// Active itself and under active parents: only such objects are found, updated and shown.
         /// </summary>
-        internal bool activeInHierarchy
+        public bool activeInHierarchy
         {
             get { return _active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }

@@ -152,11 +152,15 @@ namespace UnityEngine
         /// Copies this object and its children into the scene. Each component is copied member by
         /// member; references to objects and components inside the copied tree are pointed at their
         /// copies, and event handlers are not carried over (Unity does not save them). Copied
-        /// MonoBehaviours get Awake. clones maps each original to its copy.
+        /// MonoBehaviours get Awake once the copy is named "name(Clone)" and placed at position and
+        /// rotation. clones maps each original to its copy.
         /// </summary>
-        internal GameObject CloneTree(Dictionary<Object, Object> clones)
+        internal void CloneTree(Dictionary<Object, Object> clones, Vector3 position, Quaternion rotation)
         {
             GameObject copy = CopyTree(clones);
+            copy.name = name + "(Clone)";
+            copy.transform.position = position;
+            copy.transform.rotation = rotation;
             foreach (Component componentCopy in clones.Values.OfType<Component>())
             {
                 Relink(componentCopy, clones);
@@ -165,7 +169,6 @@ namespace UnityEngine
             {
                 Engine.Awake(behaviour);
             }
-            return copy;
         }
 
         private GameObject CopyTree(Dictionary<Object, Object> clones)

@@ -30,11 +30,7 @@ namespace UnityEngine
         /// </summary>
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            T copy = Instantiate(original);
-            Transform root = RootOf(copy);
-            root.position = position;
-            root.rotation = rotation;
-            return copy;
+            return (T)Clone(original, position, rotation);
         }
 
         public static T Instantiate<T>(T original) where T : Object
@@ -50,19 +46,8 @@ namespace UnityEngine
         /// </summary>
         public static Object Instantiate(Object original)
         {
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                Object copy = (Object)original.MemberwiseClone();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-
-            var clones = new Dictionary<Object, Object>();
-            GameObject clone = source.CloneTree(clones);
-            clone.name = source.name + "(Clone)";
-            clone.transform.position = source.transform.position;
-            return clones[original];
+            Transform from = (original as GameObject)?.transform ?? (original as Component)?.transform;
+            return Clone(original, from?.position ?? default, from?.rotation ?? Quaternion.identity);
         }
 
         /// <summary>
@@ -114,9 +99,19 @@ namespace UnityEngine
             return base.GetHashCode();
         }
 
-        private static Transform RootOf(Object obj)
+        private static Object Clone(Object original, Vector3 position, Quaternion rotation)
         {
-            return obj is GameObject gameObject ? gameObject.transform : ((Component)obj).transform;
+            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
+            if (source == null)
+            {
+                Object copy = (Object)original.MemberwiseClone();
+                copy.name = original.name + "(Clone)";
+                return copy;
+            }
+
+            var clones = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+            source.CloneTree(clones, position, rotation);
+            return clones[original];
         }
     }
 }

@@ -80,6 +80,15 @@ namespace UnityEngine
             return AddComponent<T>();
         }
 
+        /// <summary>
+        /// The first component that is a T, without adding one: the start's printout reads with it.
+        /// </summary>
+        public bool TryGetComponent<T>(out T component) where T : Component
+        {
+            component = _components.OfType<T>().FirstOrDefault();
+            return component != null;
+        }
+
         public T AddComponent<T>() where T : Component
         {
             var component = (T)Activator.CreateInstance(typeof(T), true);

@@ -424,7 +424,7 @@ namespace Assets.Scripts
 
             if (_jump)
             {
-                if (_down && HaveWeapon >= 3 && !Dashing && (Grounded || !_doubleJumpDone))
+                if (_down && HaveWeapon >= 3 && !Dashing)
                 {
                     StartDash();
                 }
@@ -594,18 +594,14 @@ namespace Assets.Scripts
         }
 
         /// <summary>
-        /// Down and jump with the fourth potion owned; in the air it takes the place of the double
-        /// jump. The slide lasts its clip.
+        /// Down and jump with the fourth potion owned, on the ground or in the air (the weapon demo
+        /// dashes after its double jump). The slide lasts its clip.
         /// </summary>
         private void StartDash()
         {
             Dashing = true;
             _attacking = false;
             _animationFinished = false;
-            if (!Grounded)
-            {
-                _doubleJumpDone = true;
-            }
             SoundAssets.SoundAssets.PlaySound("dashPlayer");
         }
 

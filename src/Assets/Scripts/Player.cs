@@ -868,7 +868,7 @@ namespace Assets.Scripts
         /// </summary>
         public int HaveWeapon { get; set; }
 
-        public Counter LifeCounter { get; set; }
+        public Counter LifeCounter { get; private set; }
 
         /// <summary>
         /// LifeCounter under the name a heart container replaces it by.
@@ -879,7 +879,7 @@ namespace Assets.Scripts
             set { LifeCounter = value; }
         }
 
-        public Counter SuperLifeCounter { get; set; }
+        public Counter SuperLifeCounter { get; private set; }
 
         public bool InfinityLifes { get; set; }
 
@@ -889,7 +889,7 @@ namespace Assets.Scripts
 
         public bool CoreObtained { get; set; }
 
-        public bool Dead { get; set; }
+        public bool Dead { get; private set; }
 
         /// <summary>
         /// 1 lightning, 2 fire, 3 ice: set by the attacker after BeingHit.
@@ -930,13 +930,13 @@ namespace Assets.Scripts
         /// </summary>
         public bool Grabbed { get; set; }
 
-        public float GrabbedTime { get; set; }
+        public float GrabbedTime { get; private set; }
 
         public bool StompingFrozenEnemy { get; set; }
 
         public bool WillFaceRight { get; set; }
 
-        public bool Dashing { get; set; }
+        public bool Dashing { get; private set; }
 
         public Shot PlayerShot { get; private set; }
 

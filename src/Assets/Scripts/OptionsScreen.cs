@@ -1136,6 +1136,78 @@ namespace Assets.Scripts
         };
 
         /// <summary>
+        /// What Update returned, read per menu: -1 is cancel, 0 is nothing, and any other value is
+        /// the 1-based row of the accepted option, so values repeat from one menu to the next.
+        /// SoundTestPlay is the SliderAction an accept on the sound test slider reports.
+        /// </summary>
+        public enum Action
+        {
+            Close = -1,
+            None = 0,
+
+            // Audio
+            GlobalMusicChanged = 1,
+            MusicMusicChanged = 2,
+            SoundMusicChanged = 3,
+            MusicTypeChanged = 4,
+            SoundTestChanged = 5,
+            SoundTestPlay = 3,
+
+            // Video
+            FullScreenChanged = 1,
+            ResolutionChanged = 2,
+            Brightness = 3,
+            FilterChanged = 4,
+            VerticalSyncChanged = 5,
+
+            // Controls
+            InvertYChanged = 1,
+            ControlsConfigOptions = 2,
+
+            // Pro interface
+            SpeedRunTimerChanged = 1,
+            CompletionistChanged = 2,
+            NoFocusAutoPauseChanged = 3,
+
+            // Brightness
+            BrightnessChanged = 1
+        };
+
+        /// <summary>
+        /// Values of the on/off sliders, the same numbers the settings file stores.
+        /// </summary>
+        public enum BinaryOption
+        {
+            Off = 0,
+            On = 1
+        };
+
+        /// <summary>
+        /// Resolution slider values, as SaveSettings.resolution stores them.
+        /// </summary>
+        public enum Resolution
+        {
+            R432_240 = 0,
+            R1280_720 = 1,
+            R1920_1080 = 2
+        };
+
+        /// <summary>
+        /// Language slider values, as SaveSettings.language stores them and ChangeLanguage reads
+        /// them.
+        /// </summary>
+        public enum Language
+        {
+            English = 0,
+            Spanish = 1,
+            Italian = 2,
+            French = 3,
+            German = 4,
+            Soviet = 5,
+            Polish = 6
+        };
+
+        /// <summary>
         /// The played-sound record is reset straight after each call, so repeated selection sounds
         /// are not suppressed.
         /// </summary>

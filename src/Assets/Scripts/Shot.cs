@@ -22,7 +22,10 @@ namespace Assets.Scripts
             Down = 8, 
             SuperDown = 9,
 			Charging = 10,
-			Loop = 11
+			Loop = 11,
+            // Older names of the fire potion's flying state, Normal, still read by some callers.
+            NormalFire = Normal,
+            Moving = Normal
         }
         public enum Type 
         { 
@@ -70,7 +73,14 @@ namespace Assets.Scripts
             TailLightningSuperBaduk = 41,
 			HomingBallSuperBaduk = 42,
             HitFailed = 43,
-            HitSuccess = 44
+            HitSuccess = 44,
+            IceCloud = 45,
+            // Older names of the normal potion, Potion, still read by some callers.
+            Normal = Potion,
+            ColtAndArdanMelee = Potion,
+            // Not a shot: the attack code a SpikeShield returns from UpdateEnemy, which
+            // CreateAttackFromEnemy turns into its thrown axe (code 12).
+            Spark = 12
         }
 
         enum SmokeDirection

@@ -21,7 +21,9 @@ namespace Assets.Scripts.Bosses
             DragonHead,
             BloodDemon,
             ShadowDemonPrince,
-            SuperBaduk
+            SuperBaduk,
+            // The name CreateAttackFromBoss reads for LordBaduk.
+            BigBaduk = LordBaduk
         }
         public enum FlowStates
         {

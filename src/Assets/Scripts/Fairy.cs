@@ -86,7 +86,7 @@ namespace Assets.Scripts
 			Height = Animator.Sprite.CurrentSprite.GetBounds().size.y - 5.0f;
 			FacesRight = true;	
 
-			_pixelEffect = new Effects.PixelsEffect ("WhitePixel", Animator, 5, 40.0f, 0.97f, 2.0f, 0, 0.98f, 2.0f, 2.2f, true, true);
+			_pixelEffect = new Effects.PixelsEffect ("WhitePixel", Animator, 5, 40.0f, 0.97f, 2.0f, 0, 0.98f, 2.0f, 2.2f, true, true, false);
 			_pixelEffect.PixelColor = NESColors.White;
 		}
 
@@ -279,7 +279,7 @@ namespace Assets.Scripts
 					player.BeingRevived = true;
 					_state = StateFairy.ChargingHeal;
 
-					SoundAssets.SoundAssets.PlaySoundFairy ("healingLong");
+					SoundAssets.SoundAssets.PlaySoundFairy ("healingLong", 1);
 
 					_reviveState = 2;
 				}

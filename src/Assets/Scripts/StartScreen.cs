@@ -382,7 +382,7 @@ public class StartScreen
                             _gameStaticScenes.searchKey("MAIN_MENU_05")
                             };
             _mainMenu = new OptionsScreen.OptionsMenu(_mainMenuWindow, _mainMenuPotionCursor, _menuText5, null, openingMenuValues,
-                                                      5, 1, 16f, 0f, _originalPositionY + 32f);
+                                                      5, 1, 16f, 0f, _originalPositionY + 32f, 2);
         }
         else
         {
@@ -395,7 +395,7 @@ public class StartScreen
                             };
            
 			_mainMenu = new OptionsScreen.OptionsMenu(_mainMenuWindow, _mainMenuPotionCursor, _menuText3, null, openingMenuValues,
-                                                      3, 1, 16f, 0f, _originalPositionY + 16f);
+                                                      3, 1, 16f, 0f, _originalPositionY + 16f, 2);
         }
 
         // The profile selector has 12 positions: slots 1 to 9, one unused position (list {10}),
@@ -412,7 +412,7 @@ public class StartScreen
             "OVERRIDE FILE?", "     YES", "     NO" 
         };
         _confirmationMenu = new OptionsScreen.OptionsMenu(_confirmMenuWindow, _confirmPotionCursor, _confirmationTextMesh, null, confirmationMenu,
-                                                    2, 2, 16f, 0f, 0f);
+                                                    2, 2, 16f, 0f, 0f, 2);
     }
 
 	/// <summary>

@@ -2459,6 +2459,14 @@ namespace Assets.Scripts.Bosses
                 Animator.transform.position = new Vector3(PositionX, PositionY, Animator.transform.position.z);
             }
 
+            /// <summary>
+            /// Box centred on the position, as for the other characters.
+            /// </summary>
+            public override Rect GetRect2()
+            {
+                return new Rect(PositionX - Width / 2, PositionY - Height / 2, Width, Height);
+            }
+
             public float PositionYToFall { get; set; }
 
             public tk2dSpriteAnimator Crown { get; set; }

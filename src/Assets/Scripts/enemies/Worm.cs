@@ -114,7 +114,7 @@ namespace Assets.Scripts.enemies
             Height = Animator.Sprite.CurrentSprite.GetBounds().size.y;
             FacesRight = facesRight;
             BigEnemy = true;
-            _shadowEffect = new ShadowEffect(Animator, 0.01f, 6, spritesDistance:0.05f, firstNoShadow:true);
+            _shadowEffect = new ShadowEffect(Animator, 0.01f, 6, 0.05f, true);
         }
 
         public tk2dSpriteAnimator Body1

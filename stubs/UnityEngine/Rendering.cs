@@ -43,4 +43,20 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
     }
+
+    /// <summary>
+    /// Where a text is anchored; a text mesh only keeps it.
+    /// </summary>
+    public enum TextAnchor
+    {
+        UpperLeft,
+        UpperCenter,
+        UpperRight,
+        MiddleLeft,
+        MiddleCenter,
+        MiddleRight,
+        LowerLeft,
+        LowerCenter,
+        LowerRight,
+    }
 }

@@ -15,6 +15,8 @@ public class tk2dTextMesh : MonoBehaviour
     /// The most characters the mesh has room for; the whole text is kept all the same.
     /// </summary>
     public int maxChars { get; set; }
+
+    public TextAnchor anchor { get; set; }
 }
 
 /// <summary>

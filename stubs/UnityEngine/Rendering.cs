@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Renderer, MeshRenderer, Camera and Animation: components that would
+// Stand-in for UnityEngine.Renderer, MeshRenderer, Camera, Animation and TextAnchor: components that would
 // draw; here they only keep the settings the game gives them. Part of a plain engine stand-in that
 // draws nothing.
 using System.Linq;

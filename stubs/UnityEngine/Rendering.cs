@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Renderer, MeshRenderer, Camera and Animation: components that would
+// Stand-in for UnityEngine.Renderer, MeshRenderer, Camera, Animation and TextAnchor: components that would
 // draw; here they only keep the settings the game gives them. Part of a plain engine stand-in that
 // draws nothing.
 using System.Linq;
@@ -42,5 +42,21 @@ namespace UnityEngine
     /// </summary>
     public class Animation : Behaviour
     {
+    }
+
+    /// <summary>
+    /// Where a text is anchored; a text mesh only keeps it.
+    /// </summary>
+    public enum TextAnchor
+    {
+        UpperLeft,
+        UpperCenter,
+        UpperRight,
+        MiddleLeft,
+        MiddleCenter,
+        MiddleRight,
+        LowerLeft,
+        LowerCenter,
+        LowerRight,
     }
 }

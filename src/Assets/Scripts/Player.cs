@@ -707,6 +707,9 @@ namespace Assets.Scripts
             InvincibilityTime = invincible ? INVINCIBILITY_TIME - seconds : INVINCIBILITY_TIME;
         }
 
+        /// <summary>
+        /// Holds the player for the walk from a beaten boss to the next fight.
+        /// </summary>
         public void ParalizeForBossRush()
         {
             ActivateParalisis = true;
@@ -948,6 +951,10 @@ namespace Assets.Scripts
 
         public bool PotionsSilenced { get; set; }
 
+        /// <summary>
+        /// The white sparkle around the player, as around the fairy; a boss hides it while it
+        /// holds the player.
+        /// </summary>
         public bool ShowGlitter { get; set; }
 
         public bool ApplyGravityForPlayer { get; set; }

@@ -8,55 +8,6 @@ using Assets.Scripts.Bosses;
 
 public partial class MainGameScript2 : MonoBehaviour
 {
-    public tk2dTileMap _tileMap;
-    public const int TILE_SIZE = 16;
-    public static float POS_LOWER_WORLD;
-    public bool _midBossActive;
-
-    private Player _player;
-    private Boss _boss;
-
-    private tk2dSprite _hud;
-    private tk2dSprite _speedrunTimer;
-    private tk2dTextMesh _speedrunTimeText;
-
-    private tk2dSprite _completionist;
-    private Transform _completionistTexts;
-    private tk2dTextMesh _totalEnemiesText;
-    private tk2dTextMesh _totalNPCSText;
-    private tk2dTextMesh _totalItemsText;
-    private tk2dTextMesh _totalGemsText;
-    private tk2dTextMesh _continuedText;
-    private tk2dTextMesh _stageEnemiesText;
-    private tk2dTextMesh _stageNPCSText;
-    private tk2dTextMesh _stageItemsText;
-    private tk2dTextMesh _stageGemsText;
-
-    private tk2dSprite[] _heartArray;
-
-    private tk2dSprite _hudScoreText;
-    private tk2dSpriteAnimator[] _hudScoreNumbers;
-
-    private tk2dSprite[] _skullArray;
-    private tk2dSpriteAnimator _hudLifeNumber;
-
-    private tk2dSprite _bossHud;
-    private bool _bossHudActive;
-
-    private tk2dSprite _hudHead;
-    private tk2dSprite _hudFairy;
-    private tk2dSprite _hudPotion;
-    private tk2dSprite _hudLightning;
-    private tk2dSprite _hudFireIce;
-    private tk2dSprite _hudBlood;
-    private tk2dSprite _hudFrameCrystals;
-    private tk2dSprite _hudCrystal1;
-    private tk2dSprite _hudCrystal2;
-    private tk2dSprite _hudCrystal3;
-    private tk2dSprite _hudCrystal4;
-
-    private tk2dSprite _hudWeaponSelected;
-
     [HideInInspector]
     public static int _score;
 
@@ -65,26 +16,6 @@ public partial class MainGameScript2 : MonoBehaviour
 
     public static bool _superBadukDead;
     public static bool _activateSuperBaduk;
-
-    private bool _bossActive;
-    private bool _activateBossBaduk;
-
-    private bool _putYToGroundLevel;
-    private bool _putXBackSmoothly;
-    private bool _putYBackSmoothly;
-    private bool _cameraTransitionXFinished;
-    private bool _cameraTransitionYFinished;
-    private Vector2 _middleBossRoom;
-    private Vector2 _cameraMiddleBossRoom;
-
-    public static Vector2 _cameraBossDownRight;
-    public static Vector2 _cameraBossUpLeft;
-
-    private int _stageNumber;
-    private float cameraX;
-    private float cameraY;
-
-    private bool cameraTypeSmooth = false;
 
     private int _initializeHudBossCounter = 0;
 
@@ -99,18 +30,14 @@ public partial class MainGameScript2 : MonoBehaviour
     private float _shakeDurationTimer = 0;
 
     //New Game Plus
+    /// <summary>
+    /// This flag mirrors several of the vertical spawn offsets and velocities.
+    /// </summary>
     public static bool newGamePlusActive;
 
     //Boss Rush
     public static bool bossRushActive;
-    private bool _bossRushPart2;
     public static bool _priusDead;
-
-    //Settings
-    private SaveSettings _settings;
-
-    private bool _createHud;
-    private bool _cameraNormalGravity;
 
 
 

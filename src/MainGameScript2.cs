@@ -17,6 +17,10 @@ public partial class MainGameScript2 : MonoBehaviour
     public tk2dTileMap _tileMap;
     public bool _takePlayerFromUnity;
     public tk2dCamera _blackScreenCamera;
+    /// <summary>
+    /// TILE_SIZE is the number of world units per map cell. Tile coordinates are multiplied by it
+    /// to get positions.
+    /// </summary>
     public const int TILE_SIZE = 16;
     public const float GRAVITY = 600f;
     private string _buildNumber = "A Hole New World: Beta Version. v0.79";
@@ -146,6 +150,10 @@ public partial class MainGameScript2 : MonoBehaviour
     private Vector2 _cameraMiddleBossRoom;
     //This variables will be lended to Gem
     public static Vector2 _cameraBossDownRight;
+    /// <summary>
+    /// These corners are static, so they are shared by every instance and are set outside this
+    /// class.
+    /// </summary>
     public static Vector2 _cameraBossUpLeft;
     private Vector2 _endOfStage;
     private float _xRightBossWall;
@@ -175,6 +183,9 @@ public partial class MainGameScript2 : MonoBehaviour
     //Jefe Blanco
     private float _bossAttackTime = 0; // Mine variable
 
+    /// <summary>
+    /// This counter is shared by the explosion attack. It stays in 0..23.
+    /// </summary>
     private int _shotCounter = 0; // Mine variable for spawning shots
 
 
@@ -209,17 +220,11 @@ public partial class MainGameScript2 : MonoBehaviour
 
     private int _explosionPrius = 0;
     private int _countLightning = 0;
-    private int _initializeHudBossCounter;
     private bool _initializeHudBoss = true;
     private bool _directionLightningBadukIsLeft = true;
 
-    private float _screenShakeTimer;
-    private int _shakeX;
-    private int _shakeY;
-    private const float _screenShakeOriginalSpeed = 0.05f;
     private float _screenShakeTimerStage1;
     private float _shakerTimerHit;
-    private float _shakeDurationTimer;
 
     private int _sceneDying = 0;
 

@@ -10,6 +10,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using DragonHead = Assets.Scripts.Bosses.DragonHead;
 
 public partial class MainGameScript2 : MonoBehaviour
 {

@@ -10,6 +10,7 @@ using Rewired;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Player = Assets.Scripts.Player;
 
 public partial class MainGameScript2 : MonoBehaviour
 {

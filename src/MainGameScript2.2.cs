@@ -9,6 +9,7 @@ using tk2dRuntime.TileMap;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Random = System.Random;
+using Player = Assets.Scripts.Player;
 
 public partial class MainGameScript2 : MonoBehaviour
 {
@@ -255,7 +256,7 @@ public partial class MainGameScript2 : MonoBehaviour
         _additionalShotsList = new List<Shot>();
         _objectList = new List<StageObject>();
         _smallObjectListFalling = new List<StageObject>();
-        _NPCList = new List<NPC.NPC>();
+        _NPCList = new List<Assets.Scripts.NPC.NPC>();
         _spawns = new List<Spawn>();
         if (stageNumber == 9)
         {
@@ -301,11 +302,11 @@ public partial class MainGameScript2 : MonoBehaviour
         // window and stream the rest later.
         if (stageNumber != 1 && stageNumber != 2 && stageNumber != 7 && stageNumber != 9)
         {
-            TileMapLoader.LoadTileMap(this.TileMap, _spawns, _objectList, _gameCam, stageNumber, pos, width);
+            TileMapLoader.LoadTileMap(TileMap, _spawns, _objectList, _gameCam, stageNumber, pos, width);
         }
         else
         {
-            TileMapLoader.LoadTileMap(this.TileMap, _spawns, _objectList, _gameCam, stageNumber, 0, this.TileMap.width);
+            TileMapLoader.LoadTileMap(TileMap, _spawns, _objectList, _gameCam, stageNumber, 0, TileMap.width);
         }
         _loadingLeftX = pos;
         _loadingRightX = pos + 19;

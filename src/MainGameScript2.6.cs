@@ -9,6 +9,7 @@ using Assets.Scripts.SoundAssets;
 using System.Xml.Serialization;
 using System.Linq;
 using UnityEngine.SceneManagement;
+using Player = Assets.Scripts.Player;
 
 public partial class MainGameScript2 : MonoBehaviour
 {

@@ -47,10 +47,10 @@ public partial class MainGameScript2 : MonoBehaviour
                     
 					SoundAssets.PlaySound("dragonMouthCloses");
                  
-                    this.SetTileRange((int)_bossDoorPosition.x, (int)_bossDoorPosition.y + tilesadjust, 2, 4, "Platfs", -1);
+                    SetTileRange((int)_bossDoorPosition.x, (int)_bossDoorPosition.y + tilesadjust, 2, 4, "Platfs", -1);
                     // The second door sits 400 units to the right of the first; both are cleared
                     // with the same tile size and layer.
-                    this.SetTileRange((int)(_bossDoorPosition.x) + 400, (int)_bossDoorPosition.y + tilesadjust, 2, 4, "Platfs", -1);
+                    SetTileRange((int)(_bossDoorPosition.x) + 400, (int)_bossDoorPosition.y + tilesadjust, 2, 4, "Platfs", -1);
 
                     _putYBackSmoothly = true;
                     _putXBackSmoothly = true;

@@ -204,7 +204,7 @@ public partial class MainGameScript2 : MonoBehaviour
             _shotOne.Animator.Play("MegaProjectileB");
             _shotOne.ShotType = Shot.Type.SonicBoom;
             _shotOne.UseNotCenteredShot = true;
-            this.ActivateScreenShake(0.1f, 0.01f);
+            ActivateScreenShake(0.1f, 0.01f);
             _shotOne.ShotVariationType = 6;
             this._shotList.Add(_shotOne);
         }
@@ -216,7 +216,7 @@ public partial class MainGameScript2 : MonoBehaviour
             _shotTwo.ShotVariationType = 7;
             _shotOne.Animator.Play("MegaProjectileA");
             _shotTwo.Animator.Play("MegaProjectileA");
-            this.ActivateScreenShake(0.1f, 0.01f);
+            ActivateScreenShake(0.1f, 0.01f);
             _shotOne.ShotType = Shot.Type.SonicBoom;
             _shotOne.UseNotCenteredShot = true;
             _shotTwo.ShotType = Shot.Type.SonicBoom;

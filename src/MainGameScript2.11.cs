@@ -160,7 +160,7 @@ public partial class MainGameScript2 : MonoBehaviour
                 // Seals the stage 4 entrance with a 3x1 strip starting one tile right of the door,
                 // as soon as the intro begins, rather than waiting for state 1.
                 SetTileRange((int)_bossDoorPosition.x + TILE_SIZE, (int)_bossDoorPosition.y,  3, 1, "Platfs", 103);
-                new DustEffect("Dust", (int)_bossDoorPosition.x + TILE_SIZE, (int)_bossDoorPosition.y, -.11f, true, _player.NormalGravity);
+                new DustEffect("Dust", (int)_bossDoorPosition.x + TILE_SIZE, (int)_bossDoorPosition.y, -.11f, true, _player.NormalGravity, false);
                 SoundAssets.PlaySound("dragonMouthCloses");
                 StandIfNotDead();
             }
@@ -210,8 +210,8 @@ public partial class MainGameScript2 : MonoBehaviour
                         SetTileRange((int)_bossDoorPosition.x, (int)_bossDoorPosition.y + tempHeight, 2, 4, "Platfs", 48);
                         // The two 2x4 walls are 400 units apart and fence in the arena.
                         SetTileRange((int)_bossDoorPosition.x + 400, (int)_bossDoorPosition.y + tempHeight, 2, 4, "Platfs", 48);
-                        new DustEffect("Dust", (int)_bossDoorPosition.x + TILE_SIZE, (int)_bossDoorPosition.y + tempHeight, -.11f, true, _player.NormalGravity);
-                        new DustEffect("Dust", (int)_bossDoorPosition.x + 400, (int)_bossDoorPosition.y + tempHeight, -.11f, true, _player.NormalGravity);
+                        new DustEffect("Dust", (int)_bossDoorPosition.x + TILE_SIZE, (int)_bossDoorPosition.y + tempHeight, -.11f, true, _player.NormalGravity, false);
+                        new DustEffect("Dust", (int)_bossDoorPosition.x + 400, (int)_bossDoorPosition.y + tempHeight, -.11f, true, _player.NormalGravity, false);
                         SoundAssets.PlaySound("dragonMouthCloses");
                     }
                     else if (activateBaduk == true && _activateSuperBaduk == false)
@@ -219,7 +219,7 @@ public partial class MainGameScript2 : MonoBehaviour
                         // Only one wall, 224 units left of the end marker, is placed for Baduk;
                         // the other side stays open.
                         SetTileRange((int)_endOfStage.x - 224, (int)_endOfStage.y + tempHeight, 2, 4, "Platfs", 48);
-                        new DustEffect("Dust", (int)_endOfStage.x - 224 + TILE_SIZE, (int)_endOfStage.y + tempHeight, -.11f, true, _player.NormalGravity);
+                        new DustEffect("Dust", (int)_endOfStage.x - 224 + TILE_SIZE, (int)_endOfStage.y + tempHeight, -.11f, true, _player.NormalGravity, false);
                         SoundAssets.PlaySound("dragonMouthCloses");
                     }
                 }
@@ -231,7 +231,7 @@ public partial class MainGameScript2 : MonoBehaviour
                         tempHeight = -64;
                     }
                     SetTileRange((int)_bossDoorPosition.x, (int)_bossDoorPosition.y + tempHeight, 2, 4, "Platfs", 94);
-                    new DustEffect("Dust", (int)_bossDoorPosition.x + TILE_SIZE, (int)_bossDoorPosition.y + tempHeight, -.11f, true, _player.NormalGravity);
+                    new DustEffect("Dust", (int)_bossDoorPosition.x + TILE_SIZE, (int)_bossDoorPosition.y + tempHeight, -.11f, true, _player.NormalGravity, false);
                     SoundAssets.PlaySound("dragonMouthCloses");
                 }
                 else if (stageNumber == 3)
@@ -242,7 +242,7 @@ public partial class MainGameScript2 : MonoBehaviour
                         tempHeight = -64;
                     }
                     SetTileRange((int)_bossDoorPosition.x, (int)_bossDoorPosition.y + tempHeight, 2, 4, "Platfs", 130);
-                    new DustEffect("Dust", (int)_bossDoorPosition.x + TILE_SIZE, (int)_bossDoorPosition.y + tempHeight, -.11f, true, _player.NormalGravity);
+                    new DustEffect("Dust", (int)_bossDoorPosition.x + TILE_SIZE, (int)_bossDoorPosition.y + tempHeight, -.11f, true, _player.NormalGravity, false);
                     SoundAssets.PlaySound("dragonMouthCloses");
                 }
                 else if(stageNumber == 5 && _midBossActive == true)
@@ -649,7 +649,7 @@ public partial class MainGameScript2 : MonoBehaviour
             // that, so the shadow spawns only once.
             if (shot.NewShadow.x != -1 && shot.NewShadow.y != -1)
             {
-                Spawn spawnShadow = new Spawn(shot.NewShadow, Character.Type.Shadow, true);
+                Spawn spawnShadow = new Spawn(shot.NewShadow, Character.Type.Shadow, true, true);
                 spawnShadow.spawnNow = true;
                 spawnShadow.spawnStringType = "priusShadow";
                 _spawns.Add(spawnShadow);
@@ -756,7 +756,7 @@ public partial class MainGameScript2 : MonoBehaviour
             else if (tempInt == 5)
             {
                 Spawn stupidShadow = new Spawn(new Vector2(npc.PositionX - 8,
-                    npc.PositionY - 20), Character.Type.Shadow, true);
+                    npc.PositionY - 20), Character.Type.Shadow, true, true);
                 stupidShadow.spawnStringType = "stupidShadow";
                 stupidShadow.spawnNow = true;
                 _spawns.Add(stupidShadow);

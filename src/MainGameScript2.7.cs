@@ -584,10 +584,10 @@ public partial class MainGameScript2 : MonoBehaviour
         // FindTile.
         shot = new Shot(
             boss.Animator,
-            facesRight: boss.FacesRight,
-            normalGravity: boss.NormalGravity,
-            x: v.x + 8,
-            y: v.y + 8);
+            shotGoesRight: boss.FacesRight,
+            gravity: boss.NormalGravity,
+            startX: v.x + 8,
+            startY: v.y + 8);
 
         shot.NormalGravity = true;
         shot.ShotState = Shot.State.Normal;

@@ -13,6 +13,53 @@ using Player = Assets.Scripts.Player;
 
 public partial class MainGameScript2 : MonoBehaviour
 {
+    // Camera position of the last step, and the camera start of the stage for the parallax
+    public static float actualCameraX;
+    public static float actualCameraY;
+    public static float initCameraX;
+    public static float initCameraYUpperWorld;
+    public static float initCameraYLowerWorld;
+    public static float initCameraYHalfWorld;
+
+    // Stage state shared with the other classes; ResetAllStaticMembers puts it back
+    public static bool _activateMeteor;
+    private static int _lastScore;
+    public static int explosionNumber;
+    public static float explosionTime;
+    public static float superExplosionTime;
+    public static bool countUp;
+    public static bool sleepingSoundUsed;
+    public static List<Shot> _additionalShotsList;
+    public static List<StageObject> smallObjectList;
+    public static bool cutNonVisibleEnemies;
+    public static tk2dSpriteAnimator _synchronicer;
+    public static bool _diagonalLightningActive;
+    private static bool _superBadukCreatedSpikes;
+    private static List<StageObject> _spikeListSuperBaduk;
+    private static Dictionary<int, DoorTuple> doorsDictionary;
+
+    // Layer indices of the stage's tile map, -1 where the stage has no such layer
+    public static int platfIntGlobal;
+    private static int platfInt;
+    private static int spawnsInt;
+    private static int spawns2Int;
+    private static int spawns7Int;
+    private static int spawnsNowInt;
+    private static int animsInt;
+    private static int artery1Int;
+    private static int artery2Int;
+    private static int artery3Int;
+    private static int artery4Int;
+    private static int artery5Int;
+    private static int lineForEnemiesInt;
+    private static int wormBreaksInt;
+    private static int makeUpInt;
+    private static bool spawnsNowLayerExists;
+
+    private static SaveGame actualSave;
+    private static bool debugModeActivatedWithCheats;
+    private static Player.AttackStates _playerStateForStage7;
+
     private void SetSavedSettings()
     {
         // In the settings, 0 means full screen. SetResolution below receives the same flag.
@@ -770,6 +817,33 @@ public partial class MainGameScript2 : MonoBehaviour
         }
 
     }
+
+    /// <summary>
+    /// Debug mode, which the cheat code turns on: outlines the player's hit box and, when the debug
+    /// mode is complete, those of the enemies and the boss. Each outline stays a tenth of a
+    /// second, so _timeDebugMode restarts once it has passed that and they are drawn again.
+    /// </summary>
+    private void DebugMode(float deltaTime)
+    {
+        _timeDebugMode += deltaTime;
+        _player.PaintRectDebug(deltaTime, _timeDebugMode, _player.GetRectForGettingHit());
+        if (_debugModeComplete)
+        {
+            for (int i = 0; i < _enemyList.Count; i++)
+            {
+                _enemyList[i].PaintRectDebug(deltaTime, _timeDebugMode, _enemyList[i].GetRect());
+            }
+            if (_boss != null)
+            {
+                _boss.PaintRectDebug(deltaTime, _timeDebugMode, _boss.GetRect());
+            }
+        }
+        if (_timeDebugMode > 0.1f)
+        {
+            _timeDebugMode = 0;
+        }
+    }
+
     private void ManageBlackCameraStage7(float dt)
     {
         if (_stageNumber == 7)

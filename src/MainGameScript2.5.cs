@@ -9,6 +9,55 @@ using UnityEngine.UI;
 
 public partial class MainGameScript2: MonoBehaviour
 {
+    // The saved game's values while playing (SaveGame copies them)
+    public static int _stageNumberStatic;
+    public static int _superLifesStatic = 3;
+    public static int normalLifesInCheckPoint;
+    public static bool[] NPCObtained = new bool[13];
+    public static Dictionary<StageAndPosition, bool> cristalsObtained = new Dictionary<StageAndPosition, bool>();
+    public static Dictionary<StageAndPosition, bool> chickenObtained = new Dictionary<StageAndPosition, bool>();
+    public static Dictionary<StageAndPosition, bool> enemiesKilled = new Dictionary<StageAndPosition, bool>();
+    public static bool _normalBadukDead;
+    public static bool firstTimeFinished;
+    public static bool letsSeeTheSecretEnding;
+    public static bool challengeModeActive;
+    public static int _finishTheGame;
+    public static int _enemiesAlreadyKilled;
+    public static int _totalEnemiesUntilNow;
+    public static int _gemsAlreadyObtained;
+
+    private static int _theaterScene;
+    public static int percentageFinished;
+    public static Player.AttackStates playerStateForContinue;
+
+    /// <summary>
+    /// Key of the saved dictionaries: the stage and the spawn position of an enemy, gem or
+    /// chicken. Two keys with the same stage and position are equal.
+    /// </summary>
+    [System.Serializable]
+    public class StageAndPosition
+    {
+        public int stage;
+        public MyVector2 position;
+
+        public StageAndPosition(int stage, MyVector2 position)
+        {
+            this.stage = stage;
+            this.position = position;
+        }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as StageAndPosition;
+            return other != null && stage == other.stage && Equals(position, other.position);
+        }
+
+        public override int GetHashCode()
+        {
+            return System.HashCode.Combine(stage, position);
+        }
+    }
+
     /// <summary>
     /// Runs once per frame while paused and returns 1 only when "resume" is accepted, 0 otherwise.
     /// The cursor position itself encodes the selected option, so every comparison below relies on

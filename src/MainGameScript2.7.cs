@@ -8,6 +8,8 @@ using UnityEngine;
 
 public partial class MainGameScript2 : MonoBehaviour
 {
+    public static float secondsForTheCredits;
+
     // --------------------------------------------------------------
     private void StageClearStage1()
     {

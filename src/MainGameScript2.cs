@@ -57,6 +57,10 @@ public partial class MainGameScript2 : MonoBehaviour
     public static float secondsInGame;
     public static bool _goddessChicken;
     public static bool _goddess1up;
+    public static bool fairyStopDashing;
+    public static bool fairyDoesDamage;
+    // Levels started in this run; only the first level 0 is diverted to the intro
+    private static int justStartedUnity;
 
     public bool _midBossActive;
 
@@ -246,6 +250,7 @@ public partial class MainGameScript2 : MonoBehaviour
     private System.Random random = new System.Random();
 
     private SteamStatsAndAchievements _steam = new SteamStatsAndAchievements();
+    private SteamScript _steamScript = new SteamScript();
     private bool _steamActive = true;
     private float _distanceToEndOfStage = 150f;
 
@@ -419,6 +424,7 @@ public partial class MainGameScript2 : MonoBehaviour
         if (_steamActive)
         {
             _steam.InitializeStatsAndAchievements();
+            _steamScript.InitializeSteam();
         }
 
         if (_gameStaticScenes == null)

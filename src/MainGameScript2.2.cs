@@ -38,7 +38,7 @@ public partial class MainGameScript2 : MonoBehaviour
     private static List<StageObject> _spikeListSuperBaduk;
     private static Dictionary<int, DoorTuple> doorsDictionary;
 
-    // Layer indices of the stage's tile map, -1 where the stage has no such layer
+    // Layer indices of the stage's tile map, found by FindAllIntsOfLayers
     public static int platfIntGlobal;
     private static int platfInt;
     private static int spawnsInt;

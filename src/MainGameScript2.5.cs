@@ -54,7 +54,7 @@ public partial class MainGameScript2: MonoBehaviour
 
         public override int GetHashCode()
         {
-            return System.HashCode.Combine(stage, position);
+            return stage * 31 + position.GetHashCode();
         }
     }
 

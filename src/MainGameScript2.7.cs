@@ -8,6 +8,8 @@ using UnityEngine;
 
 public partial class MainGameScript2 : MonoBehaviour
 {
+    public static float secondsForTheCredits;
+
     // --------------------------------------------------------------
     private void StageClearStage1()
     {
@@ -47,10 +49,10 @@ public partial class MainGameScript2 : MonoBehaviour
                     
 					SoundAssets.PlaySound("dragonMouthCloses");
                  
-                    this.SetTileRange((int)_bossDoorPosition.x, (int)_bossDoorPosition.y + tilesadjust, 2, 4, "Platfs", -1);
+                    SetTileRange((int)_bossDoorPosition.x, (int)_bossDoorPosition.y + tilesadjust, 2, 4, "Platfs", -1);
                     // The second door sits 400 units to the right of the first; both are cleared
                     // with the same tile size and layer.
-                    this.SetTileRange((int)(_bossDoorPosition.x) + 400, (int)_bossDoorPosition.y + tilesadjust, 2, 4, "Platfs", -1);
+                    SetTileRange((int)(_bossDoorPosition.x) + 400, (int)_bossDoorPosition.y + tilesadjust, 2, 4, "Platfs", -1);
 
                     _putYBackSmoothly = true;
                     _putXBackSmoothly = true;
@@ -584,10 +586,10 @@ public partial class MainGameScript2 : MonoBehaviour
         // FindTile.
         shot = new Shot(
             boss.Animator,
-            facesRight: boss.FacesRight,
-            normalGravity: boss.NormalGravity,
-            x: v.x + 8,
-            y: v.y + 8);
+            shotGoesRight: boss.FacesRight,
+            gravity: boss.NormalGravity,
+            startX: v.x + 8,
+            startY: v.y + 8);
 
         shot.NormalGravity = true;
         shot.ShotState = Shot.State.Normal;

@@ -14,7 +14,8 @@ namespace UnityEngine
     /// Material, "fonts/" a blank Font (but a font's "Fontdata" is a prefab: a GameObject),
     /// "Languages/" the TextAsset read from Assets/Resources beside the build (null when there is no
     /// such file, as in Unity), and any other path, such as "Prefabs/", a blank GameObject prefab
-    /// named after the last part of the path. The same path gives the same asset every time.
+    /// named after the last part of the path, with the children its text file there lists. The same
+    /// path gives the same asset every time.
     /// </summary>
     public static class Resources
     {
@@ -52,7 +53,7 @@ namespace UnityEngine
                     asset = LoadText(path);
                     break;
                 default:
-                    asset = GameObject.Asset(name);
+                    asset = Prefab(name, LoadText(path));
                     break;
             }
             if (asset != null)
@@ -60,6 +61,25 @@ namespace UnityEngine
                 asset.name = name;
             }
             return asset;
+        }
+
+        /// <summary>
+        /// A blank prefab with the blank children that its file under Assets/Resources lists, if there
+        /// is one: a name a line, and a line indented further than the one above is its child.
+        /// </summary>
+        private static GameObject Prefab(string name, TextAsset children)
+        {
+            GameObject prefab = GameObject.Asset(name);
+            var parents = new List<(int Indent, Transform Transform)> { (-1, prefab.transform) };
+            foreach (string line in children?.text.Split('\n').Where(l => l.Trim().Length > 0) ?? Enumerable.Empty<string>())
+            {
+                int indent = line.Length - line.TrimStart().Length;
+                parents.RemoveAll(p => p.Indent >= indent);
+                GameObject child = GameObject.Asset(line.Trim());
+                child.transform.SetLocalParent(parents[parents.Count - 1].Transform);
+                parents.Add((indent, child.transform));
+            }
+            return prefab;
         }
 
         /// <summary>

@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One run of the program as the start joins it, in a fresh copy of the game, the stand-ins and the
+/// start (their static state is the program's state, so every session begins as a new process
+/// would), with its own save folder. Output holds what the start printed; Get reads a static field.
+/// </summary>
+public sealed class Session : IDisposable
+{
+    private readonly AssemblyLoadContext _context;
+    private readonly Assembly _run;
+
+    public Session()
+    {
+        DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
+        _context = new Context();
+        _run = _context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "Run.dll"));
+    }
+
+    public string DataPath { get; }
+
+    public string Output { get; private set; } = string.Empty;
+
+    /// <summary>
+    /// Runs the start with these options (split at spaces) and keeps what it printed.
+    /// </summary>
+    public string Run(string options)
+    {
+        var output = new StringWriter();
+        using (_context.EnterContextualReflection())
+        {
+            _run.GetType("Program").GetMethod("Run").Invoke(null, new object[] { options.Split(' '), output });
+        }
+        Output = output.ToString();
+        return Output;
+    }
+
+    /// <summary>
+    /// A static field or property of the game or the stand-ins, e.g. "MainGameScript2._score".
+    /// </summary>
+    public object Get(string typeAndMember)
+    {
+        int dot = typeAndMember.LastIndexOf('.');
+        Type type = _context.Assemblies.Select(a => a.GetType(typeAndMember.Substring(0, dot))).First(t => t != null);
+        const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        string member = typeAndMember.Substring(dot + 1);
+        return type.GetField(member, flags)?.GetValue(null) ?? type.GetProperty(member, flags)?.GetValue(null);
+    }
+
+    /// <summary>
+    /// Loads its own copy of the program's assemblies; the framework's come from the default context.
+    /// </summary>
+    private sealed class Context : AssemblyLoadContext
+    {
+        public Context() : base("session", true)
+        {
+        }
+
+        protected override Assembly Load(AssemblyName name)
+        {
+            return name.Name == "Game" || name.Name == "Stubs" ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+        }
+    }
+
+    public void Dispose()
+    {
+        _context.Unload();
+        if (Directory.Exists(DataPath))
+        {
+            Directory.Delete(DataPath, true);
+        }
+    }
+}

@@ -120,7 +120,7 @@ public static class Program
         {
             if (shown.TryGetComponent(out tk2dTextMesh text) && !string.IsNullOrEmpty(text.text))
             {
-                output.WriteLine("  text " + text.gameObject.name + ": " + text.text.Replace("\n", " | "));
+                output.WriteLine("  text " + text.gameObject.name + ": " + text.text.TrimEnd().Replace("\n", " | "));
             }
         }
         foreach (string name in watch)

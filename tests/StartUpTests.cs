@@ -13,6 +13,6 @@ public class StartUpTests
         Assert.Equal(11, session.Get("MainGameScript2._theaterScene"));
         Assert.Contains("text PushStart: PRESS START", output);
         Assert.Contains("frame 5900 level 0", output);
-        Assert.EndsWith("text MenuText3: START GAME |  | OPTIONS |  | EXIT |", output.TrimEnd());
+        Assert.EndsWith("text MenuText3: START GAME |  | OPTIONS |  | EXIT", output.TrimEnd());
     }
 }

@@ -44,6 +44,17 @@ public sealed class Session : IDisposable
     }
 
     /// <summary>
+    /// Writes a map file (the start's format, see the README) into the session's folder; returns its path.
+    /// </summary>
+    public string Map(params string[] lines)
+    {
+        Directory.CreateDirectory(DataPath);
+        string path = Path.Combine(DataPath, "test.map");
+        File.WriteAllLines(path, lines);
+        return path;
+    }
+
+    /// <summary>
     /// A static field or property of the game or the stand-ins, e.g. "MainGameScript2._score".
     /// </summary>
     public object Get(string typeAndMember)

@@ -10,7 +10,8 @@ using Xunit;
 /// <summary>
 /// One run of the program as the start joins it, in a fresh copy of the game, the stand-ins and the
 /// start (their static state is the program's state, so every session begins as a new process
-/// would), with its own save folder. Output holds what the start printed; Get reads a static field.
+/// would), with its own save folder; its runs follow each other as levels of one program do. Output
+/// holds what the start printed; Get and Set reach a static field.
 /// </summary>
 public sealed class Session : IDisposable
 {
@@ -59,11 +60,22 @@ public sealed class Session : IDisposable
     /// </summary>
     public object Get(string typeAndMember)
     {
+        return Field(typeAndMember).GetValue(null);
+    }
+
+    /// <summary>
+    /// Sets a static field before a run, as an earlier level of the program would have left it.
+    /// </summary>
+    public void Set(string typeAndMember, object value)
+    {
+        Field(typeAndMember).SetValue(null, value);
+    }
+
+    private FieldInfo Field(string typeAndMember)
+    {
         int dot = typeAndMember.LastIndexOf('.');
         Type type = _context.Assemblies.Select(a => a.GetType(typeAndMember.Substring(0, dot))).First(t => t != null);
-        const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-        string member = typeAndMember.Substring(dot + 1);
-        return type.GetField(member, flags)?.GetValue(null) ?? type.GetProperty(member, flags)?.GetValue(null);
+        return type.GetField(typeAndMember.Substring(dot + 1), BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
     }
 
     /// <summary>

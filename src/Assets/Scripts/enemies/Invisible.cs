@@ -322,7 +322,7 @@ namespace Assets.Scripts.enemies
                 // BeingInvoked guard stop blocking.
                 case State.BeingInvoked:
                     Animator.Play("Standing");
-                    EnemyState = State.Walking;
+                    EnemyState = State.Standing;
                     BeingInvoked = false;
                     break;
 

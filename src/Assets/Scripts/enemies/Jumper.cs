@@ -755,7 +755,7 @@ namespace Assets.Scripts.enemies
 
                 case State.BeingInvoked:
                     Animator.Play("StandingA");
-                    EnemyState = State.Walking;
+                    EnemyState = State.Standing;
                     BeingInvoked = false;
                     Animator.AnimationCompleted = delegate (tk2dSpriteAnimator x, tk2dSpriteAnimationClip y)
                     {

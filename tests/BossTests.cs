@@ -1,0 +1,75 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class BossTests
+{
+    private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+    /// <summary>
+    /// The running stage's MainGameScript2, found in the stand-in engine's scene.
+    /// </summary>
+    private static object Stage(Session session, out Assembly stubs)
+    {
+        stubs = session.Get("MainGameScript2.TileMap").GetType().Assembly;
+        var objects = (IEnumerable)stubs.GetType("UnityEngine.Engine").GetProperty("Objects").GetValue(null);
+        return objects.Cast<object>().SelectMany(o => ((IEnumerable)o.GetType().GetProperty("Components", Members).GetValue(o)).Cast<object>())
+            .First(c => c.GetType().Name == "MainGameScript2");
+    }
+
+    /// <summary>
+    /// Ends the fight the last run left going as the player's final hit would (the boss's own Die),
+    /// then plays on from that frame, holding each key over its range, until the stage is left or
+    /// the frames run out.
+    /// </summary>
+    private static void DefeatTheBossAndPlayOn(Session session, int frames, params (int From, int To, string Key)[] keys)
+    {
+        object stage = Stage(session, out Assembly stubs);
+        object boss = stage.GetType().GetField("_boss", Members).GetValue(stage);
+        boss.GetType().GetMethod("Die", Members, null, Type.EmptyTypes, null).Invoke(boss, null);
+        Type keyCode = stubs.GetType("UnityEngine.KeyCode");
+        MethodInfo step = stubs.GetType("UnityEngine.Engine").GetMethod("Step");
+        PropertyInfo level = stubs.GetType("UnityEngine.Application").GetProperty("loadedLevel");
+        object stageLevel = level.GetValue(null);
+        for (int frame = 1; frame <= frames && level.GetValue(null).Equals(stageLevel); frame++)
+        {
+            var held = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(keyCode));
+            foreach (var key in keys.Where(k => frame >= k.From && frame <= k.To))
+            {
+                held.Add(Enum.Parse(keyCode, key.Key));
+            }
+            step.Invoke(null, new object[] { 1f / 60f, held });
+        }
+    }
+
+    [Fact]
+    public void TheMonksDoorClosesBehindThePlayerItsSkullsFillTheHudAndItsCoreClearsTheStage()
+    {
+        using var session = new Session();
+        session.Run("--frames 1");
+        session.Set("MainGameScript2.normalLifesInCheckPoint", 5);
+        // Stage 2: start, checkpoint, boss door, the room's middle and the monk; a wall on the
+        // right keeps the player under the spot where the core comes to rest.
+        string map = session.Map(new[] { "60 200" }.Concat(Enumerable.Range(100, 11).Select(row => "Platfs 0 " + row + " 1 60"))
+            .Concat(new[] { "Spawns 5 111 296", "Spawns 7 111 286", "Spawns 12 110 299", "Spawns 22 111 298", "Spawns 24 111 297" })
+            .Concat(Enumerable.Range(111, 10).Select(row => "Platfs 27 " + row + " 1")).ToArray());
+        string output = session.Run("--level 2 --map " + map + " --frames 400 --every 50 --keys 30-160:RightArrow"
+            + " --watch CorruptMonk,HudLifeCounterEnemy(Clone),HudLifeCounterEnemy(Clone)(Clone)");
+
+        dynamic tiles = session.Get("MainGameScript2.TileMap");
+        Assert.Equal(94, (int)tiles.GetTile(12, 111, 0));
+        Assert.Equal(94, (int)tiles.GetTile(13, 114, 0));
+        string lastFrame = output.Substring(output.IndexOf("frame 400"));
+        Assert.Equal(18, Regex.Matches(lastFrame, @"HudLifeCounterEnemy.* active").Count);
+        Assert.Matches(@"CorruptMonk at .* active clip Laughing", output);
+
+        DefeatTheBossAndPlayOn(session, 1200, Enumerable.Range(1, 9).Select(i => (i * 100 + 100, i * 100 + 130, "S")).Append((1, 1100, "RightArrow")).ToArray());
+
+        Assert.Equal(1000, session.Get("MainGameScript2._score"));
+        Assert.Equal(3, session.Get("MainGameScript2._theaterScene"));
+        Assert.Equal(3, session.Get("MainGameScript2._stageNumberStatic"));
+    }
+}

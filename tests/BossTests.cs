@@ -1,42 +1,76 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Xunit;
 
-public class BossTests
+/// <summary>
+/// Reaches into the program a session has run, where the start gives no option for it: the scene
+/// objects a level's scene would place, the running stage, and its frame loop, played on from the
+/// frame where the last run stopped.
+/// </summary>
+internal static class Play
 {
     private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
     /// <summary>
-    /// The running stage's MainGameScript2, found in the stand-in engine's scene.
+    /// The session's stand-ins, reached through the game's MainGameScript2 (a MonoBehaviour).
     /// </summary>
-    private static object Stage(Session session, out Assembly stubs)
+    private static Assembly Stubs(Session session)
     {
-        stubs = session.Get("MainGameScript2.TileMap").GetType().Assembly;
-        var objects = (IEnumerable)stubs.GetType("UnityEngine.Engine").GetProperty("Objects").GetValue(null);
+        return session.Get("MainGameScript2.enemiesKilled").GetType().GenericTypeArguments[0].DeclaringType.BaseType.Assembly;
+    }
+
+    /// <summary>
+    /// The running stage's MainGameScript2.
+    /// </summary>
+    private static object Stage(Session session)
+    {
+        var objects = (IEnumerable)Stubs(session).GetType("UnityEngine.Engine").GetProperty("Objects").GetValue(null);
         return objects.Cast<object>().SelectMany(o => ((IEnumerable)o.GetType().GetProperty("Components", Members).GetValue(o)).Cast<object>())
             .First(c => c.GetType().Name == "MainGameScript2");
     }
 
-    /// <summary>
-    /// Ends the fight the last run left going as the player's final hit would (the boss's own Die),
-    /// then plays on from that frame, holding each key over its range, until the stage is left or
-    /// the frames run out.
-    /// </summary>
-    private static void DefeatTheBossAndPlayOn(Session session, int frames, params (int From, int To, string Key)[] keys)
+    private static object Find(Session session, string name)
     {
-        object stage = Stage(session, out Assembly stubs);
-        object boss = stage.GetType().GetField("_boss", Members).GetValue(stage);
-        boss.GetType().GetMethod("Die", Members, null, Type.EmptyTypes, null).Invoke(boss, null);
+        return Stubs(session).GetType("UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { name });
+    }
+
+    /// <summary>
+    /// Puts the scene object of that name at (x, y), as the level's scene would have placed it.
+    /// </summary>
+    public static void Place(Session session, string name, float x, float y)
+    {
+        object gameObject = Find(session, name);
+        object transform = gameObject.GetType().GetProperty("transform").GetValue(gameObject);
+        transform.GetType().GetProperty("position").SetValue(transform, Activator.CreateInstance(Stubs(session).GetType("UnityEngine.Vector3"), x, y, 0f));
+    }
+
+    /// <summary>
+    /// The text the scene object of that name shows.
+    /// </summary>
+    public static string Text(Session session, string name)
+    {
+        object gameObject = Find(session, name);
+        object text = gameObject.GetType().GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(Stubs(session).GetType("tk2dTextMesh")).Invoke(gameObject, null);
+        return (string)text.GetType().GetProperty("text").GetValue(text);
+    }
+
+    /// <summary>
+    /// Runs the frames given, holding each key over its range, until the level is left.
+    /// </summary>
+    public static void On(Session session, int frames, params (int From, int To, string Key)[] keys)
+    {
+        Assembly stubs = Stubs(session);
         Type keyCode = stubs.GetType("UnityEngine.KeyCode");
         MethodInfo step = stubs.GetType("UnityEngine.Engine").GetMethod("Step");
         PropertyInfo level = stubs.GetType("UnityEngine.Application").GetProperty("loadedLevel");
         object stageLevel = level.GetValue(null);
         for (int frame = 1; frame <= frames && level.GetValue(null).Equals(stageLevel); frame++)
         {
-            var held = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(keyCode));
+            var held = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(keyCode));
             foreach (var key in keys.Where(k => frame >= k.From && frame <= k.To))
             {
                 held.Add(Enum.Parse(keyCode, key.Key));
@@ -45,6 +79,19 @@ public class BossTests
         }
     }
 
+    /// <summary>
+    /// Ends the fight as the player's final hit would: the boss's own Die.
+    /// </summary>
+    public static void DefeatTheBoss(Session session)
+    {
+        object stage = Stage(session);
+        object boss = stage.GetType().GetField("_boss", Members).GetValue(stage);
+        boss.GetType().GetMethod("Die", Members, null, Type.EmptyTypes, null).Invoke(boss, null);
+    }
+}
+
+public class BossTests
+{
     [Fact]
     public void TheMonksDoorClosesBehindThePlayerItsSkullsFillTheHudAndItsCoreClearsTheStage()
     {
@@ -66,7 +113,8 @@ public class BossTests
         Assert.Equal(18, Regex.Matches(lastFrame, @"HudLifeCounterEnemy.* active").Count);
         Assert.Matches(@"CorruptMonk at .* active clip Laughing", output);
 
-        DefeatTheBossAndPlayOn(session, 1200, Enumerable.Range(1, 9).Select(i => (i * 100 + 100, i * 100 + 130, "S")).Append((1, 1100, "RightArrow")).ToArray());
+        Play.DefeatTheBoss(session);
+        Play.On(session, 1200, Enumerable.Range(1, 9).Select(i => (i * 100 + 100, i * 100 + 130, "S")).Append((1, 1100, "RightArrow")).ToArray());
 
         Assert.Equal(1000, session.Get("MainGameScript2._score"));
         Assert.Equal(3, session.Get("MainGameScript2._theaterScene"));

@@ -12,7 +12,7 @@ public partial class MainGameScript2: MonoBehaviour
     // The saved game's values while playing (SaveGame copies them)
     public static int _stageNumberStatic;
     public static int _superLifesStatic = 3;
-    public static int normalLifesInCheckPoint;
+    public static int normalLifesInCheckPoint = Player.MAX_LIFES;
     public static bool[] NPCObtained = new bool[13];
     public static Dictionary<StageAndPosition, bool> cristalsObtained = new Dictionary<StageAndPosition, bool>();
     public static Dictionary<StageAndPosition, bool> chickenObtained = new Dictionary<StageAndPosition, bool>();

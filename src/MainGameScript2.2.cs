@@ -777,9 +777,9 @@ public partial class MainGameScript2 : MonoBehaviour
             
             ManageLastHitSuperBaduk(_boss);
 
-            // Stages 1, 2 and 7 are loaded over the whole map width in ResetStage. Only the other
-            // stages stream in one tile column per step around the loading window.
-            if (_stageNumber != 1 && _stageNumber != 2 && _stageNumber != 7)
+            // Stages 1, 2, 7 and 9 are loaded over the whole map width in ResetStage. Only the
+            // other stages stream in one tile column per step around the loading window.
+            if (_stageNumber != 1 && _stageNumber != 2 && _stageNumber != 7 && _stageNumber != 9)
             {
                 LoadOneTileOfMap();
             }

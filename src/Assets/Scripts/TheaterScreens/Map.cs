@@ -4,7 +4,7 @@ namespace Assets.Scripts.TheaterScreens
     /// The map shown before a stage, after a weapon award or as scene 7. The scene's "Map"
     /// animator plays its clip once to the music of the stage that comes next; when the clip ends,
     /// or skip is pressed after WAIT_TIME, Update returns 1 and the caller loads stage number
-    /// scene.
+    /// scene; scene 7, the map after the credits, returns 7 and the caller shows the score screen.
     /// </summary>
     public class Map : TheaterScreen
     {
@@ -63,7 +63,7 @@ namespace Assets.Scripts.TheaterScreens
 
             if (_animationFinished || (SceneTime > WAIT_TIME && Controls.IsSkipButtonPressed()))
             {
-                return 1;
+                return _scene == 7 ? 7 : 1;
             }
 
             return 0;

@@ -564,6 +564,7 @@ public partial class MainGameScript2: MonoBehaviour
         ResetParametersSave();
         // Challenge mode starts at stage number 10 instead of 1.
         _stageNumberStatic = 10;
+        challengeModeActive = true;
         ResetParametersBaduk();
         ResetAllStaticMembers();
 

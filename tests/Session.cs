@@ -74,7 +74,7 @@ public sealed class Session : IDisposable
     private FieldInfo Field(string typeAndMember)
     {
         int dot = typeAndMember.LastIndexOf('.');
-        Type type = _context.Assemblies.Select(a => a.GetType(typeAndMember.Substring(0, dot))).First(t => t != null);
+        Type type = new[] { "Game", "Stubs" }.Select(n => _context.LoadFromAssemblyName(new AssemblyName(n)).GetType(typeAndMember.Substring(0, dot))).First(t => t != null);
         return type.GetField(typeAndMember.Substring(dot + 1), BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
     }
 

@@ -44,17 +44,18 @@ public class ModeTests
     }
 
     [Fact]
-    public void BossRushFromTheTitleStartsWithOneLifeAndFreshTimes()
+    public void BossRushFromTheTitleStartsAtTheFirstBossWithOneLifeAndItsGameOverListsTheTimeAndHits()
     {
         using var session = FinishedGame();
         session.Set("Assets.Scripts.TheaterScreens.ScoreScreen.timePrius", 30f);
-        string output = session.Run("--level 0 --map " + session.Map("60 200", "Platfs 0 110 1 60") + " --frames 400 --every 50"
-            + " --keys 100-101:Return,200-201:DownArrow,300-301:Return");
+        string map = session.Map("60 200", "Platfs 0 3 1 30", "Spawns 0 2 156 12", "Spawns 5 112 31");
+        string output = session.Run("--level 0 --map " + map + " --frames 1550 --every 50 --watch Player"
+            + " --keys 100-101:Return,200-201:DownArrow,300-301:Return,320-1550:RightArrow");
 
-        Assert.Contains("frame 400 level 1", output);
+        Assert.Contains("frame 350 level 1", output);
+        Assert.Contains("frame 1550 level 8", output);
+        Assert.Contains("text AdditionalText:               BOSS RUSH - GAME OVER |  |  |         PRIUS --- 00m 19s 630ms --- HITS: 5", output);
         Assert.Equal(true, session.Get("MainGameScript2.bossRushActive"));
-        Assert.Equal(1, session.Get("MainGameScript2._superLifesStatic"));
-        Assert.Equal(0f, session.Get("Assets.Scripts.TheaterScreens.ScoreScreen.timePrius"));
     }
 
     [Fact]

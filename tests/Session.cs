@@ -79,7 +79,8 @@ public sealed class Session : IDisposable
     }
 
     /// <summary>
-    /// Loads its own copy of the program's assemblies; the framework's come from the default context.
+    /// Loads its own copy of the program's assemblies and of the BinaryFormatter package (whose cache
+    /// keeps the types it has read by name); the framework's come from the default context.
     /// </summary>
     private sealed class Context : AssemblyLoadContext
     {
@@ -89,7 +90,7 @@ public sealed class Session : IDisposable
 
         protected override Assembly Load(AssemblyName name)
         {
-            return name.Name == "Game" || name.Name == "Stubs" ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+            return name.Name == "Game" || name.Name == "Stubs" || name.Name == "System.Runtime.Serialization.Formatters" ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
         }
     }
 

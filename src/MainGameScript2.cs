@@ -688,6 +688,8 @@ public partial class MainGameScript2 : MonoBehaviour
             LoadDefaultControllerMap();
         }
         _configControlsInt = 0;
+        // Leaving the key configuration between the two keys of an axis leaves the flag set.
+        _hasPositiveAndNegative = false;
 
         // Walks the saved key codes in order; _configControlsInt only advances when no
         // positive/negative pair is pending, so an action with two element maps consumes two

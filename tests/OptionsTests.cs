@@ -87,6 +87,19 @@ public class OptionsTests
     }
 
     [Fact]
+    public void LeavingTheKeyConfigurationBetweenTheKeysOfAnAxisKeepsTheSavedKeys()
+    {
+        using var session = new Session();
+
+        // CONFIGURE KEYS: the key for Left only, then back out of the options and EXIT the game.
+        string output = session.Run("--frames 4700 --every 20 --keys " + Keys.Steps(TITLE, "Return", "DownArrow", "Return",
+            "DownArrow", "DownArrow", "Return", "DownArrow", "Return", "A", "Escape", "Escape", "Escape", "DownArrow", "Return"));
+
+        Assert.Contains("KEY FOR: Right", output);
+        Assert.StartsWith("frame 4560 level 0", output.Substring(output.LastIndexOf("frame ")));
+    }
+
+    [Fact]
     public void TheSpeedrunTimerAndTheCompletionistWindowShowInAStageAsSaved()
     {
         using var session = new Session();

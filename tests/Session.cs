@@ -56,7 +56,7 @@ public sealed class Session : IDisposable
     }
 
     /// <summary>
-    /// A static field or property of the game or the stand-ins, e.g. "MainGameScript2._score".
+    /// A static field of the game or the stand-ins, e.g. "MainGameScript2._score".
     /// </summary>
     public object Get(string typeAndMember)
     {

@@ -1,7 +1,7 @@
 // The start: does the engine's part and no more. It loads a level as a scene holding one GameObject
 // with MainGameScript2 (its inspector fields set to the scene's objects), runs frames of 1/60 s
 // through the stand-in's frame loop, holds the keys it is told to, follows every level change and
-// prints what would be on screen.
+// prints what would be on screen, and what the game threw (as Unity's console would show it).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,7 +60,12 @@ public static class Program
             {
                 Engine.Focus(false);
             }
+            int logged = Engine.Exceptions.Count;
             Engine.Step(FRAME_TIME, keys.Where(k => frame >= k.From && frame <= k.To).Select(k => k.Key).ToList());
+            foreach (Exception exception in Engine.Exceptions.Skip(logged))
+            {
+                output.WriteLine("frame " + frame + " exception " + exception.GetType().Name + ": " + exception.Message + " " + exception.StackTrace.Split('\n')[0].Trim());
+            }
             if (frame % every == 0 || frame == frames || Engine.QuitRequested)
             {
                 Print(output, frame, watch);

@@ -29,6 +29,12 @@ namespace UnityEngine
         public static int FrameCount { get; private set; }
 
         /// <summary>
+        /// What the calls into the behaviours threw, oldest first. As in Unity, an exception ends only
+        /// the call that threw it; the frame and the loop go on.
+        /// </summary>
+        public static List<Exception> Exceptions { get; } = new List<Exception>();
+
+        /// <summary>
         /// Every live GameObject of the scene, in creation order.
         /// </summary>
         public static IEnumerable<GameObject> Objects
@@ -148,7 +154,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Calls the method of that name (any visibility, declared on the behaviour's class or a
-        /// base class) when it exists.
+        /// base class) when it exists, and keeps what it throws.
         /// </summary>
         private static void Call(MonoBehaviour behaviour, string methodName, params object[] arguments)
         {
@@ -162,7 +168,14 @@ namespace UnityEngine
                 }
                 _methods[(type, methodName)] = method;
             }
-            method?.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, arguments, null);
+            try
+            {
+                method?.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, arguments, null);
+            }
+            catch (Exception exception)
+            {
+                Exceptions.Add(exception);
+            }
         }
 
         private sealed record PendingInvoke(MonoBehaviour Target, string MethodName, float DueTime);

@@ -367,12 +367,6 @@ public partial class MainGameScript2 : MonoBehaviour
 
     private void ActivateCompletionistWindow(bool activate)
     {
-        // The title has no HUD: the options there only save the setting, and CreateHud and the
-        // pause show the window in a stage.
-        if (_createHud)
-        {
-            return;
-        }
         _completionist.gameObject.SetActive(activate);
         _completionistTexts.gameObject.SetActive(activate);
         if (activate)
@@ -422,11 +416,6 @@ public partial class MainGameScript2 : MonoBehaviour
 
     private void ActivateSpeedRunTimer(bool activate)
     {
-        // The title has no HUD: CreateHud shows the timer by the saved setting in a stage.
-        if (_createHud)
-        {
-            return;
-        }
         _speedrunTimer.gameObject.SetActive(activate);
         _speedrunTimeText.gameObject.SetActive(activate);
     }

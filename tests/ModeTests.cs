@@ -22,6 +22,7 @@ public class ModeTests
     {
         using var session = new Session();
         session.Set("MainGameScript2._superLifesStatic", 1);
+        session.Set("MainGameScript2.normalLifesInCheckPoint", 1);
         string map = session.Map("60 200", "Platfs 0 110 1 60", "Spawns 5 112 960", "Spawns 14 111 983 8", "Spawns 50 112 962");
         string output = session.Run("--level 10 --map " + map + " --frames 1250 --every 50 --keys 30-250:RightArrow,1200-1201:Return");
 

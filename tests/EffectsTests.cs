@@ -17,7 +17,7 @@ public class EffectsTests
     }
 
     [Fact]
-    public void StageOneShakesAtTheStartAndItsBackdropFollowsTheCameraByDepthAmongTheParticles()
+    public void StageOneShakesAtTheStartAndItsBackdropFollowsTheCameraByDepth()
     {
         using var session = new Session();
         string map = session.Map("60 200", "Platfs 0 110 1 60", "Spawns 5 112 31");

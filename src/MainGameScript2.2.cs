@@ -298,6 +298,8 @@ public partial class MainGameScript2 : MonoBehaviour
         initCameraYUpperWorld = _tileMap.height / 2 * TILE_SIZE + _gameCam.nativeResolutionHeight / 2f;
         initCameraYLowerWorld = _tileMap.height / 2 * TILE_SIZE - _gameCam.nativeResolutionHeight / 2f;
         initCameraYHalfWorld = _tileMap.height / 2 * TILE_SIZE;
+        // The camera's start in x is its leftmost place, the clamp UpdateCamera keeps it to.
+        initCameraX = _gameCam.nativeResolutionWidth / 2f + TILE_SIZE;
         TileMap = _tileMap;
         _shotList = new List<Shot>();
         _additionalShotsList = new List<Shot>();

@@ -27,6 +27,8 @@ public class EffectsTests
         Assert.Contains(camera.Take(11), x => x != 232);
         Assert.All(camera.Skip(12).Take(3), x => Assert.Equal(232, x));
         Assert.True(camera.Last() > 300);
+        // With the camera at its start, every layer stands at the starting view's left edge.
+        Assert.Equal(Xs(output, "SkyStg1(Clone)")[12], Xs(output, "Castle(Clone)")[12], 0.01f);
         var castle = Xs(output, "Castle(Clone)").Select((x, i) => x - 0.8f * camera[i]).ToList();
         Assert.All(castle, x => Assert.Equal(castle[0], x, 0.01f));
         var sky = Xs(output, "SkyStg1(Clone)").Select((x, i) => x - camera[i]).ToList();

@@ -298,6 +298,8 @@ public partial class MainGameScript2 : MonoBehaviour
         initCameraYUpperWorld = _tileMap.height / 2 * TILE_SIZE + _gameCam.nativeResolutionHeight / 2f;
         initCameraYLowerWorld = _tileMap.height / 2 * TILE_SIZE - _gameCam.nativeResolutionHeight / 2f;
         initCameraYHalfWorld = _tileMap.height / 2 * TILE_SIZE;
+        // The camera's start in x is its leftmost place, the clamp UpdateCamera keeps it to.
+        initCameraX = _gameCam.nativeResolutionWidth / 2f + TILE_SIZE;
         TileMap = _tileMap;
         _shotList = new List<Shot>();
         _additionalShotsList = new List<Shot>();
@@ -777,9 +779,9 @@ public partial class MainGameScript2 : MonoBehaviour
             
             ManageLastHitSuperBaduk(_boss);
 
-            // Stages 1, 2 and 7 are loaded over the whole map width in ResetStage. Only the other
-            // stages stream in one tile column per step around the loading window.
-            if (_stageNumber != 1 && _stageNumber != 2 && _stageNumber != 7)
+            // Stages 1, 2, 7 and 9 are loaded over the whole map width in ResetStage. Only the
+            // other stages stream in one tile column per step around the loading window.
+            if (_stageNumber != 1 && _stageNumber != 2 && _stageNumber != 7 && _stageNumber != 9)
             {
                 LoadOneTileOfMap();
             }

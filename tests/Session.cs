@@ -56,7 +56,7 @@ public sealed class Session : IDisposable
     }
 
     /// <summary>
-    /// A static field or property of the game or the stand-ins, e.g. "MainGameScript2._score".
+    /// A static field of the game or the stand-ins, e.g. "MainGameScript2._score".
     /// </summary>
     public object Get(string typeAndMember)
     {
@@ -74,12 +74,13 @@ public sealed class Session : IDisposable
     private FieldInfo Field(string typeAndMember)
     {
         int dot = typeAndMember.LastIndexOf('.');
-        Type type = _context.Assemblies.Select(a => a.GetType(typeAndMember.Substring(0, dot))).First(t => t != null);
+        Type type = new[] { "Game", "Stubs" }.Select(n => _context.LoadFromAssemblyName(new AssemblyName(n)).GetType(typeAndMember.Substring(0, dot))).First(t => t != null);
         return type.GetField(typeAndMember.Substring(dot + 1), BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
     }
 
     /// <summary>
-    /// Loads its own copy of the program's assemblies; the framework's come from the default context.
+    /// Loads its own copy of the program's assemblies and of the save formatter (its type cache would
+    /// hand one session's save types to the next); the framework's come from the default context.
     /// </summary>
     private sealed class Context : AssemblyLoadContext
     {
@@ -89,7 +90,8 @@ public sealed class Session : IDisposable
 
         protected override Assembly Load(AssemblyName name)
         {
-            return name.Name == "Game" || name.Name == "Stubs" ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+            bool own = name.Name == "Game" || name.Name == "Stubs" || name.Name == "System.Runtime.Serialization.Formatters";
+            return own ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
         }
     }
 

@@ -96,8 +96,6 @@ public class BossTests
     public void TheMonksDoorClosesBehindThePlayerItsSkullsFillTheHudAndItsCoreClearsTheStage()
     {
         using var session = new Session();
-        session.Run("--frames 1");
-        session.Set("MainGameScript2.normalLifesInCheckPoint", 5);
         // Stage 2: start, checkpoint, boss door, the room's middle and the monk; a wall on the
         // right keeps the player under the spot where the core comes to rest.
         string map = session.Map(new[] { "60 200" }.Concat(Enumerable.Range(100, 11).Select(row => "Platfs 0 " + row + " 1 60"))

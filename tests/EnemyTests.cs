@@ -13,21 +13,10 @@ public class EnemyTests
         return new[] { "60 200" }.Concat(Enumerable.Range(100, 11).Select(row => "Platfs 0 " + row + " 1 60")).Concat(markers).ToArray();
     }
 
-    /// <summary>
-    /// A stage entered as a new game enters it, with a full row of hearts.
-    /// </summary>
-    private static Session NewGame()
-    {
-        var session = new Session();
-        session.Run("--frames 1");
-        session.Set("MainGameScript2.normalLifesInCheckPoint", 5);
-        return session;
-    }
-
     [Fact]
     public void ASnakeFromItsMarkerWatchesLungesAtThePlayerAndDiesToAPotionAndTheKillIsCounted()
     {
-        using var session = NewGame();
+        using var session = new Session();
         string output = session.Run("--level 2 --map " + session.Map(Map("Spawns 5 111 296", "Spawns 12 111 314"))
             + " --frames 340 --every 10 --keys 10-45:RightArrow,200-214:LeftArrow,240-241:RightArrow,260-261:D --watch Player,Snake(Clone)");
 
@@ -53,7 +42,7 @@ public class EnemyTests
             "ShadowFlier", "SwordShadow", "SpearShadow", "Nesyks", "Shadow", "Snake", "Spider", "Spider", "Crow", "FireSkull", "BadCloud",
             "FireGolem", "SnowWolf", "Yeti", "Bat", "BloodMonster", "Slime", "Zombie", "Zombie", "Zombie", "Slime", "HellHorse", "StoneEye",
             "Ghost", "Zombie" };
-        using var session = NewGame();
+        using var session = new Session();
         string output = session.Run("--level 10 --map " + session.Map(Map(lines.Concat(new[] { "Spawns 2 111 960", "WormBreaks 0 0 -1", "MakeUp 0 0 -1" }).ToArray()))
             + " --frames 300 --every 300 --watch " + string.Join(",", clones.Distinct().Select(c => c + "(Clone)")));
 
@@ -65,7 +54,7 @@ public class EnemyTests
     [Fact]
     public void ASpawnedJumperHopsAtAPlayerInFrontAndASpawnedInvisibleDriftsThenCharges()
     {
-        using var session = NewGame();
+        using var session = new Session();
         string output = session.Run("--level 10 --map " + session.Map(Map("Spawns 18 111 960", "Spawns 11 111 968", "Spawns 8 113 976"))
             + " --frames 300 --every 20 --watch Jumper(Clone),Invisible(Clone)");
 

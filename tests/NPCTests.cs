@@ -4,14 +4,13 @@ using Xunit;
 public class NPCTests
 {
     /// <summary>
-    /// A session past the title: a new game's hearts, and the pro interface's completionist
-    /// window on, so that pausing shows the completion counts.
+    /// A session past the title with the pro interface's completionist window on, so that pausing
+    /// shows the completion counts.
     /// </summary>
-    private static Session NewGameWithCompletionist()
+    private static Session WithCompletionist()
     {
         var session = new Session();
         session.Run("--frames 1");
-        session.Set("MainGameScript2.normalLifesInCheckPoint", 5);
         dynamic settings = session.Get("Assets.Scripts.SaveLoad.savedSettings");
         settings.completionist = 1;
         return session;
@@ -29,7 +28,7 @@ public class NPCTests
     [Fact]
     public void TheAngelShotFreeDropsInfiniteLivesAndCountsForCompletion()
     {
-        using var session = NewGameWithCompletionist();
+        using var session = WithCompletionist();
         session.Run("--level 5 --map " + session.Map(Map(200, 110, "Spawns 5 111 211", "LineForEnemies 0 0 -1", "WormBreaks 0 0 -1", "MakeUp 0 0 -1"))
             + " --frames 0");
         // Chained 70 above the spot where it lands, which is the player's height.
@@ -47,7 +46,7 @@ public class NPCTests
     [Fact]
     public void TheAlchemistGivenTheFourItemsCastsTheSpellThatDropsTheHeartContainer()
     {
-        using var session = NewGameWithCompletionist();
+        using var session = WithCompletionist();
         foreach (int item in new[] { 1, 2, 3, 4 })
         {
             session.Set("MainGameScript2.item" + item, true);
@@ -66,7 +65,7 @@ public class NPCTests
     [Fact]
     public void EveryOneOfTheFirstStagesSevenNPCsCountsTowardItsStageAndItsAward()
     {
-        using var session = NewGameWithCompletionist();
+        using var session = WithCompletionist();
         // The scene's NPCs stand at its origin; a player beside them meets them all.
         session.Run("--level 1 --map " + session.Map(Map(4, 0, "Spawns 3 1 31")) + " --frames 600 --keys 100-130:LeftArrow,500-501:Return");
 

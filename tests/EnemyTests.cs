@@ -42,8 +42,11 @@ public class EnemyTests
             "ShadowFlier", "SwordShadow", "SpearShadow", "Nesyks", "Shadow", "Snake", "Spider", "Spider", "Crow", "FireSkull", "BadCloud",
             "FireGolem", "SnowWolf", "Yeti", "Bat", "BloodMonster", "Slime", "Zombie", "Zombie", "Zombie", "Slime", "HellHorse", "StoneEye",
             "Ghost", "Zombie" };
+        // A wall four tiles high beside the player keeps the fire skull, which flies at the player
+        // and bursts on touching it, on the markers' side.
+        var player = new[] { "Spawns 2 111 960", "Platfs 4 111 1", "Platfs 4 112 1", "Platfs 4 113 1", "Platfs 4 114 1", "WormBreaks 0 0 -1", "MakeUp 0 0 -1" };
         using var session = new Session();
-        string output = session.Run("--level 10 --map " + session.Map(Map(lines.Concat(new[] { "Spawns 2 111 960", "WormBreaks 0 0 -1", "MakeUp 0 0 -1" }).ToArray()))
+        string output = session.Run("--level 10 --map " + session.Map(Map(lines.Concat(player).ToArray()))
             + " --frames 300 --every 300 --watch " + string.Join(",", clones.Distinct().Select(c => c + "(Clone)")));
 
         Assert.Equal(markers.Length, ((IDictionary)session.Get("MainGameScript2.enemiesKilled")).Count);

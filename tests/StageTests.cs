@@ -16,7 +16,7 @@ public class StageTests
     {
         using var session = new Session();
         string map = session.Map("60 200", Floor, "Platfs 20 111 1", "Platfs 20 112 1", "Spawns 3 112 296",
-            "Spawns 6 111 250", "Spawns 8 111 232", "Spawns 10 111 284", "Spawns 13 111 286", "Spawns 40 112 314");
+            "Spawns 6 111 250", "Spawns 8 111 232", "Spawns 10 111 284", "Spawns 13 111 286", "Spawns 39 112 314");
         string output = session.Run("--level 2 --map " + map + " --frames 240 --every 240 --keys 1-200:RightArrow --watch Player,Snake(Clone)");
 
         Assert.Contains("Player at (314.5, 1783) active clip A Standing", output);
@@ -34,7 +34,7 @@ public class StageTests
         using var session = new Session();
         string map = session.Map("60 200", Floor, "Platfs 12 111 1", "Platfs 12 112 1", "Spawns 5 112 296", "Spawns 5 111 286",
             "Spawns 8 111 319 4");
-        string output = session.Run("--level 2 --map " + map + " --frames 5000 --every 50 --keys 1-3500:RightArrow,4900-4901:Return --watch Player");
+        string output = session.Run("--level 2 --map " + map + " --frames 5000 --every 20 --keys 1-3500:RightArrow,4900-4901:Return --watch Player");
 
         var clips = Regex.Matches(output, "Player at .* clip (.*)").Select(m => m.Groups[1].Value.Trim()).ToList();
         Assert.Equal(2, clips.Where((clip, i) => clip == "A Waking" && clips[i - 1] != clip).Count());

@@ -20,10 +20,10 @@ public class EnemyTests
         string output = session.Run("--level 2 --map " + session.Map(Map("Spawns 5 111 296", "Spawns 12 111 314"))
             + " --frames 340 --every 10 --keys 10-45:RightArrow,200-214:LeftArrow,240-241:RightArrow,260-261:D --watch Player,Snake(Clone)");
 
-        Assert.Contains("Snake(Clone) at (200, 1780.5) active clip StandingDanger", output);
-        Assert.Contains("Snake(Clone) at (155, 1780.5) active clip AttackB", output);
+        Assert.Contains("Snake(Clone) at (208, 1788.5) active clip StandingDanger", output);
+        Assert.Contains("Snake(Clone) at (163, 1788.5) active clip AttackB", output);
         Assert.Contains("clip A Being Hit", output);
-        Assert.Contains("Snake(Clone) at (201.5, 1780.5) active clip Dying", output);
+        Assert.Contains("Snake(Clone) at (209.5, 1788.5) active clip Dying", output);
         Assert.DoesNotContain("Snake", output.Substring(output.IndexOf("frame 330")));
         Assert.Equal(100, session.Get("MainGameScript2._score"));
         var killed = (IDictionary)session.Get("MainGameScript2.enemiesKilled");

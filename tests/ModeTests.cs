@@ -26,7 +26,7 @@ public class ModeTests
         string map = session.Map("60 200", "Platfs 0 110 1 60", "Spawns 5 112 960", "Spawns 14 111 983 8", "Spawns 50 112 962");
         string output = session.Run("--level 10 --map " + map + " --frames 1250 --every 50 --keys 30-250:RightArrow,1200-1201:Return");
 
-        Assert.Contains("text AdditionalText: CHALLENGE MODE - GAME OVER |  |  |  |       22% COMPLETED", output);
+        Assert.Contains("text AdditionalText: CHALLENGE MODE - GAME OVER |  |  |  |       21% COMPLETED", output);
         Assert.Contains("frame 1250 level 10", output);
         Assert.Equal(true, session.Get("MainGameScript2.challengeModeActive"));
         Assert.Equal(3, session.Get("MainGameScript2._superLifesStatic"));

@@ -80,9 +80,9 @@ public class OptionsTests
 
         string stage = next.Run("--level 2 --map " + map + " --frames 160 --every 20 --keys 20-60:RightArrow,80-81:Return,100-140:Z,150-151:P --watch Player");
 
-        Assert.Contains("Player at (88, 1783)", Printout.At(stage, 60));
+        Assert.Contains("Player at (96, 1791)", Printout.At(stage, 60));
         Assert.DoesNotContain("PauseText", Printout.At(stage, 100));
-        Assert.Contains("Player at (169.5998, 1783)", Printout.At(stage, 140));
+        Assert.Contains("Player at (177.5998, 1791)", Printout.At(stage, 140));
         Assert.Contains("text PauseText(Clone): CONTINUE", Printout.At(stage, 160));
     }
 

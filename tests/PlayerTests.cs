@@ -38,7 +38,7 @@ public class PlayerTests
         Assert.Contains("A Attacking Potion", potions);
         Assert.Contains("B Lightning", potions);
         Assert.Contains("C Attack Ice Big", potions);
-        Assert.True(Heights(output).Max() > 1783 + 100);
+        Assert.True(Heights(output).Max() > 1791 + 100);
     }
 
     [Fact]
@@ -61,9 +61,9 @@ public class PlayerTests
         var heights = Heights(output);
         int top = heights.IndexOf(heights.Max());
         Assert.True((top + 1) * 5 < 80);
-        var landing = heights.Skip(top).TakeWhile(y => y > 1783).ToList();
+        var landing = heights.Skip(top).TakeWhile(y => y > 1791).ToList();
         Assert.Equal(landing.OrderByDescending(y => y), landing);
-        Assert.Equal(1783, heights.Last());
+        Assert.Equal(1791, heights.Last());
     }
 
     [Fact]
@@ -85,9 +85,9 @@ public class PlayerTests
         string output = session.Run("--level 2 --map " + map + " --frames 200 --every 10 --watch Player --keys 20-80:RightArrow,100-101:S");
 
         var heights = Heights(output);
-        Assert.Equal(800 - 7, heights[1]);
-        Assert.True(heights.Min() < 800 - 7 - 50);
-        Assert.Equal(800 - 7, heights.Last());
-        Assert.Contains("Player at (186.5, 793)", output);
+        Assert.Equal(800 - 15, heights[1]);
+        Assert.True(heights.Min() < 800 - 15 - 50);
+        Assert.Equal(800 - 15, heights.Last());
+        Assert.Contains("Player at (178.5, 785)", output);
     }
 }

@@ -19,12 +19,12 @@ public class StageTests
             "Spawns 6 111 250", "Spawns 8 111 232", "Spawns 10 111 284", "Spawns 13 111 286", "Spawns 39 112 314");
         string output = session.Run("--level 2 --map " + map + " --frames 240 --every 240 --keys 1-200:RightArrow --watch Player,Snake(Clone)");
 
-        Assert.Contains("Player at (314.5, 1783) active clip A Standing", output);
+        Assert.Contains("Player at (306.5, 1791) active clip A Standing", output);
         Assert.Contains("Snake(Clone) at", output);
         Assert.Equal(1000 + 200, session.Get("MainGameScript2._score"));
         Assert.Equal(3 + 1, session.Get("MainGameScript2._superLifesStatic"));
         dynamic checkpoint = session.Get("MainGameScript2._checkpoint");
-        Assert.Equal((13 * 16f, 111 * 16 + 19f), ((float)checkpoint.x, (float)checkpoint.y));
+        Assert.Equal((13 * 16 + 8f, 111 * 16 + 27f), ((float)checkpoint.x, (float)checkpoint.y));
         Assert.True(File.Exists(Path.Combine(session.DataPath, "saveGamesSlots.ahnw")));
     }
 
@@ -39,7 +39,7 @@ public class StageTests
         var clips = Regex.Matches(output, "Player at .* clip (.*)").Select(m => m.Groups[1].Value.Trim()).ToList();
         Assert.Equal(2, clips.Where((clip, i) => clip == "A Waking" && clips[i - 1] != clip).Count());
         Assert.Contains("text PauseText: CONTINUE |  | QUIT TO TITLE", output);
-        Assert.Matches(@"frame 5000 level 2\s[^f]*Player at \(88, 1783\) active clip A Standing\s*$", output);
+        Assert.Matches(@"frame 5000 level 2\s[^f]*Player at \(104, 1791\) active clip A Standing\s*$", output);
         Assert.Equal(1, session.Get("MainGameScript2.continuesUsed"));
         Assert.Equal(3, session.Get("MainGameScript2._superLifesStatic"));
     }

@@ -12,7 +12,7 @@ public class TheaterTests
 
         Assert.Contains("frame 375 level 8\n  text PotionMasterText:  |  |   The ground trembles under the village.", output);
         Assert.Contains("frame 650 level 1", output);
-        Assert.EndsWith("Player at (88, 1783) active clip A Standing", output.TrimEnd());
+        Assert.EndsWith("Player at (96, 1791) active clip A Standing", output.TrimEnd());
         Assert.Equal(1, session.Get("Assets.Scripts.SaveLoad.selectedSlot"));
     }
 
@@ -28,7 +28,7 @@ public class TheaterTests
         Assert.Contains("text WeaponGotText: YOU GOT THE |  | LIGHTNING POTION! |  |  |  |  | Switch potions with these buttons. |  | Its bolts fly fast and far.", output);
         Assert.Contains("frame 425 level 8\n  Map at (0, 0) active", output);
         Assert.Contains("frame 475 level 3", output);
-        Assert.EndsWith("Player at (88, 1783) active clip B Standing", output.TrimEnd());
+        Assert.EndsWith("Player at (96, 1791) active clip B Standing", output.TrimEnd());
     }
 
     [Fact]
@@ -56,7 +56,7 @@ public class TheaterTests
         Assert.Contains("text ContinueText: Don't give up now! |  | My magic can lift you once more. |  | Will you try again?", output);
         Assert.Contains("text PauseText: CONTINUE |  | QUIT TO TITLE", output);
         Assert.Contains("frame 1250 level 2", output);
-        Assert.EndsWith("Player at (168, 1783) active clip A Standing", output.TrimEnd());
+        Assert.EndsWith("Player at (184, 1791) active clip A Standing", output.TrimEnd());
         Assert.Equal(1, session.Get("MainGameScript2.continuesUsed"));
     }
 }

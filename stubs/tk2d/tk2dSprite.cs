@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// A sprite: which picture of its collection it shows, flipped or tinted. Every picture is a blank
-/// placeholder one tile (16 x 16 px) in size, centred on the sprite, since the game takes the
+/// placeholder of 32 x 32 px (two tiles each way), centred on the sprite, since the game takes the
 /// sizes for its collisions and placement from GetBounds().
 /// </summary>
 public class tk2dBaseSprite : MonoBehaviour
@@ -79,7 +79,7 @@ public class tk2dAnimatedSprite : tk2dSprite
 /// </summary>
 public class tk2dSpriteDefinition
 {
-    public const float PlaceholderSize = 16f;
+    public const float PlaceholderSize = 32f;
 
     public string name;
 

@@ -64,4 +64,14 @@ public class EnemyTests
         Assert.Matches(@"Jumper\(Clone\) at .* clip Jumping\b", output);
         Assert.Matches(@"Invisible\(Clone\) at .* clip Preparing", output);
     }
+
+    [Fact]
+    public void ASpikeShieldStandsOnItsFloor()
+    {
+        // Stage 5: player 211, spike shield 207.
+        using var session = new Session();
+        string output = session.Run("--level 5 --map " + session.Map(Map("Spawns 3 111 211", "Spawns 15 111 207")) + " --frames 120 --every 30 --watch SpikeShield(Clone)");
+
+        Assert.Equal(4, Regex.Matches(output, @"SpikeShield\(Clone\) at \(250, 1791\) active").Count);
+    }
 }

@@ -73,4 +73,31 @@ public class StageTests
         Assert.Equal(7, session.Get("MainGameScript2._stageNumberStatic"));
         Assert.True(File.Exists(Path.Combine(session.DataPath, "saveGamesSlots.ahnw")));
     }
+
+    [Fact]
+    public void AFallingBlockTremblesUnderTheHeroThenFallsAwayAndLandsAsATile()
+    {
+        // Stage 4: the hero (23) starts on two falling blocks (205) of the floor, ten rows above a
+        // lower floor.
+        using var session = new Session();
+        string map = session.Map("60 200", Floor, "Platfs 10 110 205 2", "Platfs 0 100 1 60", "Spawns 10 112 23");
+        string output = session.Run("--level 4 --map " + map + " --frames 90 --every 10 --watch Player,FallingTile1(Clone)");
+
+        Assert.Matches(@"Player at \(176, 1791\) active clip C Standing\s+FallingTile1\(Clone\) at \(\d+, 1768\) active", Printout.At(output, 20));
+        Assert.EndsWith("Player at (176, 1647) active clip C Standing", output.TrimEnd());
+        Assert.DoesNotContain("FallingTile1", Printout.At(output, 90));
+    }
+
+    [Fact]
+    public void CrouchingAtTheGoddessSpotOfStageOneForASecondAndAHalfBringsAChicken()
+    {
+        // The spot: x 8840 to 8890, crouching on a floor whose top is at y 2704 (row 168).
+        using var session = new Session();
+        string map = session.Map("600 200", "Platfs 530 168 1 60", "Spawns 550 170 31");
+        string output = session.Run("--level 1 --map " + map + " --frames 160 --every 10 --keys 30-45:RightArrow,60-160:DownArrow --watch Player,ItemChicken(Clone)");
+
+        Assert.Contains("Player at (8848.405, 2719) active clip A Crouching", Printout.At(output, 140));
+        Assert.DoesNotContain("ItemChicken", Printout.At(output, 140));
+        Assert.Contains("ItemChicken(Clone) at (8892, 2801) active", Printout.At(output, 160));
+    }
 }

@@ -377,7 +377,7 @@ namespace Assets.Scripts.enemies
             {
                 Animator.Play("Standing");
                 Animator.AnimationCompleted = (x, y) => { _animationFinished = true; };
-                this.EnemyState = State.Walking;
+                this.EnemyState = State.Standing;
                 BeingInvoked = false;
             }
             else if (this.EnemyState == State.Falling)

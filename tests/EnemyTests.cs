@@ -66,12 +66,15 @@ public class EnemyTests
     }
 
     [Fact]
-    public void ASpikeShieldStandsOnItsFloor()
+    public void ASpikeShieldStandsOnItsFloorTurnsToThePlayerAndThrowsAtHim()
     {
         // Stage 5: player 211, spike shield 207.
         using var session = new Session();
-        string output = session.Run("--level 5 --map " + session.Map(Map("Spawns 3 111 211", "Spawns 15 111 207")) + " --frames 120 --every 30 --watch SpikeShield(Clone)");
+        string output = session.Run("--level 5 --map " + session.Map(Map("Spawns 3 111 211", "Spawns 15 111 207")) + " --frames 300 --every 20 --watch SpikeShield(Clone),Player");
 
-        Assert.Equal(4, Regex.Matches(output, @"SpikeShield\(Clone\) at \(250, 1791\) active").Count);
+        Assert.Equal(15, Regex.Matches(output, @"SpikeShield\(Clone\) at \(250, 1791\) active").Count);
+        Assert.Contains("SpikeShield(Clone) at (250, 1791) active clip Turning", output);
+        Assert.Contains("SpikeShield(Clone) at (250, 1791) active clip Attack Throwing", output);
+        Assert.Contains("clip D Being Hit", output);
     }
 }

@@ -118,4 +118,23 @@ public class BossTests
         Assert.Equal(3, session.Get("MainGameScript2._theaterScene"));
         Assert.Equal(3, session.Get("MainGameScript2._stageNumberStatic"));
     }
+
+    [Fact]
+    public void TheShadowPrinceEscapesWhenDefeatedAndStageOnesDoorsOpen()
+    {
+        using var session = new Session();
+        // Stage 1: start, checkpoint, boss door, the room's middle and the prince; a wall on the right.
+        string map = session.Map(new[] { "60 200" }.Concat(Enumerable.Range(100, 11).Select(row => "Platfs 0 " + row + " 1 60"))
+            .Concat(new[] { "Spawns 5 111 31", "Spawns 7 111 255", "Spawns 12 110 124", "Spawns 22 111 123", "Spawns 24 111 122" })
+            .Concat(Enumerable.Range(111, 10).Select(row => "Platfs 27 " + row + " 1")).ToArray());
+        session.Run("--level 1 --map " + map + " --frames 400 --keys 30-160:RightArrow");
+        dynamic tiles = session.Get("MainGameScript2.TileMap");
+        Assert.NotEqual(-1, (int)tiles.GetTile(12, 111, 0));
+
+        Play.DefeatTheBoss(session);
+        Play.On(session, 600);
+
+        Assert.True((bool)session.Get("MainGameScript2._priusDead"));
+        Assert.Equal(-1, (int)tiles.GetTile(12, 111, 0));
+    }
 }

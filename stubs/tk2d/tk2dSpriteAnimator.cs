@@ -1,8 +1,9 @@
 // Stand-in for 2D Toolkit's sprite animator and animation clips. The game's clips are not here:
 // every clip is a blank placeholder of the same length that runs on the frame loop's time and
-// reports its end; nothing is drawn.
+// reports its end, or loops when the game's list of looping clips names it; nothing is drawn.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 
@@ -24,6 +25,14 @@ public class tk2dSpriteAnimator : MonoBehaviour
     public static bool g_Paused;
 
     public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
+
+    /// <summary>
+    /// The names of the clips that loop, read from the list under Assets/Resources beside the build
+    /// that stands in for the missing animation data ('#' starts a comment line).
+    /// </summary>
+    private static readonly HashSet<string> _loopingClips = new HashSet<string>(File.ReadAllLines(
+        Path.Combine(AppContext.BaseDirectory, "Assets", "Resources", "Animations", "LoopingClips.txt"))
+        .Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")));
 
     private readonly Dictionary<string, tk2dSpriteAnimationClip> _clips = new Dictionary<string, tk2dSpriteAnimationClip>();
     private tk2dSpriteAnimationClip _currentClip;
@@ -78,13 +87,18 @@ public class tk2dSpriteAnimator : MonoBehaviour
     }
 
     /// <summary>
-    /// The clip of that name; the first time a name is asked for, a blank clip of that name.
+    /// The clip of that name; the first time a name is asked for, a blank clip of that name, looping
+    /// when the list of looping clips names it.
     /// </summary>
     public tk2dSpriteAnimationClip GetClipByName(string name)
     {
         if (!_clips.TryGetValue(name, out tk2dSpriteAnimationClip clip))
         {
             clip = new tk2dSpriteAnimationClip { name = name };
+            if (_loopingClips.Contains(name))
+            {
+                clip.wrapMode = tk2dSpriteAnimationClip.WrapMode.Loop;
+            }
             _clips[name] = clip;
         }
         return clip;
@@ -154,8 +168,9 @@ public class tk2dSpriteAnimator : MonoBehaviour
     }
 
     /// <summary>
-    /// Advances the playing clip by the frame's time. Past its last frame the clip stops there and
-    /// AnimationCompleted is called (which may play a clip again). A Single clip holds its frame.
+    /// Advances the playing clip by the frame's time. Past its last frame a Loop clip starts over;
+    /// any other clip stops there and AnimationCompleted is called (which may play a clip again). A
+    /// Single clip holds its frame.
     /// </summary>
     private void Update()
     {
@@ -164,7 +179,11 @@ public class tk2dSpriteAnimator : MonoBehaviour
             return;
         }
         _clipTime += Time.deltaTime * ClipFps;
-        if (_clipTime >= CurrentClip.frames.Length)
+        if (_clipTime >= CurrentClip.frames.Length && CurrentClip.wrapMode == tk2dSpriteAnimationClip.WrapMode.Loop)
+        {
+            _clipTime %= CurrentClip.frames.Length;
+        }
+        else if (_clipTime >= CurrentClip.frames.Length)
         {
             _clipTime = CurrentClip.frames.Length - 1;
             Playing = false;
@@ -175,7 +194,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
 /// <summary>
 /// A blank placeholder clip: 16 frames (the game tests frames up to 14) at 30 frames a second,
-/// played once through.
+/// played once through unless it loops.
 /// </summary>
 public class tk2dSpriteAnimationClip
 {
@@ -197,6 +216,11 @@ public class tk2dSpriteAnimationClip
         /// Plays through once and stops on the last frame.
         /// </summary>
         Once,
+
+        /// <summary>
+        /// Starts over after the last frame, and so never completes.
+        /// </summary>
+        Loop,
 
         /// <summary>
         /// Shows the frame it is set to and holds it.

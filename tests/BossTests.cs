@@ -80,6 +80,18 @@ internal static class Play
     }
 
     /// <summary>
+    /// A map of a boss room with a stage's markers, on a floor of rows 100 to 110: the player's
+    /// start at column 5, the checkpoint at 7, the boss door at 12, the room's middle at 22, the
+    /// boss at 24, and a wall on column 27.
+    /// </summary>
+    public static string BossRoom(Session session, int start, int checkpoint, int door, int middle, int boss)
+    {
+        return session.Map(new[] { "60 200" }.Concat(Enumerable.Range(100, 11).Select(row => "Platfs 0 " + row + " 1 60"))
+            .Concat(new[] { "Spawns 5 111 " + start, "Spawns 7 111 " + checkpoint, "Spawns 12 110 " + door, "Spawns 22 111 " + middle, "Spawns 24 111 " + boss })
+            .Concat(Enumerable.Range(111, 10).Select(row => "Platfs 27 " + row + " 1")).ToArray());
+    }
+
+    /// <summary>
     /// Ends the fight as the player's final hit would: the boss's own Die.
     /// </summary>
     public static void DefeatTheBoss(Session session)
@@ -96,11 +108,8 @@ public class BossTests
     public void TheMonksDoorClosesBehindThePlayerItsSkullsFillTheHudAndItsCoreClearsTheStage()
     {
         using var session = new Session();
-        // Stage 2: start, checkpoint, boss door, the room's middle and the monk; a wall on the
-        // right keeps the player under the spot where the core comes to rest.
-        string map = session.Map(new[] { "60 200" }.Concat(Enumerable.Range(100, 11).Select(row => "Platfs 0 " + row + " 1 60"))
-            .Concat(new[] { "Spawns 5 111 296", "Spawns 7 111 286", "Spawns 12 110 299", "Spawns 22 111 298", "Spawns 24 111 297" })
-            .Concat(Enumerable.Range(111, 10).Select(row => "Platfs 27 " + row + " 1")).ToArray());
+        // Stage 2's markers; the wall keeps the player under the spot where the core comes to rest.
+        string map = Play.BossRoom(session, 296, 286, 299, 298, 297);
         string output = session.Run("--level 2 --map " + map + " --frames 400 --every 50 --keys 30-160:RightArrow"
             + " --watch CorruptMonk,HudLifeCounterEnemy(Clone),HudLifeCounterEnemy(Clone)(Clone)");
 
@@ -123,10 +132,7 @@ public class BossTests
     public void TheShadowPrinceEscapesWhenDefeatedAndStageOnesDoorsOpen()
     {
         using var session = new Session();
-        // Stage 1: start, checkpoint, boss door, the room's middle and the prince; a wall on the right.
-        string map = session.Map(new[] { "60 200" }.Concat(Enumerable.Range(100, 11).Select(row => "Platfs 0 " + row + " 1 60"))
-            .Concat(new[] { "Spawns 5 111 31", "Spawns 7 111 255", "Spawns 12 110 124", "Spawns 22 111 123", "Spawns 24 111 122" })
-            .Concat(Enumerable.Range(111, 10).Select(row => "Platfs 27 " + row + " 1")).ToArray());
+        string map = Play.BossRoom(session, 31, 255, 124, 123, 122);
         session.Run("--level 1 --map " + map + " --frames 400 --keys 30-160:RightArrow");
         dynamic tiles = session.Get("MainGameScript2.TileMap");
         Assert.NotEqual(-1, (int)tiles.GetTile(12, 111, 0));

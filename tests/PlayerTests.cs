@@ -90,4 +90,14 @@ public class PlayerTests
         Assert.Equal(800 - 15, heights.Last());
         Assert.Contains("Player at (178.5, 785)", output);
     }
+
+    [Fact]
+    public void BelowTheMiddleRowUpStillLooksUpWithTheInvertYSettingOff()
+    {
+        using var session = new Session();
+        string map = session.Map("60 200", "Platfs 0 50 1 60", "Spawns 5 48 296");
+        string output = session.Run("--level 2 --map " + map + " --frames 60 --every 10 --watch Player --keys 20-60:UpArrow");
+
+        Assert.Equal("A Looking Up", Clips(output, "Player").Last());
+    }
 }

@@ -256,8 +256,8 @@ namespace Assets.Scripts
 
         /// <summary>
         /// Fire and jump act once per press (the Pushed flags, which callers also set to swallow a
-        /// held key). Down is read as MirrorPlayer reads it: with gravity flipped the up key
-        /// crouches too, and with the inverted-Y setting as well the down key looks up instead.
+        /// held key). Up and down are the hero's own; with the inverted-Y setting and gravity
+        /// flipped the two keys swap.
         /// </summary>
         private void ReadInput()
         {
@@ -302,7 +302,7 @@ namespace Assets.Scripts
             {
                 _down = true;
             }
-            else if (Controls.IsUpPressed() && !NormalGravity)
+            else if (Controls.IsUpPressed() && isInvertedYAxis && !NormalGravity)
             {
                 _down = true;
             }

@@ -92,6 +92,28 @@ internal static class Play
     }
 
     /// <summary>
+    /// Where the scene object of that name is.
+    /// </summary>
+    public static (float X, float Y) Position(Session session, string name)
+    {
+        object gameObject = Find(session, name);
+        object transform = gameObject.GetType().GetProperty("transform").GetValue(gameObject);
+        dynamic position = transform.GetType().GetProperty("position").GetValue(transform);
+        return ((float)position.x, (float)position.y);
+    }
+
+    /// <summary>
+    /// Starts the boss's attack of that name (a Boss.FlowStates), as its own random pick would.
+    /// </summary>
+    public static void Attack(Session session, string flow)
+    {
+        object stage = Stage(session);
+        object boss = stage.GetType().GetField("_boss", Members).GetValue(stage);
+        PropertyInfo flowState = boss.GetType().GetProperty("FlowState");
+        flowState.SetValue(boss, Enum.Parse(flowState.PropertyType, flow));
+    }
+
+    /// <summary>
     /// Ends the fight as the player's final hit would: the boss's own Die.
     /// </summary>
     public static void DefeatTheBoss(Session session)
@@ -142,5 +164,20 @@ public class BossTests
 
         Assert.True((bool)session.Get("MainGameScript2._priusDead"));
         Assert.Equal(-1, (int)tiles.GetTile(12, 111, 0));
+    }
+
+    [Fact]
+    public void LordBaduksGrabHoldsTheHeroInFrontOfAndAboveHim()
+    {
+        using var session = new Session();
+        // Stage 7's player (31) and end of stage (95): Lord Baduk comes 100 past the end when the
+        // player nears it. His grab jump is one of his random picks, so it is started here.
+        string map = session.Map(new[] { "60 200", "Spawns 5 111 31", "Spawns 30 110 95" }.Concat(Enumerable.Range(100, 11).Select(row => "Platfs 0 " + row + " 1 60")).ToArray());
+        session.Run("--level 7 --map " + map + " --frames 300 --keys 30-200:RightArrow");
+        Play.Attack(session, "Guillotine");
+        Play.On(session, 120, (1, 85, "RightArrow"));
+
+        var boss = Play.Position(session, "LordBaduk");
+        Assert.Equal((boss.X - 30, boss.Y + 30), Play.Position(session, "Player"));
     }
 }

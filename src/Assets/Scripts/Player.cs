@@ -186,6 +186,22 @@ namespace Assets.Scripts
         }
 
         /// <summary>
+        /// A position written here moves the sprite as well, so it holds when UpdatePlayer reloads
+        /// the position from the transform (Lord Baduk pinning the player in his grab).
+        /// </summary>
+        public override float PositionX
+        {
+            get { return base.PositionX; }
+            set { base.PositionX = value; Animator.transform.position = new Vector3(value, Animator.transform.position.y, Animator.transform.position.z); }
+        }
+
+        public override float PositionY
+        {
+            get { return base.PositionY; }
+            set { base.PositionY = value; Animator.transform.position = new Vector3(Animator.transform.position.x, value, Animator.transform.position.z); }
+        }
+
+        /// <summary>
         /// shotList receives the thrown potions and fairy is the one that charges on a held fire
         /// key; either may be null (a theater screen settling the pose), and then nothing is thrown
         /// or charged. The position is read from the transform first, so a teleport or a release by

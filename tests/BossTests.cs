@@ -33,6 +33,15 @@ internal static class Play
             .First(c => c.GetType().Name == "MainGameScript2");
     }
 
+    /// <summary>
+    /// The running stage's boss.
+    /// </summary>
+    private static object Boss(Session session)
+    {
+        object stage = Stage(session);
+        return stage.GetType().GetField("_boss", Members).GetValue(stage);
+    }
+
     private static object Find(Session session, string name)
     {
         return Stubs(session).GetType("UnityEngine.GameObject").GetMethod("Find").Invoke(null, new object[] { name });
@@ -107,8 +116,7 @@ internal static class Play
     /// </summary>
     public static void Attack(Session session, string flow)
     {
-        object stage = Stage(session);
-        object boss = stage.GetType().GetField("_boss", Members).GetValue(stage);
+        object boss = Boss(session);
         PropertyInfo flowState = boss.GetType().GetProperty("FlowState");
         flowState.SetValue(boss, Enum.Parse(flowState.PropertyType, flow));
     }
@@ -118,8 +126,7 @@ internal static class Play
     /// </summary>
     public static void DefeatTheBoss(Session session)
     {
-        object stage = Stage(session);
-        object boss = stage.GetType().GetField("_boss", Members).GetValue(stage);
+        object boss = Boss(session);
         boss.GetType().GetMethod("Die", Members, null, Type.EmptyTypes, null).Invoke(boss, null);
     }
 }

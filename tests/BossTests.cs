@@ -158,7 +158,7 @@ public class BossTests
     }
 
     [Fact]
-    public void TheShadowPrinceEscapesWhenDefeatedAndStageOnesDoorsOpen()
+    public void TheShadowPrinceEscapesWhenDefeatedAndStageOnesDoorsOpenForThePlayer()
     {
         using var session = new Session();
         string map = Play.BossRoom(session, 31, 255, 124, 123, 122);
@@ -171,6 +171,9 @@ public class BossTests
 
         Assert.True((bool)session.Get("MainGameScript2._priusDead"));
         Assert.Equal(-1, (int)tiles.GetTile(12, 111, 0));
+        var beaten = Play.Position(session, "Player");
+        Play.On(session, 60, (1, 60, "LeftArrow"));
+        Assert.True(Play.Position(session, "Player").X < beaten.X - 50);
     }
 
     [Fact]

@@ -724,10 +724,15 @@ namespace Assets.Scripts
         }
 
         /// <summary>
-        /// Holds the player for the walk from a beaten boss to the next fight.
+        /// Holds the player, in boss rush only, for the walk from a beaten boss to the next fight;
+        /// elsewhere a beaten boss leaves him free to go on.
         /// </summary>
         public void ParalizeForBossRush()
         {
+            if (!MainGameScript2.bossRushActive)
+            {
+                return;
+            }
             ActivateParalisis = true;
             SetShootingToFalse();
         }

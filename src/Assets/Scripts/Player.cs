@@ -182,7 +182,6 @@ namespace Assets.Scripts
         {
             PositionX = x + GetActualWidth() / 2f;
             PositionY = y + GetActualHeight() / 2f;
-            Animator.transform.position = new Vector3(PositionX, PositionY, Animator.transform.position.z);
         }
 
         /// <summary>
@@ -249,7 +248,6 @@ namespace Assets.Scripts
             }
             PositionX += VelocityX * deltaTime;
             PositionY += VelocityY * deltaTime;
-            Animator.transform.position = new Vector3(PositionX, PositionY, Animator.transform.position.z);
 
             if (Grounded)
             {

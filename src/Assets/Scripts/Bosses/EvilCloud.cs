@@ -241,6 +241,7 @@ namespace Assets.Scripts.Bosses
                     {
                         State = States.AngryGetHit;
                         StateTime = 0;
+                        _animationFinished = false;
                     }
                 }
                 else if (State == States.Angry && shot.ShotType != Shot.Type.LightningPotion &&
@@ -324,6 +325,7 @@ namespace Assets.Scripts.Bosses
                 {
                     State = States.PrepareAttackFire;
                     StateTime = 0;
+                    _animationFinished = false;
 
                     SoundAssets.SoundAssets.PlaySound("evilCloudChargeIceFire");
 
@@ -392,6 +394,7 @@ namespace Assets.Scripts.Bosses
                 {
                     State = States.PrepareAttackIce;
                     StateTime = 0;
+                    _animationFinished = false;
 
                     SoundAssets.SoundAssets.PlaySound("evilCloudChargeIceFire");
 

@@ -520,12 +520,7 @@ namespace Assets.Scripts.Bosses
             float num2 = MainGameScript2.actualCameraY - 120f;
             float num3 = player.PositionX - num;
             float num4 = player.PositionY - num2;
-            // This already damages a player on either line, whichever way the boss faces; the
-            // return value below counts only the line matching the facing.
-            if (Math.Abs(num3 - num4 * 1.8f) < 10f || Math.Abs(num4 - 240f + num3 / 1.8f) < 10f)
-            {
-                player.BeingHit(1, true);
-            }
+            // Only the line matching the facing counts.
             bool flag = !FacesRight && Math.Abs(num3 - num4 * 1.8f) < 10f;
             bool flag2 = FacesRight && Math.Abs(num4 - 240f + num3 / 1.8f) < 10f;
             return flag || flag2;
@@ -806,6 +801,7 @@ namespace Assets.Scripts.Bosses
                             FlowState = FlowStates.Guillotine;
                             FlowTime = 0f;
                             State = States.GuillotineAJump;
+                            StateTime = 0f;
                             // The jump state is entered with the flag already set, skipping the
                             // prepare animation.
                             _animationFinished = true;

@@ -117,9 +117,9 @@ namespace Assets.Scripts
                     CalculateTilesForNegativeX(deltaTime, character, out startX, out finalX,
                         out startY, out finalY);
                 }
-                Rect copy = new Rect(character.GetRect2().x,
+                Rect copy = new Rect(character.GetRect2().x + character.VelocityX * deltaTime,
                     character.GetRect2().y,
-                    character.GetRect2().width + character.VelocityX * deltaTime,
+                    character.GetRect2().width - character.VelocityX * deltaTime,
                     character.GetRect2().height);
 
                 Vector2 tileCollision = checkThisTilesGeneral(layerTiles, startX, finalX, startY, finalY, copy, deltaTime, platfInt);
@@ -387,9 +387,9 @@ namespace Assets.Scripts
             startX = (int)((shot.PositionX - width / 2) / TILED_SIZE);
             finalX = (int)((shot.PositionX + width / 2) / TILED_SIZE);
 
-            copy = new Rect(shot.GetRect2().x + shot.VelocityX * deltaTime,
-                    shot.GetRect2().y,
-                    shot.GetRect2().width + shot.VelocityX * deltaTime,
+            copy = new Rect(shot.GetRect2().x,
+                    shot.GetRect2().y + shot.VelocityY * deltaTime,
+                    shot.GetRect2().width,
                     shot.GetRect2().height);
             tileCollision = checkThisTilesGeneral(layerTiles, startX, finalX, startY, finalY, copy, deltaTime, platfInt);
             if (tileCollision != new Vector2(-1, -1))

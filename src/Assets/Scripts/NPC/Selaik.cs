@@ -78,6 +78,7 @@ namespace Assets.Scripts.NPC
                 VelocityX = 10;
                 if (PositionY >_initialY + 70)
                 {
+                    _animationFinished = false;
                     NPCState = State.JumpAttackStart;
                 }
             }

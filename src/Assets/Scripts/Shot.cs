@@ -2957,11 +2957,11 @@ namespace Assets.Scripts
                 {
                     if (enemy.x + enemy.width - shot.x > shot.y + shot.height - enemy.y)
                     {
-                        position = HitPosition.Up;
+                        position = HitPosition.Down;
                     }
                     else
                     {
-                        position = HitPosition.Left;
+                        position = HitPosition.Right;
                     }
                 }
                 else

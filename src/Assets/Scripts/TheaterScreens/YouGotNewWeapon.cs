@@ -499,6 +499,10 @@ namespace Assets.Scripts.TheaterScreens
 					ShotListUpdate (_shotList, deltaTime);
                 }
             }
+            else
+            {
+                _textTime += deltaTime;
+            }
 
 			// The first skip press jumps the intro to its end; a later press completes the typing;
 			// once typing is past 5.5, skip closes the screen.

@@ -80,6 +80,7 @@ namespace Assets.Scripts.enemies
 			{	
 				VelocityX = 0;
 				VelocityY = 0;
+				_updatedMovement = -1;
 				return 0;
 			}
 			

@@ -307,12 +307,12 @@ namespace Assets.Scripts.enemies
                 }
                 if (FacesRight)
                 {
-                    // Both branches push left, growing with time, e.g. 1 second in gives -50.
+                    // Backs away from the player it faces, growing with time: facing right, 1 second in gives -50.
                     VelocityX = -50 * StateTime;
                 }
                 else
                 {
-                    VelocityX = -50 * StateTime;
+                    VelocityX = 50 * StateTime;
                 }
                 // After 1.8 seconds of laughing it flies back home.
                 if (StateTime > 1.8f)

@@ -175,9 +175,8 @@ namespace Assets.Scripts.enemies
 				else if (this.EnemyState == State.Standing) {	
 					VelocityX = 0;
 					if (Math.Abs(this.PositionX - player.PositionX) < ATTACK_SHADOW && Math.Abs(this.PositionY - player.PositionY) < 50) {
-						// VelocityX was just set to 0, so this branch never runs and a standing
-						// wolf always leaps left.
-						if (VelocityX > 0) {
+						// A standing wolf leaps toward whichever side the player is on.
+						if (player.PositionX > this.PositionX) {
 							this.EnemyState = State.Attacking;
 						}
 						else {

@@ -72,7 +72,7 @@ namespace Assets.Scripts.enemies
         /// _forward records whether walking moves toward the facing direction; ChangeFacing flips
         /// it together with FacesRight so the walk direction in world space stays the same.
         /// </summary>
-        private bool _animationFinished = true, _forward = false;
+        private bool _animationFinished = false, _forward = false;
         private float _distanceAttackX = 170, _lastStateTime = 0, _movementSpeed = 30;
         private Enemy.State _lastState;
         private int _movements = 1;
@@ -163,8 +163,7 @@ namespace Assets.Scripts.enemies
                 _shadowEffect.StopUpdate = false;
                 VelocityX = 0;
 
-                // Set by the clip-completion callback; it starts as true, so the first attack
-                // frame returns at once unless an earlier completion reset it.
+                // Set by the clip-completion callback.
                 if (_animationFinished)
                 {
                     _animationFinished = false;
@@ -470,7 +469,7 @@ namespace Assets.Scripts.enemies
                             EnemyState = State.Nothing;
                             _shadowEffect.HideAll();
                         };
-                        _spear.gameObject.SetActive(false);
+                        _spear.gameObject.SetActive(true);
                         _spear.transform.position = new Vector3(PositionX, PositionY, _spear.transform.position.z);
                         _spear.Play("Dying Spear B");
                         break;
@@ -480,7 +479,7 @@ namespace Assets.Scripts.enemies
                             // The flinch ("Dying A") chains into the Die state once it completes.
                             EnemyState = State.Die;
                         };
-                        _spear.gameObject.SetActive(false);
+                        _spear.gameObject.SetActive(true);
                         _spear.transform.position = new Vector3(PositionX, PositionY, _spear.transform.position.z);
                         // If the flinch is shorter than 0.3 s, the spear plays its A animation;
                         // otherwise it plays B.
@@ -534,7 +533,7 @@ namespace Assets.Scripts.enemies
                             EnemyState = State.Nothing;
                             _shadowEffect.HideAll();
                         };
-                        _spear.gameObject.SetActive(false);
+                        _spear.gameObject.SetActive(true);
                         _spear.transform.position = new Vector3(PositionX, PositionY, _spear.transform.position.z);
                         _spear.Play("Dying Spear B");
                         break;
@@ -543,7 +542,7 @@ namespace Assets.Scripts.enemies
                         Animator.AnimationCompleted = delegate(tk2dSpriteAnimator x, tk2dSpriteAnimationClip y) {
                             EnemyState = State.Die;
                         };
-                        _spear.gameObject.SetActive(false);
+                        _spear.gameObject.SetActive(true);
                         _spear.transform.position = new Vector3(PositionX, PositionY, _spear.transform.position.z);
                         if (StateTime < 0.3f)
                         {

@@ -21,7 +21,7 @@ namespace Assets.Scripts.enemies
         private bool _forward;
         private float _lastStateTime;
         private Enemy.State _lastState;
-        private bool _animationFinished = true;
+        private bool _animationFinished = false;
         private ShadowEffect _shadowEffect;
 
         /// <summary>

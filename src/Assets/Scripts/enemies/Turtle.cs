@@ -362,14 +362,13 @@ namespace Assets.Scripts.enemies
                     };
                     break;
 
-                // When the looping lying animation completes, it also sets _animationFinished.
-                // Sleeping does not read the flag, so it stays set into Climbing and can cut the
-                // recovery short.
+                // When the looping lying animation completes, it clears _animationFinished, so
+                // Climbing starts without a stale flag and plays the full recovery.
                 case State.Sleeping:
                     Animator.Play("Lying");
                     Animator.AnimationCompleted = (x, y) =>
                     {
-                        _animationFinished = true;
+                        _animationFinished = false;
                     };
                     break;
             }

@@ -266,8 +266,8 @@ public class GameStaticScenes
 	/// example, x ranges 0..10 and 10..20 give false.
 	/// </summary>
 	public  bool CGRectIntersectsRect(Rect objA,Rect objB){
-		FlipNegative(objA);
-		FlipNegative(objB);
+		FlipNegative(ref objA);
+		FlipNegative(ref objB);
 		
 		bool A = objA.xMin < objB.xMax;
 		bool B = objA.xMax > objB.xMin;
@@ -280,7 +280,7 @@ public class GameStaticScenes
 	/// Turns a negative width or height into a positive one and moves the origin so the same area
 	/// is covered. For example, x 10 with width -4 becomes x 6 with width 4.
 	/// </summary>
-	public void FlipNegative(Rect r) {
+	public void FlipNegative(ref Rect r) {
 		if (r.width < 0) {
 			r.width *= -1;
 			r.x -= r.width;

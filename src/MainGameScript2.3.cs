@@ -90,9 +90,9 @@ public partial class MainGameScript2 : MonoBehaviour
 				{
 					_whiteScreenSprite.color = NESColors.Grey1;
 				}
-				else if (_epilepsyTimer < _epilepsyInterval * 10)
+				else
 				{
-					// This runs in the 1.8 to 2.0 s band. It turns the overlay off and resets the
+					// This runs from 1.8 s onward. It turns the overlay off and resets the
 					// timer, so the first-frame branch runs again on the next activation.
 					DeactivateEpilepsy();
 				}

@@ -122,6 +122,15 @@ internal static class Play
     }
 
     /// <summary>
+    /// The boss's flow state (a Boss.FlowStates), e.g. "PrepareAttackFire".
+    /// </summary>
+    public static string Flow(Session session)
+    {
+        object boss = Boss(session);
+        return boss.GetType().GetProperty("FlowState").GetValue(boss).ToString();
+    }
+
+    /// <summary>
     /// Ends the fight as the player's final hit would: the boss's own Die.
     /// </summary>
     public static void DefeatTheBoss(Session session)
@@ -189,5 +198,22 @@ public class BossTests
 
         var boss = Play.Position(session, "LordBaduk");
         Assert.Equal((boss.X - 30, boss.Y + 30), Play.Position(session, "Player"));
+    }
+
+    [Fact]
+    public void TheEvilCloudWindsUpBeforeEachOfItsFireAttacks()
+    {
+        using var session = new Session();
+        // Stage 3's markers.
+        string map = Play.BossRoom(session, 23, 191, 565, 564, 563);
+        session.Run("--level 3 --map " + map + " --frames 700 --keys 30-160:RightArrow");
+        for (int attack = 1; attack <= 2; attack++)
+        {
+            Play.Attack(session, "PrepareAttackFire");
+            Play.On(session, 20);
+            Assert.Equal("PrepareAttackFire", Play.Flow(session));
+            Play.On(session, 60);
+            Assert.NotEqual("PrepareAttackFire", Play.Flow(session));
+        }
     }
 }

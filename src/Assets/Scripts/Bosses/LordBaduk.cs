@@ -516,14 +516,14 @@ namespace Assets.Scripts.Bosses
         /// </summary>
         private bool DiagonalCollisionSword(Player player)
         {
-            float num = MainGameScript2.actualCameraX - 216f;
-            float num2 = MainGameScript2.actualCameraY - 120f;
-            float num3 = player.PositionX - num;
-            float num4 = player.PositionY - num2;
+            float cameraLeft = MainGameScript2.actualCameraX - 216f;
+            float cameraBottom = MainGameScript2.actualCameraY - 120f;
+            float playerScreenX = player.PositionX - cameraLeft;
+            float playerScreenY = player.PositionY - cameraBottom;
             // Only the line matching the facing counts.
-            bool flag = !FacesRight && Math.Abs(num3 - num4 * 1.8f) < 10f;
-            bool flag2 = FacesRight && Math.Abs(num4 - 240f + num3 / 1.8f) < 10f;
-            return flag || flag2;
+            bool onFirstLine = !FacesRight && Math.Abs(playerScreenX - playerScreenY * 1.8f) < 10f;
+            bool onSecondLine = FacesRight && Math.Abs(playerScreenY - 240f + playerScreenX / 1.8f) < 10f;
+            return onFirstLine || onSecondLine;
         }
 
         /// <summary>

@@ -52,23 +52,23 @@ namespace Assets.Scripts.Bosses
             }
             if (MainGameScript2._stageNumberStatic == 1)
             {
-                float num = 250f;
+                float fairyOffsetY = 250f;
                 if (MainGameScript2.newGamePlusActive)
                 {
                     // In new game plus the fairy starts below the boss instead of 250 above it.
-                    num = -264f;
+                    fairyOffsetY = -264f;
                 }
-                GameObject gameObject = GameObject.Find("FäyBaduk");
-                _fairy = gameObject.GetComponent<tk2dSpriteAnimator>();
-                _fairy = UnityEngine.Object.Instantiate<tk2dSpriteAnimator>(_fairy, new Vector3(startX + 250f, startY + num, Animator.transform.position.z + 0.01f), Animator.transform.rotation);
+                GameObject fairyObject = GameObject.Find("FäyBaduk");
+                _fairy = fairyObject.GetComponent<tk2dSpriteAnimator>();
+                _fairy = UnityEngine.Object.Instantiate<tk2dSpriteAnimator>(_fairy, new Vector3(startX + 250f, startY + fairyOffsetY, Animator.transform.position.z + 0.01f), Animator.transform.rotation);
                 _fairy.gameObject.SetActive(true);
                 _fairy.Play("Standing");
-                _fairyEffect = gameObject.GetComponent<tk2dSpriteAnimator>();
-                _fairyEffect = UnityEngine.Object.Instantiate<tk2dSpriteAnimator>(_fairy, new Vector3(startX + 250f, startY + num, Animator.transform.position.z + 0.01f), Animator.transform.rotation);
+                _fairyEffect = fairyObject.GetComponent<tk2dSpriteAnimator>();
+                _fairyEffect = UnityEngine.Object.Instantiate<tk2dSpriteAnimator>(_fairy, new Vector3(startX + 250f, startY + fairyOffsetY, Animator.transform.position.z + 0.01f), Animator.transform.rotation);
                 _fairyEffect.gameObject.SetActive(true);
                 _fairyEffect.Play("Standing");
-                GameObject gameObject2 = GameObject.Find("PriusBaduk");
-                _prius = gameObject2.GetComponent<tk2dSpriteAnimator>();
+                GameObject priusObject = GameObject.Find("PriusBaduk");
+                _prius = priusObject.GetComponent<tk2dSpriteAnimator>();
                 _prius.transform.position = new Vector3(startX - 800f, startY, Animator.transform.position.z - 0.01f);
                 _prius.gameObject.SetActive(true);
                 _prius.Play("5DashRightShield");
@@ -699,20 +699,20 @@ namespace Assets.Scripts.Bosses
                 {
                     SoundAssets.SoundAssets.PlaySound("bossHurt");
                     Invincible = true;
-                    int num = 0;
+                    int lifesLeft = 0;
                     // A fairy dash costs two lives, but the second loss is only taken while lives
                     // remain, so the counter cannot be pushed below zero by this shot.
                     if (shot.ShotType == Shot.Type.FairyDash)
                     {
-                        num = LifeCounter.LostLife();
+                        lifesLeft = LifeCounter.LostLife();
                         if (LifeCounter.CurrentLifes > 0)
                         {
-                            num = LifeCounter.LostLife();
+                            lifesLeft = LifeCounter.LostLife();
                         }
                     }
                     else
                     {
-                        num = LifeCounter.LostLife();
+                        lifesLeft = LifeCounter.LostLife();
                     }
                     // Aura 4 is the fully open state; once reached it is never lowered here, so
                     // the boss stays vulnerable to every weapon until ReactivateShield resets it
@@ -723,26 +723,26 @@ namespace Assets.Scripts.Bosses
                         // gives 1, 14..9 gives 2, 8..1 gives 3. With more than 26 lives left the
                         // aura keeps its previous value. Example: a hit that leaves 17 lives
                         // switches to aura 1, so only ice-fire weapons hurt next.
-                        if (num <= 26 && num > 20)
+                        if (lifesLeft <= 26 && lifesLeft > 20)
                         {
                             _auraNumber = 0;
                         }
-                        else if (num <= 20 && num > 14)
+                        else if (lifesLeft <= 20 && lifesLeft > 14)
                         {
                             _auraNumber = 1;
                         }
-                        else if (num <= 14 && num > 8)
+                        else if (lifesLeft <= 14 && lifesLeft > 8)
                         {
                             _auraNumber = 2;
                         }
-                        else if (num <= 8 && num > 0)
+                        else if (lifesLeft <= 8 && lifesLeft > 0)
                         {
                             _auraNumber = 3;
                         }
                     }
                     // Zero or fewer lives left opens the aura and starts the death flow in the
                     // same hit.
-                    if (num <= 0)
+                    if (lifesLeft <= 0)
                     {
                         _auraNumber = 4;
                         Die();
@@ -1425,18 +1425,18 @@ namespace Assets.Scripts.Bosses
                     if (!player.WasCaught)
                     {
                         SoundAssets.SoundAssets.StopSounds();
-                        var num4 = 30f;
+                        var releaseOffsetY = 30f;
                         if (MainGameScript2.newGamePlusActive)
                         {
-                            num4 = -30f;
+                            releaseOffsetY = -30f;
                         }
                         if (FacesRight)
                         {
-                            ReleasePlayer(player, PositionX + 30f, PositionY + num4);
+                            ReleasePlayer(player, PositionX + 30f, PositionY + releaseOffsetY);
                         }
                         else
                         {
-                            ReleasePlayer(player, PositionX - 30f, PositionY + num4);
+                            ReleasePlayer(player, PositionX - 30f, PositionY + releaseOffsetY);
                         }
                         State = States.Intro;
                         FlowState = FlowStates.Transition;
@@ -1648,41 +1648,41 @@ namespace Assets.Scripts.Bosses
                 }
                 else if (!State.Equals(States.Die) && !NoControl)
                 {
-                    var num5 = -1;
+                    var nextAttack = -1;
                     // The sweeping super attack is forced once, the first time the boss is in
                     // transition with fewer than 11 lives; afterwards the choice is random.
                     if (LifeCounter.CurrentLifes < 11 && !_superAttackDone)
                     {
                         _superAttackDone = true;
-                        num5 = 4;
+                        nextAttack = 4;
                     }
                     else
                     {
                         // MyRandomMovement(3f) + 1 selects 1..3 as the return range allows, so the
                         // sword branch (0) is only reached if that helper returns -1.
-                        num5 = MyRandomMovement(3f) + 1;
+                        nextAttack = MyRandomMovement(3f) + 1;
                     }
-                    if (num5 == 0)
+                    if (nextAttack == 0)
                     {
                         FlowState = FlowStates.Sword;
                     }
-                    else if (num5 == 1)
+                    else if (nextAttack == 1)
                     {
                         FlowState = FlowStates.Shoryuken;
                     }
-                    else if (num5 == 2)
+                    else if (nextAttack == 2)
                     {
                         FlowState = FlowStates.Guillotine;
                     }
-                    else if (num5 == 3)
+                    else if (nextAttack == 3)
                     {
                         FlowState = FlowStates.Dash;
                     }
-                    else if (num5 == 4)
+                    else if (nextAttack == 4)
                     {
                         FlowState = FlowStates.SweepingAttack;
                     }
-                    if (num5 == 0)
+                    if (nextAttack == 0)
                     {
                         _lastAttackWasSword = true;
                     }
@@ -1743,12 +1743,12 @@ namespace Assets.Scripts.Bosses
         /// </summary>
         private bool IsOnEarth(float yMid)
         {
-            bool flag = VelocityY == 0f && Math.Abs(PositionY - (yMid - 52f)) < 10f;
+            bool onEarth = VelocityY == 0f && Math.Abs(PositionY - (yMid - 52f)) < 10f;
             if (!NormalGravity)
             {
-                flag = (VelocityY == 0f && Math.Abs(PositionY - (yMid + 52f)) < 10f);
+                onEarth = (VelocityY == 0f && Math.Abs(PositionY - (yMid + 52f)) < 10f);
             }
-            return flag;
+            return onEarth;
         }
 
         public override void FixVelocityEffects()

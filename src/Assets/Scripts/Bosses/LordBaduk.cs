@@ -777,8 +777,7 @@ namespace Assets.Scripts.Bosses
                 player.ActivateParalisis = true;
                 player.PlayerState = Player.PlayerStates.Standing;
                 // The value computed here is handed to IntroStage1GamePlus but not read there.
-                var num = xLeftBossWall + (xLeftBossWall - xRightBossWall) / 2f;
-                IntroStage1GamePlus(delta, num, yMid);
+                IntroStage1GamePlus(delta, xLeftBossWall + (xLeftBossWall - xRightBossWall) / 2f, yMid);
             }
             else if (FlowState == FlowStates.Intro)
             {

@@ -547,33 +547,33 @@ namespace Assets.Scripts.Bosses
             }
             else if (State == States.AttackSwordC)
             {
-                var clip2 = _boxes.GetClipByName("At4SwordCCol");
-                _boxes.Play(clip2, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                var clip = _boxes.GetClipByName("At4SwordCCol");
+                _boxes.Play(clip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
             }
             else if (State == States.AttackSwordD)
             {
-                var clip3 = _boxes.GetClipByName("At4SwordDCol");
-                _boxes.Play(clip3, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                var clip = _boxes.GetClipByName("At4SwordDCol");
+                _boxes.Play(clip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
             }
             else if (State == States.AttackSwordPrepare)
             {
-                var clip4 = _boxes.GetClipByName("At4SwordPrepareCol");
-                _boxes.Play(clip4, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                var clip = _boxes.GetClipByName("At4SwordPrepareCol");
+                _boxes.Play(clip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
             }
             else if (State == States.AttackSwordPickUp)
             {
-                var clip5 = _boxes.GetClipByName("At4SwordEndCol");
-                _boxes.Play(clip5, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                var clip = _boxes.GetClipByName("At4SwordEndCol");
+                _boxes.Play(clip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
             }
             else if (State == States.HeadCrushEnd)
             {
-                var clip6 = _boxes.GetClipByName("AtGrapepiercerEndEffectCol");
-                _boxes.Play(clip6, _effect.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                var clip = _boxes.GetClipByName("AtGrapepiercerEndEffectCol");
+                _boxes.Play(clip, _effect.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
             }
             else if (State == States.AttackGroundFinish)
             {
-                var clip7 = _boxes.GetClipByName("At1DashDComboEffectCol");
-                _boxes.Play(clip7, _effect.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                var clip = _boxes.GetClipByName("At1DashDComboEffectCol");
+                _boxes.Play(clip, _effect.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
             }
             FlipSpriteIfNecessary(_boxes.Sprite);
             var bounds = _boxes.Sprite.GetBounds();
@@ -2009,32 +2009,32 @@ namespace Assets.Scripts.Bosses
                         switch (player.AttackState)
                         {
                             case Player.AttackStates.NormalPotion:
-                                var clip2 = Animator.GetClipByName("At3GuillotineAJumpPMA");
-                                Animator.Play(clip2, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                var normalPotionClip = Animator.GetClipByName("At3GuillotineAJumpPMA");
+                                Animator.Play(normalPotionClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;
                                 };
                                 break;
                             case Player.AttackStates.Lightning:
-                                var clip3 = Animator.GetClipByName("At3GuillotineAJumpPMB");
-                                Animator.Play(clip3, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                var lightningClip = Animator.GetClipByName("At3GuillotineAJumpPMB");
+                                Animator.Play(lightningClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;
                                 };
                                 break;
                             case Player.AttackStates.IceFire:
-                                var clip4 = Animator.GetClipByName("At3GuillotineAJumpPMC");
-                                Animator.Play(clip4, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                var iceFireClip = Animator.GetClipByName("At3GuillotineAJumpPMC");
+                                Animator.Play(iceFireClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;
                                 };
                                 break;
                             case Player.AttackStates.Dash:
-                                var clip5 = Animator.GetClipByName("At3GuillotineAJumpPMD");
-                                Animator.Play(clip5, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                var dashClip = Animator.GetClipByName("At3GuillotineAJumpPMD");
+                                Animator.Play(dashClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;
@@ -2079,40 +2079,40 @@ namespace Assets.Scripts.Bosses
                         switch (player.AttackState)
                         {
                             case Player.AttackStates.NormalPotion:
-                                var clip2 = Animator.GetClipByName("At3GuillotineCGrabStartPMA");
+                                var normalPotionClip = Animator.GetClipByName("At3GuillotineCGrabStartPMA");
                                 _cloak.Play("At3GuillotineCGrabStartCloak");
                                 _cloak.gameObject.SetActive(_activateCloak);
-                                Animator.Play(clip2, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                Animator.Play(normalPotionClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;
                                 };
                                 break;
                             case Player.AttackStates.Lightning:
-                                var clip3 = Animator.GetClipByName("At3GuillotineCGrabStartPMB");
+                                var lightningClip = Animator.GetClipByName("At3GuillotineCGrabStartPMB");
                                 _cloak.Play("At3GuillotineCGrabStartCloak");
                                 _cloak.gameObject.SetActive(_activateCloak);
-                                Animator.Play(clip3, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                Animator.Play(lightningClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;
                                 };
                                 break;
                             case Player.AttackStates.IceFire:
-                                var clip4 = Animator.GetClipByName("At3GuillotineCGrabStartPMC");
+                                var iceFireClip = Animator.GetClipByName("At3GuillotineCGrabStartPMC");
                                 _cloak.Play("At3GuillotineCGrabStartCloak");
                                 _cloak.gameObject.SetActive(_activateCloak);
-                                Animator.Play(clip4, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                Animator.Play(iceFireClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;
                                 };
                                 break;
                             case Player.AttackStates.Dash:
-                                var clip5 = Animator.GetClipByName("At3GuillotineCGrabStartPMD");
+                                var dashClip = Animator.GetClipByName("At3GuillotineCGrabStartPMD");
                                 _cloak.Play("At3GuillotineCGrabStartCloak");
                                 _cloak.gameObject.SetActive(_activateCloak);
-                                Animator.Play(clip5, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                Animator.Play(dashClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;

@@ -78,12 +78,12 @@ namespace Assets.Scripts.Bosses
 
 
 			// The wings clone sits 0.1 behind the body in Z, so it draws behind it.
-			_wings = (tk2dSpriteAnimator) UnityEngine.Object.Instantiate (Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z + 0.1f),Animator.transform.rotation);
+			_wings = UnityEngine.Object.Instantiate (Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z + 0.1f),Animator.transform.rotation);
 			_wings.gameObject.SetActive (true);
 
 			// The effect clone sits 0.1 in front of the body in Z and starts hidden. RenderBoss
 			// turns it on only for the shield and dash visuals.
-			_effect = (tk2dSpriteAnimator) UnityEngine.Object.Instantiate (Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z - 0.1f),Animator.transform.rotation);
+			_effect = UnityEngine.Object.Instantiate (Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z - 0.1f),Animator.transform.rotation);
 			_effect.gameObject.SetActive (false);
 
 

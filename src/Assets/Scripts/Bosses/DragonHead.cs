@@ -45,13 +45,13 @@ namespace Assets.Scripts.Bosses {
 				startX = startX + (Animator.Sprite.GetBounds().size.x / 2);
 				startY = startY - 2;
 			}
-			Animator = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+			Animator = Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
 			Animator.gameObject.SetActive(true);
 			Animator.Play("Awakening");
 
 			// The eye overlay is cloned from the head and placed 0.1 closer in z so it draws over
 			// the head.
-			_animator2 = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z - 0.1f), Animator.transform.rotation);
+			_animator2 = Object.Instantiate(Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z - 0.1f), Animator.transform.rotation);
 			_animator2.gameObject.SetActive(true);
 			_animator2.Play("AwakeningEye");
 
@@ -60,7 +60,7 @@ namespace Assets.Scripts.Bosses {
 			for (var i = 0; i < 6; i++) {
 				// Each vertebra is 0.01 further back in z than the last, so the neck stacks in
 				// order behind the head.
-				_vertebrae[i] = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z + (0.01f * i)), Animator.transform.rotation);
+				_vertebrae[i] = Object.Instantiate(Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z + (0.01f * i)), Animator.transform.rotation);
 				_vertebrae[i].gameObject.SetActive(true);
 				_vertebrae[i].Play("Vertebra");
 			}
@@ -96,18 +96,18 @@ namespace Assets.Scripts.Bosses {
 				startY = startY + 40;
 			}
 
-			Animator = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+			Animator = Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
 			Animator.gameObject.SetActive(true);
 			Animator.Play("Awakening");
 
-			_animator2 = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z - 0.1f), Animator.transform.rotation);
+			_animator2 = Object.Instantiate(Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z - 0.1f), Animator.transform.rotation);
 			_animator2.gameObject.SetActive(true);
 			_animator2.Play("AwakeningEye");
 
 			// instantiate six vertebrae
 			_vertebrae = new tk2dSpriteAnimator[6];
 			for (var i = 0; i < 6; i++) {
-				_vertebrae[i] = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z + (0.01f * i)), Animator.transform.rotation);
+				_vertebrae[i] = Object.Instantiate(Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z + (0.01f * i)), Animator.transform.rotation);
 				_vertebrae[i].gameObject.SetActive(true);
 				_vertebrae[i].Play("Vertebra");
 			}

@@ -100,7 +100,7 @@ namespace Assets.Scripts.Bosses
 			// The ball, the aura, the hand effect and the dash effect are clones of the boss
 			// animator. They share its clip library and are moved and flipped with it in
 			// RenderBoss.
-			_ball = (tk2dSpriteAnimator)UnityEngine.Object.Instantiate(Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z), Animator.transform.rotation);
+			_ball = UnityEngine.Object.Instantiate(Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z), Animator.transform.rotation);
 			_ball.Play("AttackSummoningLoopReference");
 
 			// These are the ball sprite's centre offsets for each flip combination, taken once
@@ -114,18 +114,18 @@ namespace Assets.Scripts.Bosses
 			
 			_ball.gameObject.SetActive(false);
 
-			_aura = (tk2dSpriteAnimator)UnityEngine.Object.Instantiate(
+			_aura = UnityEngine.Object.Instantiate(
 				Animator, 
 				new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z),
 				Animator.transform.rotation);
 			_aura.Play("5LightningShield");
 			_aura.gameObject.SetActive(false);
 
-			_handEffect = (tk2dSpriteAnimator)UnityEngine.Object.Instantiate(Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z), Animator.transform.rotation);
+			_handEffect = UnityEngine.Object.Instantiate(Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z), Animator.transform.rotation);
 			_handEffect.Play("AttackLaunchBallRightEffectA");
 			_handEffect.gameObject.SetActive(false);
 
-			_dashEffect = (tk2dSpriteAnimator)UnityEngine.Object.Instantiate(Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z), Animator.transform.rotation);
+			_dashEffect = UnityEngine.Object.Instantiate(Animator, new Vector3(Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z), Animator.transform.rotation);
 			_dashEffect.Play("5DashWarningDiagA");
 			_dashEffect.gameObject.SetActive(false);
 

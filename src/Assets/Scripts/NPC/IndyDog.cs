@@ -42,19 +42,19 @@ namespace Assets.Scripts.NPC
 			_fairy = _fairyO.GetComponent<tk2dSpriteAnimator>();
 			// The fairy starts 400 units right of and above the owner. In fairy state 1 it closes
 			// in by one unit per axis per frame.
-			_fairy = (tk2dSpriteAnimator) GameObject.Instantiate (_fairy, new Vector3 (Animator.transform.position.x+400F, Animator.transform.position.y+400F, Animator.transform.position.z + 0.01F), Animator.transform.rotation);
+			_fairy = GameObject.Instantiate (_fairy, new Vector3 (Animator.transform.position.x+400F, Animator.transform.position.y+400F, Animator.transform.position.z + 0.01F), Animator.transform.rotation);
 			_fairy.gameObject.SetActive (!hide);
 			_fairy.Play("Standing");
 
 			// This clones the fairy clone just made, not the scene original, so it starts at the
 			// same offset.
-			_effectFairy = (tk2dSpriteAnimator) GameObject.Instantiate (_fairy, new Vector3 (Animator.transform.position.x+400F, Animator.transform.position.y+400F, Animator.transform.position.z + 0.01F), Animator.transform.rotation);
+			_effectFairy = GameObject.Instantiate (_fairy, new Vector3 (Animator.transform.position.x+400F, Animator.transform.position.y+400F, Animator.transform.position.z + 0.01F), Animator.transform.rotation);
 			_effectFairy.gameObject.SetActive (!hide);
 			_effectFairy.Play("ChargingEffectAttackC");
 
 			// The dog is a clone of the owner's animator at the same x and y, 0.01 further back in
 			// z.
-			_dog = (tk2dSpriteAnimator) GameObject.Instantiate (Animator, new Vector3 (Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z + 0.01F), Animator.transform.rotation);
+			_dog = GameObject.Instantiate (Animator, new Vector3 (Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z + 0.01F), Animator.transform.rotation);
 			_dog.Play("Dog Crying");
 			_dog.AnimationCompleted = delegate(tk2dSpriteAnimator x, tk2dSpriteAnimationClip y) {
 				_dogAnimationFinished = true;

@@ -39,7 +39,7 @@ namespace Assets.Scripts.NPC
 			PositionY = Animator.transform.position.y;
 			_originalX = PositionX;
 
-			_chest = (tk2dSpriteAnimator) GameObject.Instantiate (Animator, new Vector3 (Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z + 0.01F), Animator.transform.rotation);
+			_chest = GameObject.Instantiate (Animator, new Vector3 (Animator.transform.position.x, Animator.transform.position.y, Animator.transform.position.z + 0.01F), Animator.transform.rotation);
 			_chest.Play ("Chest Opened");
 			_chest.gameObject.SetActive (false);
 		}

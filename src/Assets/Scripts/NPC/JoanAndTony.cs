@@ -36,25 +36,25 @@ namespace Assets.Scripts.NPC
 			PositionY = Animator.transform.position.y;
 
 			// The clones sit 0.01 in front of Joan in z so they draw over her.
-			_tony = (tk2dSpriteAnimator) 
+			_tony =
 				GameObject.Instantiate (Animator, new Vector3 (Animator.transform.position.x, 
 					Animator.transform.position.y, Animator.transform.position.z-0.01F), Animator.transform.rotation);
 			_tony.Play("TonyThinking");
 			_tony.gameObject.SetActive (true);
 
-			_goban = (tk2dSpriteAnimator) 
+			_goban =
 				GameObject.Instantiate (Animator, new Vector3 (Animator.transform.position.x, 
 					Animator.transform.position.y, Animator.transform.position.z-0.01F), Animator.transform.rotation);
 			_goban.Play("GobanNormal");
 			_goban.gameObject.SetActive (true);
 
-			_gokeJoan = (tk2dSpriteAnimator) 
+			_gokeJoan =
 				GameObject.Instantiate (Animator, new Vector3 (Animator.transform.position.x, 
 					Animator.transform.position.y, Animator.transform.position.z-0.01F), Animator.transform.rotation);
 			_gokeJoan.Play("GokeJoan");
 			_gokeJoan.gameObject.SetActive (true);
 
-			_gokeTony = (tk2dSpriteAnimator) 
+			_gokeTony =
 				GameObject.Instantiate (Animator, new Vector3 (Animator.transform.position.x, 
 					Animator.transform.position.y, Animator.transform.position.z-0.01F), Animator.transform.rotation);
 			_gokeTony.Play("GokeTony");

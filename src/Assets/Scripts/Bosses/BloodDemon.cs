@@ -121,12 +121,12 @@ namespace Assets.Scripts.Bosses
 
 			// The blood burst takes its extra flag from New Game Plus in the same way
 			// NormalGravity does.
-			var cangry = false;
+			var goUp = false;
 			if (MainGameScript2.newGamePlusActive)
 			{
-				cangry = true;
+				goUp = true;
 			}
-			_bloodEffect = new PixelsEffect("Blood", Animator, 600, 120, 0.97f, 20f, 80f, 0.98f, 20f,2.2f,cangry, false, true);
+			_bloodEffect = new PixelsEffect("Blood", Animator, 600, 120, 0.97f, 20f, 80f, 0.98f, 20f,2.2f,goUp, false, true);
 
 		}
 

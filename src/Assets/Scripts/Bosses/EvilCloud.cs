@@ -147,9 +147,9 @@ namespace Assets.Scripts.Bosses
 
         /// <summary>
         /// Tests the player against both halves of the cloud, and a single call can hit the player
-        /// twice. The first half is returned through rect2 and the second half as the return value.
+        /// twice. The first half is returned through firstHalfBox and the second half as the return value.
         /// </summary>
-        public Rect CollisionBoxesOfEvilCloud(Player player, out Rect rect2)
+        public Rect CollisionBoxesOfEvilCloud(Player player, out Rect firstHalfBox)
         {
             // Collision A
 
@@ -176,7 +176,7 @@ namespace Assets.Scripts.Bosses
             firstHalfCloud.width = width - 12;
             firstHalfCloud.height = height - 12;
 
-            rect2 = firstHalfCloud;
+            firstHalfBox = firstHalfCloud;
 
             if (player.GetRectForGettingHit().Overlaps(firstHalfCloud))
             {

@@ -52,23 +52,23 @@ namespace Assets.Scripts.Bosses
             }
             if (MainGameScript2._stageNumberStatic == 1)
             {
-                float num = 250f;
+                float fairyOffsetY = 250f;
                 if (MainGameScript2.newGamePlusActive)
                 {
                     // In new game plus the fairy starts below the boss instead of 250 above it.
-                    num = -264f;
+                    fairyOffsetY = -264f;
                 }
-                GameObject gameObject = GameObject.Find("FäyBaduk");
-                _fairy = gameObject.GetComponent<tk2dSpriteAnimator>();
-                _fairy = UnityEngine.Object.Instantiate<tk2dSpriteAnimator>(_fairy, new Vector3(startX + 250f, startY + num, Animator.transform.position.z + 0.01f), Animator.transform.rotation);
+                GameObject fairyObject = GameObject.Find("FäyBaduk");
+                _fairy = fairyObject.GetComponent<tk2dSpriteAnimator>();
+                _fairy = UnityEngine.Object.Instantiate<tk2dSpriteAnimator>(_fairy, new Vector3(startX + 250f, startY + fairyOffsetY, Animator.transform.position.z + 0.01f), Animator.transform.rotation);
                 _fairy.gameObject.SetActive(true);
                 _fairy.Play("Standing");
-                _fairyEffect = gameObject.GetComponent<tk2dSpriteAnimator>();
-                _fairyEffect = UnityEngine.Object.Instantiate<tk2dSpriteAnimator>(_fairy, new Vector3(startX + 250f, startY + num, Animator.transform.position.z + 0.01f), Animator.transform.rotation);
+                _fairyEffect = fairyObject.GetComponent<tk2dSpriteAnimator>();
+                _fairyEffect = UnityEngine.Object.Instantiate<tk2dSpriteAnimator>(_fairy, new Vector3(startX + 250f, startY + fairyOffsetY, Animator.transform.position.z + 0.01f), Animator.transform.rotation);
                 _fairyEffect.gameObject.SetActive(true);
                 _fairyEffect.Play("Standing");
-                GameObject gameObject2 = GameObject.Find("PriusBaduk");
-                _prius = gameObject2.GetComponent<tk2dSpriteAnimator>();
+                GameObject priusObject = GameObject.Find("PriusBaduk");
+                _prius = priusObject.GetComponent<tk2dSpriteAnimator>();
                 _prius.transform.position = new Vector3(startX - 800f, startY, Animator.transform.position.z - 0.01f);
                 _prius.gameObject.SetActive(true);
                 _prius.Play("5DashRightShield");
@@ -516,14 +516,14 @@ namespace Assets.Scripts.Bosses
         /// </summary>
         private bool DiagonalCollisionSword(Player player)
         {
-            float num = MainGameScript2.actualCameraX - 216f;
-            float num2 = MainGameScript2.actualCameraY - 120f;
-            float num3 = player.PositionX - num;
-            float num4 = player.PositionY - num2;
+            float cameraLeft = MainGameScript2.actualCameraX - 216f;
+            float cameraBottom = MainGameScript2.actualCameraY - 120f;
+            float playerScreenX = player.PositionX - cameraLeft;
+            float playerScreenY = player.PositionY - cameraBottom;
             // Only the line matching the facing counts.
-            bool flag = !FacesRight && Math.Abs(num3 - num4 * 1.8f) < 10f;
-            bool flag2 = FacesRight && Math.Abs(num4 - 240f + num3 / 1.8f) < 10f;
-            return flag || flag2;
+            bool onFirstLine = !FacesRight && Math.Abs(playerScreenX - playerScreenY * 1.8f) < 10f;
+            bool onSecondLine = FacesRight && Math.Abs(playerScreenY - 240f + playerScreenX / 1.8f) < 10f;
+            return onFirstLine || onSecondLine;
         }
 
         /// <summary>
@@ -547,33 +547,33 @@ namespace Assets.Scripts.Bosses
             }
             else if (State == States.AttackSwordC)
             {
-                var clip2 = _boxes.GetClipByName("At4SwordCCol");
-                _boxes.Play(clip2, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                var clip = _boxes.GetClipByName("At4SwordCCol");
+                _boxes.Play(clip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
             }
             else if (State == States.AttackSwordD)
             {
-                var clip3 = _boxes.GetClipByName("At4SwordDCol");
-                _boxes.Play(clip3, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                var clip = _boxes.GetClipByName("At4SwordDCol");
+                _boxes.Play(clip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
             }
             else if (State == States.AttackSwordPrepare)
             {
-                var clip4 = _boxes.GetClipByName("At4SwordPrepareCol");
-                _boxes.Play(clip4, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                var clip = _boxes.GetClipByName("At4SwordPrepareCol");
+                _boxes.Play(clip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
             }
             else if (State == States.AttackSwordPickUp)
             {
-                var clip5 = _boxes.GetClipByName("At4SwordEndCol");
-                _boxes.Play(clip5, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                var clip = _boxes.GetClipByName("At4SwordEndCol");
+                _boxes.Play(clip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
             }
             else if (State == States.HeadCrushEnd)
             {
-                var clip6 = _boxes.GetClipByName("AtGrapepiercerEndEffectCol");
-                _boxes.Play(clip6, _effect.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                var clip = _boxes.GetClipByName("AtGrapepiercerEndEffectCol");
+                _boxes.Play(clip, _effect.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
             }
             else if (State == States.AttackGroundFinish)
             {
-                var clip7 = _boxes.GetClipByName("At1DashDComboEffectCol");
-                _boxes.Play(clip7, _effect.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                var clip = _boxes.GetClipByName("At1DashDComboEffectCol");
+                _boxes.Play(clip, _effect.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
             }
             FlipSpriteIfNecessary(_boxes.Sprite);
             var bounds = _boxes.Sprite.GetBounds();
@@ -699,20 +699,20 @@ namespace Assets.Scripts.Bosses
                 {
                     SoundAssets.SoundAssets.PlaySound("bossHurt");
                     Invincible = true;
-                    int num = 0;
+                    int lifesLeft = 0;
                     // A fairy dash costs two lives, but the second loss is only taken while lives
                     // remain, so the counter cannot be pushed below zero by this shot.
                     if (shot.ShotType == Shot.Type.FairyDash)
                     {
-                        num = LifeCounter.LostLife();
+                        lifesLeft = LifeCounter.LostLife();
                         if (LifeCounter.CurrentLifes > 0)
                         {
-                            num = LifeCounter.LostLife();
+                            lifesLeft = LifeCounter.LostLife();
                         }
                     }
                     else
                     {
-                        num = LifeCounter.LostLife();
+                        lifesLeft = LifeCounter.LostLife();
                     }
                     // Aura 4 is the fully open state; once reached it is never lowered here, so
                     // the boss stays vulnerable to every weapon until ReactivateShield resets it
@@ -723,26 +723,26 @@ namespace Assets.Scripts.Bosses
                         // gives 1, 14..9 gives 2, 8..1 gives 3. With more than 26 lives left the
                         // aura keeps its previous value. Example: a hit that leaves 17 lives
                         // switches to aura 1, so only ice-fire weapons hurt next.
-                        if (num <= 26 && num > 20)
+                        if (lifesLeft <= 26 && lifesLeft > 20)
                         {
                             _auraNumber = 0;
                         }
-                        else if (num <= 20 && num > 14)
+                        else if (lifesLeft <= 20 && lifesLeft > 14)
                         {
                             _auraNumber = 1;
                         }
-                        else if (num <= 14 && num > 8)
+                        else if (lifesLeft <= 14 && lifesLeft > 8)
                         {
                             _auraNumber = 2;
                         }
-                        else if (num <= 8 && num > 0)
+                        else if (lifesLeft <= 8 && lifesLeft > 0)
                         {
                             _auraNumber = 3;
                         }
                     }
                     // Zero or fewer lives left opens the aura and starts the death flow in the
                     // same hit.
-                    if (num <= 0)
+                    if (lifesLeft <= 0)
                     {
                         _auraNumber = 4;
                         Die();
@@ -777,8 +777,7 @@ namespace Assets.Scripts.Bosses
                 player.ActivateParalisis = true;
                 player.PlayerState = Player.PlayerStates.Standing;
                 // The value computed here is handed to IntroStage1GamePlus but not read there.
-                var num = xLeftBossWall + (xLeftBossWall - xRightBossWall) / 2f;
-                IntroStage1GamePlus(delta, num, yMid);
+                IntroStage1GamePlus(delta, xLeftBossWall + (xLeftBossWall - xRightBossWall) / 2f, yMid);
             }
             else if (FlowState == FlowStates.Intro)
             {
@@ -1425,18 +1424,18 @@ namespace Assets.Scripts.Bosses
                     if (!player.WasCaught)
                     {
                         SoundAssets.SoundAssets.StopSounds();
-                        var num4 = 30f;
+                        var releaseOffsetY = 30f;
                         if (MainGameScript2.newGamePlusActive)
                         {
-                            num4 = -30f;
+                            releaseOffsetY = -30f;
                         }
                         if (FacesRight)
                         {
-                            ReleasePlayer(player, PositionX + 30f, PositionY + num4);
+                            ReleasePlayer(player, PositionX + 30f, PositionY + releaseOffsetY);
                         }
                         else
                         {
-                            ReleasePlayer(player, PositionX - 30f, PositionY + num4);
+                            ReleasePlayer(player, PositionX - 30f, PositionY + releaseOffsetY);
                         }
                         State = States.Intro;
                         FlowState = FlowStates.Transition;
@@ -1648,41 +1647,41 @@ namespace Assets.Scripts.Bosses
                 }
                 else if (!State.Equals(States.Die) && !NoControl)
                 {
-                    var num5 = -1;
+                    var nextAttack = -1;
                     // The sweeping super attack is forced once, the first time the boss is in
                     // transition with fewer than 11 lives; afterwards the choice is random.
                     if (LifeCounter.CurrentLifes < 11 && !_superAttackDone)
                     {
                         _superAttackDone = true;
-                        num5 = 4;
+                        nextAttack = 4;
                     }
                     else
                     {
                         // MyRandomMovement(3f) + 1 selects 1..3 as the return range allows, so the
                         // sword branch (0) is only reached if that helper returns -1.
-                        num5 = MyRandomMovement(3f) + 1;
+                        nextAttack = MyRandomMovement(3f) + 1;
                     }
-                    if (num5 == 0)
+                    if (nextAttack == 0)
                     {
                         FlowState = FlowStates.Sword;
                     }
-                    else if (num5 == 1)
+                    else if (nextAttack == 1)
                     {
                         FlowState = FlowStates.Shoryuken;
                     }
-                    else if (num5 == 2)
+                    else if (nextAttack == 2)
                     {
                         FlowState = FlowStates.Guillotine;
                     }
-                    else if (num5 == 3)
+                    else if (nextAttack == 3)
                     {
                         FlowState = FlowStates.Dash;
                     }
-                    else if (num5 == 4)
+                    else if (nextAttack == 4)
                     {
                         FlowState = FlowStates.SweepingAttack;
                     }
-                    if (num5 == 0)
+                    if (nextAttack == 0)
                     {
                         _lastAttackWasSword = true;
                     }
@@ -1743,12 +1742,12 @@ namespace Assets.Scripts.Bosses
         /// </summary>
         private bool IsOnEarth(float yMid)
         {
-            bool flag = VelocityY == 0f && Math.Abs(PositionY - (yMid - 52f)) < 10f;
+            bool onEarth = VelocityY == 0f && Math.Abs(PositionY - (yMid - 52f)) < 10f;
             if (!NormalGravity)
             {
-                flag = (VelocityY == 0f && Math.Abs(PositionY - (yMid + 52f)) < 10f);
+                onEarth = (VelocityY == 0f && Math.Abs(PositionY - (yMid + 52f)) < 10f);
             }
-            return flag;
+            return onEarth;
         }
 
         public override void FixVelocityEffects()
@@ -2010,32 +2009,32 @@ namespace Assets.Scripts.Bosses
                         switch (player.AttackState)
                         {
                             case Player.AttackStates.NormalPotion:
-                                var clip2 = Animator.GetClipByName("At3GuillotineAJumpPMA");
-                                Animator.Play(clip2, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                var normalPotionClip = Animator.GetClipByName("At3GuillotineAJumpPMA");
+                                Animator.Play(normalPotionClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;
                                 };
                                 break;
                             case Player.AttackStates.Lightning:
-                                var clip3 = Animator.GetClipByName("At3GuillotineAJumpPMB");
-                                Animator.Play(clip3, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                var lightningClip = Animator.GetClipByName("At3GuillotineAJumpPMB");
+                                Animator.Play(lightningClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;
                                 };
                                 break;
                             case Player.AttackStates.IceFire:
-                                var clip4 = Animator.GetClipByName("At3GuillotineAJumpPMC");
-                                Animator.Play(clip4, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                var iceFireClip = Animator.GetClipByName("At3GuillotineAJumpPMC");
+                                Animator.Play(iceFireClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;
                                 };
                                 break;
                             case Player.AttackStates.Dash:
-                                var clip5 = Animator.GetClipByName("At3GuillotineAJumpPMD");
-                                Animator.Play(clip5, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                var dashClip = Animator.GetClipByName("At3GuillotineAJumpPMD");
+                                Animator.Play(dashClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;
@@ -2080,40 +2079,40 @@ namespace Assets.Scripts.Bosses
                         switch (player.AttackState)
                         {
                             case Player.AttackStates.NormalPotion:
-                                var clip2 = Animator.GetClipByName("At3GuillotineCGrabStartPMA");
+                                var normalPotionClip = Animator.GetClipByName("At3GuillotineCGrabStartPMA");
                                 _cloak.Play("At3GuillotineCGrabStartCloak");
                                 _cloak.gameObject.SetActive(_activateCloak);
-                                Animator.Play(clip2, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                Animator.Play(normalPotionClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;
                                 };
                                 break;
                             case Player.AttackStates.Lightning:
-                                var clip3 = Animator.GetClipByName("At3GuillotineCGrabStartPMB");
+                                var lightningClip = Animator.GetClipByName("At3GuillotineCGrabStartPMB");
                                 _cloak.Play("At3GuillotineCGrabStartCloak");
                                 _cloak.gameObject.SetActive(_activateCloak);
-                                Animator.Play(clip3, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                Animator.Play(lightningClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;
                                 };
                                 break;
                             case Player.AttackStates.IceFire:
-                                var clip4 = Animator.GetClipByName("At3GuillotineCGrabStartPMC");
+                                var iceFireClip = Animator.GetClipByName("At3GuillotineCGrabStartPMC");
                                 _cloak.Play("At3GuillotineCGrabStartCloak");
                                 _cloak.gameObject.SetActive(_activateCloak);
-                                Animator.Play(clip4, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                Animator.Play(iceFireClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;
                                 };
                                 break;
                             case Player.AttackStates.Dash:
-                                var clip5 = Animator.GetClipByName("At3GuillotineCGrabStartPMD");
+                                var dashClip = Animator.GetClipByName("At3GuillotineCGrabStartPMD");
                                 _cloak.Play("At3GuillotineCGrabStartCloak");
                                 _cloak.gameObject.SetActive(_activateCloak);
-                                Animator.Play(clip5, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
+                                Animator.Play(dashClip, Animator.ClipTimeSeconds, tk2dAnimatedSprite.DefaultFps);
                                 Animator.AnimationCompleted = delegate
                                 {
                                     _animationFinished = true;

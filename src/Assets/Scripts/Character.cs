@@ -180,7 +180,7 @@ namespace Assets.Scripts
         {
             GameObject go = GameObject.Find(gameObjectName);
             tk2dSpriteAnimator anim = go.GetComponent<tk2dSpriteAnimator>();
-            anim = (tk2dSpriteAnimator)GameObject.Instantiate(anim, new Vector3(positionX, positionY, positionZ), anim.transform.rotation);
+            anim = GameObject.Instantiate(anim, new Vector3(positionX, positionY, positionZ), anim.transform.rotation);
 
             return anim;
         }

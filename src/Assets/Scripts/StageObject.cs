@@ -935,7 +935,7 @@ namespace Assets.Scripts
                 // until the tile breaks. Hidden tiles get only the effect and no graphic.
                 go = GameObject.Find("Effects");
                 _effect = go.GetComponent<tk2dSpriteAnimator>();
-                _effect = (tk2dSpriteAnimator)UnityEngine.Object.Instantiate(_effect, new Vector3(
+                _effect = UnityEngine.Object.Instantiate(_effect, new Vector3(
                     PositionX, PositionY, _effect.transform.position.z), _effect.transform.rotation);
                 _effect.gameObject.SetActive(false);
 
@@ -990,7 +990,7 @@ namespace Assets.Scripts
                     // itself is used, or cloned when _multipleInstances is set.
                     if (PositionX != -1 && PositionY != -1)
                     {
-                        Animator = (tk2dSpriteAnimator)UnityEngine.Object.Instantiate(Animator, new Vector3(PositionX, PositionY,
+                        Animator = UnityEngine.Object.Instantiate(Animator, new Vector3(PositionX, PositionY,
                             Animator.transform.position.z), Animator.transform.rotation);
                         Animator.gameObject.SetActive(true);
 
@@ -1000,7 +1000,7 @@ namespace Assets.Scripts
                             // tiles seek to its clip time so they play in step.
                             if (MainGameScript2._synchronicer == null)
                             {
-                                MainGameScript2._synchronicer = (tk2dSpriteAnimator)UnityEngine.Object.Instantiate(Animator,
+                                MainGameScript2._synchronicer = UnityEngine.Object.Instantiate(Animator,
                                     new Vector3(0, 0, Animator.transform.position.z), Animator.transform.rotation);
                                 MainGameScript2._synchronicer.Play();
                             }
@@ -1041,7 +1041,7 @@ namespace Assets.Scripts
                     }
                     else
                     {
-                        Animator = (tk2dSpriteAnimator)UnityEngine.Object.Instantiate(Animator, new Vector3(PositionX, PositionY,
+                        Animator = UnityEngine.Object.Instantiate(Animator, new Vector3(PositionX, PositionY,
                             Animator.transform.position.z), Animator.transform.rotation);
                         Animator.gameObject.SetActive(true);
                         Animator.Play();
@@ -1053,7 +1053,7 @@ namespace Assets.Scripts
                 else
                 {
                     _sprite = go.GetComponent<tk2dSprite>();
-                    _sprite = (tk2dSprite)UnityEngine.Object.Instantiate(_sprite, new Vector3(PositionX, PositionY,
+                    _sprite = UnityEngine.Object.Instantiate(_sprite, new Vector3(PositionX, PositionY,
                             _sprite.transform.position.z), _sprite.transform.rotation);
                     _sprite.gameObject.SetActive(true);
 
@@ -3245,7 +3245,7 @@ namespace Assets.Scripts
         private void MakePoints(GameObject obj, string animation)
         {
             Animator = obj.GetComponent<tk2dSpriteAnimator>();
-            Animator = (tk2dSpriteAnimator)UnityEngine.Object.Instantiate(Animator, new Vector3(PositionX, PositionY, Animator.transform.position.z),
+            Animator = UnityEngine.Object.Instantiate(Animator, new Vector3(PositionX, PositionY, Animator.transform.position.z),
                 Animator.transform.rotation);
             Animator.Play(animation);
 

@@ -61,20 +61,20 @@ namespace Assets.Scripts
 				startY -= 2.0f;
 			}
 
-			Animator = GameObject.Instantiate (Animator, new Vector3 (startX, startY, Animator.transform.position.z), Animator.transform.rotation) as tk2dSpriteAnimator;
+			Animator = GameObject.Instantiate (Animator, new Vector3 (startX, startY, Animator.transform.position.z), Animator.transform.rotation);
 			Animator.gameObject.SetActive (true);
 			Animator.Play ("Standing");
 			_fpsFairy = Animator.ClipFps;
 
 			// Each effect sprite sits slightly nearer the camera in z than the fairy, 0.01 and
 			// 0.02 apart, so they always draw over it without fighting for depth.
-			_effect = GameObject.Instantiate (Animator, new Vector3(startX, startY, Animator.transform.position.z - 0.01f), Animator.transform.rotation) as tk2dSpriteAnimator;
+			_effect = GameObject.Instantiate (Animator, new Vector3(startX, startY, Animator.transform.position.z - 0.01f), Animator.transform.rotation);
 			_effect.gameObject.SetActive (false);
 
-			_effect2 = GameObject.Instantiate (Animator, new Vector3(startX, startY, Animator.transform.position.z - 0.02f), Animator.transform.rotation) as tk2dSpriteAnimator;
+			_effect2 = GameObject.Instantiate (Animator, new Vector3(startX, startY, Animator.transform.position.z - 0.02f), Animator.transform.rotation);
 			_effect2.gameObject.SetActive (false);
 
-			_superPower = GameObject.Instantiate (Animator, new Vector3(startX, startY, -9.0f), Animator.transform.rotation) as tk2dSpriteAnimator;
+			_superPower = GameObject.Instantiate (Animator, new Vector3(startX, startY, -9.0f), Animator.transform.rotation);
 			_superPower.Play ("SuperAttack");
 			_superPower.gameObject.SetActive (false);
 

@@ -494,7 +494,7 @@ namespace Assets.Scripts
         {
             if (VelocityY > 0)
             {
-                PositionY = (tileCollisionY * 16) - Height / 2f;
+                PositionY = (tileCollisionY * MainGameScript2.TILE_SIZE) - Height / 2f;
                 if (!NormalGravity)
                 {
                     PositionY += 1;
@@ -502,7 +502,7 @@ namespace Assets.Scripts
             }
             else if (VelocityY < 0)
             {
-                PositionY = (tileCollisionY * 16) + 16 + Height / 2f - 1;
+                PositionY = (tileCollisionY * MainGameScript2.TILE_SIZE) + MainGameScript2.TILE_SIZE + Height / 2f - 1;
             }
         }
 

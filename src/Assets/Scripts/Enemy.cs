@@ -242,10 +242,10 @@ namespace Assets.Scripts {
 				// The probe is a 1x1 rect in a single tile, on a 16-unit grid. For example, x=100
 				// and y=37 check tile (6, 2).
 				Vector2 returnValue = Collisions.checkThisTilesGeneral (map,
-					                (int)(referencePointToLookForVoidX / 16f),
-					                (int)(referencePointToLookForVoidX / 16f),
-					                (int)(referencePointToLookForVoidY / 16f),
-					                (int)(referencePointToLookForVoidY / 16f),
+					                (int)(referencePointToLookForVoidX / MainGameScript2.TILE_SIZE),
+					                (int)(referencePointToLookForVoidX / MainGameScript2.TILE_SIZE),
+					                (int)(referencePointToLookForVoidY / MainGameScript2.TILE_SIZE),
+					                (int)(referencePointToLookForVoidY / MainGameScript2.TILE_SIZE),
 					                positionRect,
 					                deltaTime,
 					                platfInt);

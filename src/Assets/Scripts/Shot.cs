@@ -984,7 +984,7 @@ namespace Assets.Scripts
                 if (this.Animator.CurrentFrame >= 7 && _alreadySounded == false)
                 {
                     SoundAssets.SoundAssets.PlaySound("ballDraco");
-                    MainGameScript2.SetTile((int)((PositionX - 8) / 16), (int)((PositionY - 8) / 16), "Platfs", 752, true);
+                    MainGameScript2.SetTile((int)((PositionX - 8) / MainGameScript2.TILE_SIZE), (int)((PositionY - 8) / MainGameScript2.TILE_SIZE), "Platfs", 752, true);
                     _alreadySounded = true;
                 }
             }
@@ -997,7 +997,7 @@ namespace Assets.Scripts
                 if (this.Animator.CurrentFrame >= 7 && _alreadySounded == false)
                 {
                     SoundAssets.SoundAssets.PlaySound("ballDraco");
-                    MainGameScript2.SetTile((int)((PositionX - 8) / 16), (int)((PositionY - 8) / 16), "Platfs", -1, true);
+                    MainGameScript2.SetTile((int)((PositionX - 8) / MainGameScript2.TILE_SIZE), (int)((PositionY - 8) / MainGameScript2.TILE_SIZE), "Platfs", -1, true);
                     _alreadySounded = true;
                 }
             }
@@ -1271,7 +1271,7 @@ namespace Assets.Scripts
                 VelocityX = 0;
             }
             // Within 200 of either map edge the shot is removed.
-            if (PositionY > MainGameScript2.TileMap.height * 16 - 200 || PositionY < 200)
+            if (PositionY > MainGameScript2.TileMap.height * MainGameScript2.TILE_SIZE - 200 || PositionY < 200)
             {
                 ToBeDeleted = true;
                 Collided = true;
@@ -1330,7 +1330,7 @@ namespace Assets.Scripts
                 VelocityX = 0;
                 VelocityY = 0;
             }
-            if (PositionY > MainGameScript2.TileMap.height * 16 - 200 || PositionY < 200)
+            if (PositionY > MainGameScript2.TileMap.height * MainGameScript2.TILE_SIZE - 200 || PositionY < 200)
             {
                 ToBeDeleted = true;
                 Collided = true;
@@ -1367,7 +1367,7 @@ namespace Assets.Scripts
                     VelocityY += 600 * deltaTime;
                 }
             }
-            if (PositionY > MainGameScript2.TileMap.height * 16 - 200 || PositionY < 200)
+            if (PositionY > MainGameScript2.TileMap.height * MainGameScript2.TILE_SIZE - 200 || PositionY < 200)
             {
                 ToBeDeleted = true;
                 Collided = true;
@@ -2577,7 +2577,7 @@ namespace Assets.Scripts
                 {
                     // The object's world position divided by 16 gives its tile, so an object at
                     // (40, 72) clears tile (2, 4).
-                    MainGameScript2.SetTile((int)(obj.PositionX / 16), (int)(obj.PositionY / 16), "Platfs", -1, true);
+                    MainGameScript2.SetTile((int)(obj.PositionX / MainGameScript2.TILE_SIZE), (int)(obj.PositionY / MainGameScript2.TILE_SIZE), "Platfs", -1, true);
                     obj.AnimateObject = true;
                     obj.StateTime = 0;
                     this.Collided = true;
@@ -2597,7 +2597,7 @@ namespace Assets.Scripts
                 // branch below accepts the mirror-image states.
                 if (this.ShotType == Type.IceFirePotion && (this.ShotState == State.Normal || this.ShotState == State.Exploding || (this.ShotState == State.Changing && this.PreviousState == State.NormalIce)))
                 {
-                    MainGameScript2.SetTile((int)(obj.PositionX / 16), (int)(obj.PositionY / 16), "Platfs", -1, true);
+                    MainGameScript2.SetTile((int)(obj.PositionX / MainGameScript2.TILE_SIZE), (int)(obj.PositionY / MainGameScript2.TILE_SIZE), "Platfs", -1, true);
                     obj.AnimateObject = true;
                     obj.StateTime = 0;
                     this.Collided = true;
@@ -2636,7 +2636,7 @@ namespace Assets.Scripts
             {
                 if (this.ShotType == Type.IceFirePotion && (this.ShotState == State.NormalIce || this.ShotState == State.ExplodingIce) || (this.ShotState == State.Changing && this.PreviousState == State.Normal))
                 {
-                    MainGameScript2.SetTile((int)(obj.PositionX / 16), (int)(obj.PositionY / 16), "Platfs", -1, true);
+                    MainGameScript2.SetTile((int)(obj.PositionX / MainGameScript2.TILE_SIZE), (int)(obj.PositionY / MainGameScript2.TILE_SIZE), "Platfs", -1, true);
                     obj.AnimateObject = true;
                     obj.StateTime = 0;
                     this.Collided = true;

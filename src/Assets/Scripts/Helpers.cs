@@ -55,11 +55,11 @@ namespace Assets.Scripts
 				{
 					// Sonic boom hit point is 23 units ahead horizontally or 6 units vertically,
 					// with horizontal motion taking priority.
-					vector = new Vector2 (shotAnimator.transform.position.x + 17 + 6, shotAnimator.transform.position.y);
+					vector = new Vector2 (shotAnimator.transform.position.x + Shot.SONIC_BOOM_OFFSET + 6, shotAnimator.transform.position.y);
 				}
 				else if (velocity.x < 0)
 				{
-					vector = new Vector2 (shotAnimator.transform.position.x - 17 - 6, shotAnimator.transform.position.y);
+					vector = new Vector2 (shotAnimator.transform.position.x - Shot.SONIC_BOOM_OFFSET - 6, shotAnimator.transform.position.y);
 				}
 				else if (velocity.y > 0)
 				{

@@ -4132,8 +4132,7 @@ namespace Assets.Scripts
             {
                 return GetRectLightning();
             }
-            Rect r = GetRect2();
-            return r;
+            return GetRect2();
         }
 
         /// <summary>

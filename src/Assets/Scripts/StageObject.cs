@@ -1630,8 +1630,7 @@ namespace Assets.Scripts
                 }
                 else if (_coreState == 2)
                 {
-                    float value = GetSineMovement(deltaTime, 10, 2, ref _sineTime);
-                    VelocityY = value;
+                    VelocityY = GetSineMovement(deltaTime, 10, 2, ref _sineTime);
                     VelocityX = 0;
                 }
             }

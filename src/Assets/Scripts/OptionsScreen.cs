@@ -1002,7 +1002,7 @@ namespace Assets.Scripts
                 null,
                 null,
                 // Minimum language value here must be 0.
-                new DigitalSlider((int)Language.English, 6, 
+                new DigitalSlider((int)Language.English, (int)Language.Polish, 
                                            1, settings.language, languageStrings, 2)
             };
 

@@ -530,7 +530,7 @@ public partial class MainGameScript2 : MonoBehaviour
         }
     }
 
-    private void UpdateCbmeraSizeAndZoom()
+    private void UpdateCameraSizeAndZoom()
     {
         float x = Screen.width;
         float y = Screen.height;

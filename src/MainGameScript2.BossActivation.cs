@@ -397,7 +397,7 @@ public partial class MainGameScript2 : MonoBehaviour
                     // DeleteOldBlocksInMidBossRoom reads obj.PositionX and PositionY.
                     DeleteOldBlocksInMidBossRoom(obj);
                     HideDragonObject(obj);
-                    _midBossList.Add((Boss)dragonHead);
+                    _midBossList.Add(dragonHead);
                 }
                 else if (obj.HeadNumber == 2)
                 {
@@ -413,7 +413,7 @@ public partial class MainGameScript2 : MonoBehaviour
                         dragonHead.NormalGravity = false;
                     DeleteOldBlocksInMidBossRoom(obj);
                     HideDragonObject(obj);
-                    _midBossList.Add((Boss)dragonHead);
+                    _midBossList.Add(dragonHead);
                 }
                 else if (obj.HeadNumber == 3)
                 {
@@ -429,7 +429,7 @@ public partial class MainGameScript2 : MonoBehaviour
                         dragonHead.NormalGravity = false;
                     DeleteOldBlocksInMidBossRoom(obj);
                     HideDragonObject(obj);
-                    _midBossList.Add((Boss)dragonHead);
+                    _midBossList.Add(dragonHead);
                 }
                 else if (obj.HeadNumber == 4)
                 {
@@ -445,7 +445,7 @@ public partial class MainGameScript2 : MonoBehaviour
                         dragonHead.NormalGravity = false;
                     DeleteOldBlocksInMidBossRoom(obj);
                     HideDragonObject(obj);
-                    _midBossList.Add((Boss)dragonHead);
+                    _midBossList.Add(dragonHead);
                 }
             }
         }

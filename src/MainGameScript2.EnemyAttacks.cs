@@ -632,7 +632,7 @@ public partial class MainGameScript2 : MonoBehaviour
     {
         for (int i = 0; i < _objectList.Count; i++)
         {
-            StageObject stageObject = (StageObject)_objectList[i];
+            StageObject stageObject = _objectList[i];
             if (stageObject.ParallaxXFactor != -1 || stageObject.ParallaxYFactor != -1)
             {
                 stageObject.UpdateParallax(deltaTime, _gameCam, _cameraNormalGravity);

@@ -730,10 +730,9 @@ public partial class MainGameScript2 : MonoBehaviour
         // remains, so no simulated time is lost, only postponed.
         while (_accumulator >= dtInterval)
         {
-            // Both sides are cast to UnityEngine.Object so Unity's overloaded equality is used.
-            // That check also treats a destroyed camera as null, which a plain reference check
-            // would not.
-            if ((UnityEngine.Object)_gameCam != (UnityEngine.Object)null)
+            // Unity's overloaded equality is used here. It also treats a destroyed camera as null,
+            // which a plain reference check would not.
+            if (_gameCam != null)
             {
                 actualCameraX = _gameCam.transform.position.x;
                 actualCameraY = _gameCam.transform.position.y;

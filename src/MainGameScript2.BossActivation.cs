@@ -335,16 +335,16 @@ public partial class MainGameScript2 : MonoBehaviour
                 // The wall closes inward from both sides, one column per step: step n fills the
                 // columns at UpLeft.x + 144 + 16n and DownRight.x - 144 - 16n. Tile 55 is drawn
                 // first and then replaced by 172 after 0.15 s.
-                SetTileRange(_cameraBossUpLeft.x + 144 + _blockCounter * 16, _cameraBossDownRight.y, 1, 25, "HeartDoor", 55);
-                SetTileRange(_cameraBossDownRight.x - 144 - _blockCounter * 16, _cameraBossDownRight.y, 1, 25, "HeartDoor", 55);
+                SetTileRange(_cameraBossUpLeft.x + 144 + _blockCounter * TILE_SIZE, _cameraBossDownRight.y, 1, 25, "HeartDoor", 55);
+                SetTileRange(_cameraBossDownRight.x - 144 - _blockCounter * TILE_SIZE, _cameraBossDownRight.y, 1, 25, "HeartDoor", 55);
                 _block1Done = true;
                 _block2Done = false;
             }
         }
         else if (_sceneStateTime > 0.15f && !_block2Done)
         {
-            SetTileRange(_cameraBossUpLeft.x + 144 + _blockCounter * 16, _cameraBossDownRight.y, 1, 25, "HeartDoor", 172);
-            SetTileRange(_cameraBossDownRight.x - 144 - _blockCounter * 16, _cameraBossDownRight.y, 1, 25, "HeartDoor", 172);
+            SetTileRange(_cameraBossUpLeft.x + 144 + _blockCounter * TILE_SIZE, _cameraBossDownRight.y, 1, 25, "HeartDoor", 172);
+            SetTileRange(_cameraBossDownRight.x - 144 - _blockCounter * TILE_SIZE, _cameraBossDownRight.y, 1, 25, "HeartDoor", 172);
             _blockCounter++;
             // The timer resets so the next column waits another 0.15 s.
             _sceneStateTime = 0;
@@ -646,7 +646,7 @@ public partial class MainGameScript2 : MonoBehaviour
             {
                 // Keys are world positions; dividing by 16 turns them into tile indices, so a key
                 // of (160, 48) clears tile (10, 3).
-                SetTile((int)(pair.Key.x / 16), (int)(pair.Key.y / 16), "Platfs", -1, false);
+                SetTile((int)(pair.Key.x / TILE_SIZE), (int)(pair.Key.y / TILE_SIZE), "Platfs", -1, false);
             }
         }
         TileMap.Build();
@@ -658,16 +658,16 @@ public partial class MainGameScript2 : MonoBehaviour
         {
             if (!_block1Done)
             {
-                SetTileRange(_cameraBossUpLeft.x + 144 + _blockCounter * 16, _cameraBossDownRight.y, 1, 25, "HeartDoor", 55);
-                SetTileRange(_cameraBossDownRight.x - 144 - _blockCounter * 16, _cameraBossDownRight.y, 1, 25, "HeartDoor", 55);
+                SetTileRange(_cameraBossUpLeft.x + 144 + _blockCounter * TILE_SIZE, _cameraBossDownRight.y, 1, 25, "HeartDoor", 55);
+                SetTileRange(_cameraBossDownRight.x - 144 - _blockCounter * TILE_SIZE, _cameraBossDownRight.y, 1, 25, "HeartDoor", 55);
                 _block1Done = true;
                 _block2Done = false;
             }
         }
         else if (_sceneStateTime > 0.15f && !_block2Done)
         {
-            SetTileRange(_cameraBossUpLeft.x + 144 + _blockCounter * 16, _cameraBossDownRight.y, 1, 25, "HeartDoor", -1);
-            SetTileRange(_cameraBossDownRight.x - 144 - _blockCounter * 16, _cameraBossDownRight.y, 1, 25, "HeartDoor", -1);
+            SetTileRange(_cameraBossUpLeft.x + 144 + _blockCounter * TILE_SIZE, _cameraBossDownRight.y, 1, 25, "HeartDoor", -1);
+            SetTileRange(_cameraBossDownRight.x - 144 - _blockCounter * TILE_SIZE, _cameraBossDownRight.y, 1, 25, "HeartDoor", -1);
             _blockCounter--;
             _sceneStateTime = 0;
             SoundAssets.PlaySound("dragonMouthCloses", 0.5f);

@@ -606,8 +606,8 @@ public partial class MainGameScript2 : MonoBehaviour
         // Snaps a point down to the 16-unit tile grid, e.g. (37, 50) becomes (32, 48). For
         // negative coordinates the C# remainder is negative, so -5 becomes 0, rounding toward zero
         // rather than down.
-        var channel_x = recibed_v_x - (recibed_v_x % 16f);
-        var channel_y = recibed_v_y - (recibed_v_y % 16f);
+        var channel_x = recibed_v_x - (recibed_v_x % TILE_SIZE);
+        var channel_y = recibed_v_y - (recibed_v_y % TILE_SIZE);
 
         return new Vector2(channel_x, channel_y);
     }

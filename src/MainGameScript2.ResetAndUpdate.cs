@@ -329,10 +329,10 @@ public partial class MainGameScript2 : MonoBehaviour
         // is clamped at column 0. For example, x = 480 gives column 30, so columns 20 to 39 are
         // loaded.
         var width = 20;
-        var pos = (int)(_checkpoint.x / 16f);
+        var pos = (int)(_checkpoint.x / TILE_SIZE);
         if (_takePlayerFromUnity)
         {
-            pos = (int)(_playerAnimator.transform.position.x / 16f);
+            pos = (int)(_playerAnimator.transform.position.x / TILE_SIZE);
         }
         pos = pos - 10;
         if (pos < 0)
@@ -613,8 +613,8 @@ public partial class MainGameScript2 : MonoBehaviour
             _cameraTransitionYFinished = true;
             // The loading window is re-centred on the teleported player. Otherwise tile streaming
             // would continue from the old spawn area.
-            _loadingLeftX = (int)(_player.Animator.transform.position.x / 16f);
-            _loadingRightX = (int)(_player.Animator.transform.position.x / 16f) + 19;
+            _loadingLeftX = (int)(_player.Animator.transform.position.x / TILE_SIZE);
+            _loadingRightX = (int)(_player.Animator.transform.position.x / TILE_SIZE) + 19;
 
         }
         else if (stageNumber == 4)
@@ -628,9 +628,9 @@ public partial class MainGameScript2 : MonoBehaviour
             switch3 = true;
             switch4 = true;
 
-            _loadingLeftX = (int)(_player.Animator.transform.position.x / 16f);
+            _loadingLeftX = (int)(_player.Animator.transform.position.x / TILE_SIZE);
             // On stage 4 the left and right bounds are the same column.
-            _loadingRightX = (int)(_player.Animator.transform.position.x / 16f);
+            _loadingRightX = (int)(_player.Animator.transform.position.x / TILE_SIZE);
 
         }
         else if (stageNumber == 7)
@@ -642,8 +642,8 @@ public partial class MainGameScript2 : MonoBehaviour
             }
             _cameraTransitionXFinished = true;
             _cameraTransitionYFinished = true;
-            _loadingLeftX = (int)(_player.Animator.transform.position.x / 16f);
-            _loadingRightX = (int)(_player.Animator.transform.position.x / 16f) + 19;
+            _loadingLeftX = (int)(_player.Animator.transform.position.x / TILE_SIZE);
+            _loadingRightX = (int)(_player.Animator.transform.position.x / TILE_SIZE) + 19;
             // The stage 7 mid-boss marker is in normal gravity. Both the player and camera flags
             // are forced back in case the spawn point set them to lower-world gravity.
             _cameraNormalGravity = true;

@@ -325,8 +325,8 @@ public partial class MainGameScript2 : MonoBehaviour
     private List<int[]> CheckLinesToFollow(Vector2 auxNextSpawn)
     {
         var linesToFollow = new List<int[]>();
-        var xTile = (int)(auxNextSpawn.x / 16f);
-        var yTile = (int)(auxNextSpawn.y / 16f);
+        var xTile = (int)(auxNextSpawn.x / TILE_SIZE);
+        var yTile = (int)(auxNextSpawn.y / TILE_SIZE);
         var checkStart = TileMap.GetTile(xTile, yTile, lineForEnemiesInt);
         // GetTile returns -1 for an empty cell. In that case there is no path and the list stays
         // empty.

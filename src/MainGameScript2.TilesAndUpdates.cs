@@ -448,8 +448,8 @@ public partial class MainGameScript2 : MonoBehaviour
         {
             for (int j = 0; j < yQuantity; j++)
             {
-                int tempX = (int)(x / 16 + i);
-                int tempY = (int)(y / 16 + j);
+                int tempX = (int)(x / TILE_SIZE + i);
+                int tempY = (int)(y / TILE_SIZE + j);
                 SetTile(tempX, tempY, layer, blockID, false);
                 
                 // Spikes are collected in a separate list, and UpdateObjects adds them to
@@ -471,7 +471,7 @@ public partial class MainGameScript2 : MonoBehaviour
             {
                 // Tiles are set with build false so that the single Build after the loop covers
                 // the whole range.
-                SetTile((int)(x / 16 + i), (int)(y / 16 + j), layer, blockID, false);
+                SetTile((int)(x / TILE_SIZE + i), (int)(y / TILE_SIZE + j), layer, blockID, false);
             }
         }
         TileMap.Build();
@@ -486,12 +486,12 @@ public partial class MainGameScript2 : MonoBehaviour
                 // The layer index is found by the layer's GameObject name; First throws if no
                 // layer has that name.
                 int tempLayer = TileMap.Layers.Select((n, i) => new { n, i }).Where(t => t.n.gameObject.name == layer).Select(t => t.i).First();
-                int tempInt = TileMap.GetTile((int)(x / 16 + j), (int)(y / 16 + k), tempLayer);
+                int tempInt = TileMap.GetTile((int)(x / TILE_SIZE + j), (int)(y / TILE_SIZE + k), tempLayer);
                 // -1 marks an empty cell, so only empty cells are filled and tiles already there
                 // are kept.
                 if (tempInt == -1)
                 {
-                    SetTile((int)(x / 16 + j), (int)(y / 16 + k), layer, blockID, false);
+                    SetTile((int)(x / TILE_SIZE + j), (int)(y / TILE_SIZE + k), layer, blockID, false);
                 }
             }
         }

@@ -141,19 +141,19 @@ public partial class MainGameScript2 : MonoBehaviour
 				// is already filled from another stage or mode, it keeps its old settings.
 				if (_pixelEffect1 == null)
 				{
-					_pixelEffect1 = new PixelsEffect("WhiteBlood", 0.65f, 20, 120, 0.97f, 240, 80f, 0.98f, 432, 2.2f, true, true, true);
+					_pixelEffect1 = new PixelsEffect("WhiteBlood", 0.65f, 20, 120, 0.97f, SCREEN_HEIGHT, 80f, 0.98f, SCREEN_WIDTH, 2.2f, true, true, true);
 					_pixelEffect1.PixelColor = NESColors.DarkOrange3;
 				}
 
 				if (_pixelEffect2 == null)
 				{
-					_pixelEffect2 = new PixelsEffect("WhiteBlood", 0.65f, 60, 100f, 0.995f, 5, 20, 0.98f, 432, 2.2f, false, true, true);
+					_pixelEffect2 = new PixelsEffect("WhiteBlood", 0.65f, 60, 100f, 0.995f, 5, 20, 0.98f, SCREEN_WIDTH, 2.2f, false, true, true);
 					_pixelEffect2.PixelColor = NESColors.Black;
 				}
 
 				if (_pixelEffect3 == null)
 				{
-					_pixelEffect3 = new PixelsEffect("MeteorologicalRandom", 0.62f, 15, 75, 0.999f, 5, -100, 0.99f, 432, 2.2f, false, true, false);
+					_pixelEffect3 = new PixelsEffect("MeteorologicalRandom", 0.62f, 15, 75, 0.999f, 5, -100, 0.99f, SCREEN_WIDTH, 2.2f, false, true, false);
 					_pixelEffect3.PixelColor = NESColors.Grey2;
 					_pixelEffect3.ResetIfOutOfScreen = true;
 				}
@@ -179,19 +179,19 @@ public partial class MainGameScript2 : MonoBehaviour
 			{
 				if (_pixelEffect1 == null)
 				{
-					_pixelEffect1 = new PixelsEffect("WhiteBlood", 0.65f, 20, 120, 0.97f, 240, 80f, 0.98f, 432, 2.2f, false, true, true);
+					_pixelEffect1 = new PixelsEffect("WhiteBlood", 0.65f, 20, 120, 0.97f, SCREEN_HEIGHT, 80f, 0.98f, SCREEN_WIDTH, 2.2f, false, true, true);
 					_pixelEffect1.PixelColor = NESColors.DarkOrange3;
 				}
 
 				if (_pixelEffect2 == null)
 				{
-					_pixelEffect2 = new PixelsEffect("WhiteBlood", 0.65f, 60, 100f, 0.995f, 5, 20, 0.98f, 432, 2.2f, true, true, true);
+					_pixelEffect2 = new PixelsEffect("WhiteBlood", 0.65f, 60, 100f, 0.995f, 5, 20, 0.98f, SCREEN_WIDTH, 2.2f, true, true, true);
 					_pixelEffect2.PixelColor = NESColors.Black;
 				}
 
 				if (_pixelEffect3 == null)
 				{
-					_pixelEffect3 = new PixelsEffect("MeteorologicalRandom", 0.62f, 15, 75, 0.999f, 5, -100, 0.99f, 432, 2.2f, true, true, false);
+					_pixelEffect3 = new PixelsEffect("MeteorologicalRandom", 0.62f, 15, 75, 0.999f, 5, -100, 0.99f, SCREEN_WIDTH, 2.2f, true, true, false);
 					_pixelEffect3.PixelColor = NESColors.Grey2;
 					_pixelEffect3.ResetIfOutOfScreen = true;
 				}
@@ -229,7 +229,7 @@ public partial class MainGameScript2 : MonoBehaviour
 
 				if (_pixelEffect3 == null)
 				{
-					_pixelEffect3 = new PixelsEffect("Rain", 0.62f, 200, GRAVITY, 0.999f, 5, -GRAVITY - 200, 0.99f, 432, 2.2f, false, true, false);
+					_pixelEffect3 = new PixelsEffect("Rain", 0.62f, 200, GRAVITY, 0.999f, 5, -GRAVITY - 200, 0.99f, SCREEN_WIDTH, 2.2f, false, true, false);
 					_pixelEffect3.PixelColor = NESColors.XtraMidnightBlue;
 					_pixelEffect3.ChangeFacing = true;
 					_pixelEffect3.ResetIfOutOfScreen = true;
@@ -237,21 +237,21 @@ public partial class MainGameScript2 : MonoBehaviour
 				
 				if (_pixelEffect4 == null)
 				{
-					_pixelEffect4 = new PixelsEffect("MeteorologicalRandom", 0.62f, 40, 50, 0.999f, 5, 100, 0.99f, 432, 10, false, true, false);
+					_pixelEffect4 = new PixelsEffect("MeteorologicalRandom", 0.62f, 40, 50, 0.999f, 5, 100, 0.99f, SCREEN_WIDTH, 10, false, true, false);
 					_pixelEffect4.PixelColor = NESColors.BrownYellow1;
 					_pixelEffect4.ResetIfOutOfScreen = true;
 				}
 
 				if (_pixelEffect5 == null)
 				{
-					_pixelEffect5 = new PixelsEffect("MeteorologicalRandom", 0.62f, 40, 50, 0.999f, 5, 100, 0.99f, 432, 10, true, true, false);
+					_pixelEffect5 = new PixelsEffect("MeteorologicalRandom", 0.62f, 40, 50, 0.999f, 5, 100, 0.99f, SCREEN_WIDTH, 10, true, true, false);
 					_pixelEffect5.PixelColor = NESColors.Red1;
 					_pixelEffect5.ResetIfOutOfScreen = true;
 				}
 
 				if (_pixelEffect6 == null)
 				{
-					_pixelEffect6 = new PixelsEffect("MeteorologicalRandom", 0.62f, 40, GRAVITY, 0.999f, 5, -GRAVITY - 200, 0.99f, 432, 10, false, true, false);
+					_pixelEffect6 = new PixelsEffect("MeteorologicalRandom", 0.62f, 40, GRAVITY, 0.999f, 5, -GRAVITY - 200, 0.99f, SCREEN_WIDTH, 10, false, true, false);
 					_pixelEffect6.PixelColor = NESColors.BrownYellow1;
 					_pixelEffect6.ResetIfOutOfScreen = true;
 				}
@@ -306,7 +306,7 @@ public partial class MainGameScript2 : MonoBehaviour
 
 				if (_pixelEffect3 == null)
 				{
-					_pixelEffect3 = new PixelsEffect("Rain", 0.62f, 200, GRAVITY, 0.999f, 5, -GRAVITY - 200, 0.99f, 432, 2.2f, true, true, false);
+					_pixelEffect3 = new PixelsEffect("Rain", 0.62f, 200, GRAVITY, 0.999f, 5, -GRAVITY - 200, 0.99f, SCREEN_WIDTH, 2.2f, true, true, false);
 					_pixelEffect3.PixelColor = NESColors.XtraMidnightBlue;
 					_pixelEffect3.ChangeFacing = true;
 					// Only the New Game Plus rain also flips vertically, matching its mirrored
@@ -317,21 +317,21 @@ public partial class MainGameScript2 : MonoBehaviour
 
 				if (_pixelEffect4 == null)
 				{
-					_pixelEffect4 = new PixelsEffect("MeteorologicalRandom", 0.62f, 40, 50, 0.999f, 5, 100, 0.99f, 432, 10, true, true, false);
+					_pixelEffect4 = new PixelsEffect("MeteorologicalRandom", 0.62f, 40, 50, 0.999f, 5, 100, 0.99f, SCREEN_WIDTH, 10, true, true, false);
 					_pixelEffect4.PixelColor = NESColors.BrownYellow1;
 					_pixelEffect4.ResetIfOutOfScreen = true;
 				}
 
 				if (_pixelEffect5 == null)
 				{
-					_pixelEffect5 = new PixelsEffect("MeteorologicalRandom", 0.62f, 40, 50, 0.999f, 5, 100, 0.99f, 432, 10, false, true, false);
+					_pixelEffect5 = new PixelsEffect("MeteorologicalRandom", 0.62f, 40, 50, 0.999f, 5, 100, 0.99f, SCREEN_WIDTH, 10, false, true, false);
 					_pixelEffect5.PixelColor = NESColors.Red1;
 					_pixelEffect5.ResetIfOutOfScreen = true;
 				}
 
 				if (_pixelEffect6 == null)
 				{
-					_pixelEffect6 = new PixelsEffect("MeteorologicalRandom", 0.62f, 40, GRAVITY, 0.999f, 5, -GRAVITY - 200, 0.99f, 432, 10, true, true, false);
+					_pixelEffect6 = new PixelsEffect("MeteorologicalRandom", 0.62f, 40, GRAVITY, 0.999f, 5, -GRAVITY - 200, 0.99f, SCREEN_WIDTH, 10, true, true, false);
 					_pixelEffect6.PixelColor = NESColors.BrownYellow1;
 					_pixelEffect6.ResetIfOutOfScreen = true;
 				}
@@ -375,14 +375,14 @@ public partial class MainGameScript2 : MonoBehaviour
 				// Initialization
 				if (_pixelEffect1 == null)
 				{
-					_pixelEffect1 = new PixelsEffect("MeteorologicalRandom", 0.62f, 100, 50, 0.999f, 5, -100, 0.99f, 432, 10, false, true, false);
+					_pixelEffect1 = new PixelsEffect("MeteorologicalRandom", 0.62f, 100, 50, 0.999f, 5, -100, 0.99f, SCREEN_WIDTH, 10, false, true, false);
 					_pixelEffect1.PixelColor = NESColors.White;
 					_pixelEffect1.ResetIfOutOfScreen = true;
 				}
 
 				if (_pixelEffect2 == null)
 				{
-					_pixelEffect2 = new PixelsEffect("MeteorologicalRandom", 0.62f, 100, 200, 0.999f, 5, -300, 0.99f, 432, 10, true, true, false);
+					_pixelEffect2 = new PixelsEffect("MeteorologicalRandom", 0.62f, 100, 200, 0.999f, 5, -300, 0.99f, SCREEN_WIDTH, 10, true, true, false);
 					_pixelEffect2.PixelColor = NESColors.Red1;
 					_pixelEffect2.ResetIfOutOfScreen = true;
 				}
@@ -412,14 +412,14 @@ public partial class MainGameScript2 : MonoBehaviour
 				// Initialization
 				if (_pixelEffect1 == null)
 				{
-					_pixelEffect1 = new PixelsEffect("MeteorologicalRandom", 0.62f, 100, 50, 0.999f, 5, -100, 0.99f, 432, 10, true, true, false);
+					_pixelEffect1 = new PixelsEffect("MeteorologicalRandom", 0.62f, 100, 50, 0.999f, 5, -100, 0.99f, SCREEN_WIDTH, 10, true, true, false);
 					_pixelEffect1.PixelColor = NESColors.White;
 					_pixelEffect1.ResetIfOutOfScreen = true;
 				}
 
 				if (_pixelEffect2 == null)
 				{
-					_pixelEffect2 = new PixelsEffect("MeteorologicalRandom", 0.62f, 100, 200, 0.999f, 5, -300, 0.99f, 432, 10, false, true, false);
+					_pixelEffect2 = new PixelsEffect("MeteorologicalRandom", 0.62f, 100, 200, 0.999f, 5, -300, 0.99f, SCREEN_WIDTH, 10, false, true, false);
 					_pixelEffect2.PixelColor = NESColors.Red1;
 					_pixelEffect2.ResetIfOutOfScreen = true;
 				}
@@ -449,13 +449,13 @@ public partial class MainGameScript2 : MonoBehaviour
 			{
 				if (_pixelEffect1 == null)
 				{
-					_pixelEffect1 = new PixelsEffect("WhiteBlood", 0.4f, 300, 100f, 0.995f, 5, 20, 0.98f, 432, 2.2f, true, true, true);
+					_pixelEffect1 = new PixelsEffect("WhiteBlood", 0.4f, 300, 100f, 0.995f, 5, 20, 0.98f, SCREEN_WIDTH, 2.2f, true, true, true);
 					_pixelEffect1.PixelColor = NESColors.Black;
 				}
 
 				if (_pixelEffect2 == null)
 				{
-					_pixelEffect2 = new PixelsEffect("WhiteBlood", 0.4f, 300, 100f, 0.995f, 5, 20, 0.98f, 432, 2.2f, false, true, true);
+					_pixelEffect2 = new PixelsEffect("WhiteBlood", 0.4f, 300, 100f, 0.995f, 5, 20, 0.98f, SCREEN_WIDTH, 2.2f, false, true, true);
 					_pixelEffect2.PixelColor = NESColors.Black;
 				}
 
@@ -474,13 +474,13 @@ public partial class MainGameScript2 : MonoBehaviour
 			{
 				if (_pixelEffect1 == null)
 				{
-					_pixelEffect1 = new PixelsEffect("WhiteBlood", 0.4f, 300, 100f, 0.995f, 5, 20, 0.98f, 432, 2.2f, false, true, true);
+					_pixelEffect1 = new PixelsEffect("WhiteBlood", 0.4f, 300, 100f, 0.995f, 5, 20, 0.98f, SCREEN_WIDTH, 2.2f, false, true, true);
 					_pixelEffect1.PixelColor = NESColors.Black;
 				}
 
 				if (_pixelEffect2 == null)
 				{
-					_pixelEffect2 = new PixelsEffect("WhiteBlood", 0.4f, 300, 100f, 0.995f, 5, 20, 0.98f, 432, 2.2f, true, true, true);
+					_pixelEffect2 = new PixelsEffect("WhiteBlood", 0.4f, 300, 100f, 0.995f, 5, 20, 0.98f, SCREEN_WIDTH, 2.2f, true, true, true);
 					_pixelEffect2.PixelColor = NESColors.Black;
 				}
 
@@ -502,13 +502,13 @@ public partial class MainGameScript2 : MonoBehaviour
 			{
 				if (_pixelEffect1 == null)
 				{
-					_pixelEffect1 = new PixelsEffect("WhiteBlood", 0.4f, 100, 100f, 0.995f, 5, 20, 0.98f, 432, 2.2f, true, true, true);
+					_pixelEffect1 = new PixelsEffect("WhiteBlood", 0.4f, 100, 100f, 0.995f, 5, 20, 0.98f, SCREEN_WIDTH, 2.2f, true, true, true);
 					_pixelEffect1.PixelColor = NESColors.Black;
 				}
 
 				if (_pixelEffect2 == null)
 				{
-					_pixelEffect2 = new PixelsEffect("WhiteBlood", 0.4f, 100, 100f, 0.995f, 5, 20, 0.98f, 432, 2.2f, false, true, true);
+					_pixelEffect2 = new PixelsEffect("WhiteBlood", 0.4f, 100, 100f, 0.995f, 5, 20, 0.98f, SCREEN_WIDTH, 2.2f, false, true, true);
 					_pixelEffect2.PixelColor = NESColors.Black;
 				}
 
@@ -527,13 +527,13 @@ public partial class MainGameScript2 : MonoBehaviour
 			{
 				if (_pixelEffect1 == null)
 				{
-					_pixelEffect1 = new PixelsEffect("WhiteBlood", 0.4f, 100, 100f, 0.995f, 5, 20, 0.98f, 432, 2.2f, false, true, true);
+					_pixelEffect1 = new PixelsEffect("WhiteBlood", 0.4f, 100, 100f, 0.995f, 5, 20, 0.98f, SCREEN_WIDTH, 2.2f, false, true, true);
 					_pixelEffect1.PixelColor = NESColors.Black;
 				}
 
 				if (_pixelEffect2 == null)
 				{
-					_pixelEffect2 = new PixelsEffect("WhiteBlood", 0.4f, 100, 100f, 0.995f, 5, 20, 0.98f, 432, 2.2f, true, true, true);
+					_pixelEffect2 = new PixelsEffect("WhiteBlood", 0.4f, 100, 100f, 0.995f, 5, 20, 0.98f, SCREEN_WIDTH, 2.2f, true, true, true);
 					_pixelEffect2.PixelColor = NESColors.Black;
 				}
 

@@ -616,8 +616,7 @@ public partial class MainGameScript2 : MonoBehaviour
                     }
                     else if (_stageNumber == 7 && !_goddess1up)
                     {
-                        var _goddessObject = new StageObject(new Vector2(8884, 2793), StageObject.ObjectType.extra_life);
-                        _objectList.Add(_goddessObject);
+                        _objectList.Add(new StageObject(new Vector2(8884, 2793), StageObject.ObjectType.extra_life));
                         _goddess1up = true;
                         SoundAssets.PlaySound("gainLifePlayer");
                     }

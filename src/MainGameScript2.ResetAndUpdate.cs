@@ -140,8 +140,7 @@ public partial class MainGameScript2 : MonoBehaviour
 
     public static string CreatePathForSaves()
     {
-       var basePath = SaveLoad.PERSISTENT_DATA_PATH;
-       return basePath;
+       return SaveLoad.PERSISTENT_DATA_PATH;
     }
 
     private void ResetAllStaticMembers()

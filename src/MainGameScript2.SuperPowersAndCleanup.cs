@@ -159,10 +159,8 @@ public partial class MainGameScript2 : MonoBehaviour
         bool allReadyChange = true;
         for (int i = 0; i < _midBossList.Count; i += 1)
         {
-            Boss _bossLocal = _midBossList[i];
-
             // Every entry of _midBossList must be a DragonHead, or this cast throws.
-            DragonHead _dragon = (DragonHead)_bossLocal;
+            DragonHead _dragon = (DragonHead)_midBossList[i];
 
             // A head already preparing its explosion is not flagged again.
             if (!_dragon.NextSuperPower && _dragon.State != Boss.States.ExplosionPreparation)
@@ -182,8 +180,7 @@ public partial class MainGameScript2 : MonoBehaviour
         {
             for (int i = 0; i < _midBossList.Count; i += 1)
             {
-                Boss _bossLocal = _midBossList[i];
-                ((DragonHead)_bossLocal).AllReady = true;
+                ((DragonHead)_midBossList[i]).AllReady = true;
             }
         }
     }

@@ -44,11 +44,11 @@ public class GameStaticScenes
 				// Matches every node named Text, not only start elements.
 				if (reader.Name == "Text")
 				{
-					LanguageTexts tempJogador = new LanguageTexts();
+					LanguageTexts languageText = new LanguageTexts();
 					
-					tempJogador.addLanguageText(reader);
+					languageText.addLanguageText(reader);
 					
-					shortTexts[indexCount] = tempJogador;
+					shortTexts[indexCount] = languageText;
 					
 					indexCount++;
 				}

@@ -491,19 +491,19 @@ public partial class MainGameScript2 : MonoBehaviour
             }
             InitializePause();
             // Both statics are read before ResetStage, which resets them.
-            int su = _superLifesStatic; //This must be before reset Values
-            int sn = _stageNumberStatic; //This must be before reset Values
+            int superLifes = _superLifesStatic; //This must be before reset Values
+            int stageNumber = _stageNumberStatic; //This must be before reset Values
             WriteMetrics("start stage " + Application.loadedLevel);
             // Level 6 is the prologue and is stored as stage number 7 for music and stage reset.
             if (actualStageSelected != 6) //Prologue
-                sn = actualStageSelected;
+                stageNumber = actualStageSelected;
             else
-                sn = 7;
+                stageNumber = 7;
             InstantiatePrefabs();
             CreateConfirmationMenu();
             _optionsScreen = new OptionsScreen(_settings);
-            SoundAssets.LoadMusicAndSound(gameObject, sn);
-            ResetStage(sn, su);
+            SoundAssets.LoadMusicAndSound(gameObject, stageNumber);
+            ResetStage(stageNumber, superLifes);
         }
         else if (Application.loadedLevel == _theaterScreenLevel)
         {
@@ -555,16 +555,16 @@ public partial class MainGameScript2 : MonoBehaviour
 
 
             InitializePause();
-            int su = _superLifesStatic; //This must be before reset Values
-            int sn = _stageNumberStatic; //This must be before reset Values
+            int superLifes = _superLifesStatic; //This must be before reset Values
+            int stageNumber = _stageNumberStatic; //This must be before reset Values
             WriteMetrics("start stage " + Application.loadedLevel);
             // The credits scene is always run as stage 9 regardless of the saved stage number.
-            sn = 9;
+            stageNumber = 9;
             InstantiatePrefabs();
             CreateConfirmationMenu();
             _optionsScreen = new OptionsScreen(_settings);
-            SoundAssets.LoadMusicAndSound(gameObject, sn);
-            ResetStage(sn, su);
+            SoundAssets.LoadMusicAndSound(gameObject, stageNumber);
+            ResetStage(stageNumber, superLifes);
 
             // Sets automatic left input for the credits sequence after ResetStage has run.
             Controls._isLeftPressedAutomatically = true;              

@@ -140,8 +140,7 @@ public partial class MainGameScript2 : MonoBehaviour
 
     public static string CreatePathForSaves()
     {
-       var basePath = SaveLoad.PERSISTENT_DATA_PATH;
-       return basePath;
+       return SaveLoad.PERSISTENT_DATA_PATH;
     }
 
     private void ResetAllStaticMembers()
@@ -329,10 +328,10 @@ public partial class MainGameScript2 : MonoBehaviour
         // is clamped at column 0. For example, x = 480 gives column 30, so columns 20 to 39 are
         // loaded.
         var width = 20;
-        var pos = (int)(_checkpoint.x / 16f);
+        var pos = (int)(_checkpoint.x / TILE_SIZE);
         if (_takePlayerFromUnity)
         {
-            pos = (int)(_playerAnimator.transform.position.x / 16f);
+            pos = (int)(_playerAnimator.transform.position.x / TILE_SIZE);
         }
         pos = pos - 10;
         if (pos < 0)
@@ -613,8 +612,8 @@ public partial class MainGameScript2 : MonoBehaviour
             _cameraTransitionYFinished = true;
             // The loading window is re-centred on the teleported player. Otherwise tile streaming
             // would continue from the old spawn area.
-            _loadingLeftX = (int)(_player.Animator.transform.position.x / 16f);
-            _loadingRightX = (int)(_player.Animator.transform.position.x / 16f) + 19;
+            _loadingLeftX = (int)(_player.Animator.transform.position.x / TILE_SIZE);
+            _loadingRightX = (int)(_player.Animator.transform.position.x / TILE_SIZE) + 19;
 
         }
         else if (stageNumber == 4)
@@ -628,9 +627,9 @@ public partial class MainGameScript2 : MonoBehaviour
             switch3 = true;
             switch4 = true;
 
-            _loadingLeftX = (int)(_player.Animator.transform.position.x / 16f);
+            _loadingLeftX = (int)(_player.Animator.transform.position.x / TILE_SIZE);
             // On stage 4 the left and right bounds are the same column.
-            _loadingRightX = (int)(_player.Animator.transform.position.x / 16f);
+            _loadingRightX = (int)(_player.Animator.transform.position.x / TILE_SIZE);
 
         }
         else if (stageNumber == 7)
@@ -642,8 +641,8 @@ public partial class MainGameScript2 : MonoBehaviour
             }
             _cameraTransitionXFinished = true;
             _cameraTransitionYFinished = true;
-            _loadingLeftX = (int)(_player.Animator.transform.position.x / 16f);
-            _loadingRightX = (int)(_player.Animator.transform.position.x / 16f) + 19;
+            _loadingLeftX = (int)(_player.Animator.transform.position.x / TILE_SIZE);
+            _loadingRightX = (int)(_player.Animator.transform.position.x / TILE_SIZE) + 19;
             // The stage 7 mid-boss marker is in normal gravity. Both the player and camera flags
             // are forced back in case the spawn point set them to lower-world gravity.
             _cameraNormalGravity = true;
@@ -730,10 +729,9 @@ public partial class MainGameScript2 : MonoBehaviour
         // remains, so no simulated time is lost, only postponed.
         while (_accumulator >= dtInterval)
         {
-            // Both sides are cast to UnityEngine.Object so Unity's overloaded equality is used.
-            // That check also treats a destroyed camera as null, which a plain reference check
-            // would not.
-            if ((UnityEngine.Object)_gameCam != (UnityEngine.Object)null)
+            // Unity's overloaded equality is used here. It also treats a destroyed camera as null,
+            // which a plain reference check would not.
+            if (_gameCam != null)
             {
                 actualCameraX = _gameCam.transform.position.x;
                 actualCameraY = _gameCam.transform.position.y;

@@ -13,8 +13,8 @@ namespace Assets.Scripts.enemies
     {
         public Bat(float startX, float startY, bool facesRight, bool gravity)
         {
-            var cosito = GameObject.Find("Bat");
-            Animator = cosito.GetComponent<tk2dSpriteAnimator>();
+            var template = GameObject.Find("Bat");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
 
             // Spawns above the lower-world boundary are shifted by half the sprite size on both
             // axes; lower-world spawns are nudged down 2 units instead, and 10 units back up in

@@ -18,8 +18,8 @@ namespace Assets.Scripts.enemies
 
         public BloodMonster(float startX, float startY, bool facesRight, bool gravity)
         {
-            var cosito = GameObject.Find("BloodMonster");
-            Animator = cosito.GetComponent<tk2dSpriteAnimator>();
+            var template = GameObject.Find("BloodMonster");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
             Animator.Play("Eyes");
 
             // Spawns in the upper world get a fixed 20-unit offset; lower-world spawns use half

@@ -17,8 +17,8 @@ namespace Assets.Scripts.enemies
         private float _sinYmodificator;
         public Crow(float startX, float startY, bool facesRight, bool gravity)
         {
-            var cosito = GameObject.Find("Crow");
-            Animator = cosito.GetComponent<tk2dSpriteAnimator>();
+            var template = GameObject.Find("Crow");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
 
             if (startY > MainGameScript2.POS_LOWER_WORLD + 16)
             {

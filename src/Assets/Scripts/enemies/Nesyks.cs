@@ -66,8 +66,8 @@ namespace Assets.Scripts.enemies
         {
             // The scene object named "Nesyks" acts as a template; it is cloned below, so it must
             // exist and carry a tk2dSpriteAnimator or this throws.
-            var auxiliar = UnityEngine.GameObject.Find("Nesyks");
-            Animator = auxiliar.GetComponent<tk2dSpriteAnimator>();
+            var template = UnityEngine.GameObject.Find("Nesyks");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
             // Spawns above the lower world are shifted up by half the sprite height; spawns at or
             // below it are dropped 30 units instead.
             if (startY > MainGameScript2.POS_LOWER_WORLD + 16)

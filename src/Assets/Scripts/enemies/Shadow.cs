@@ -45,8 +45,8 @@ namespace Assets.Scripts.enemies
         public Shadow(float startX, float startY, bool facesRight, bool gravity)
         {
             // Scene object "Shadow" serves as the template to clone and must exist.
-            var auxiliar = GameObject.Find("Shadow");
-            Animator = auxiliar.GetComponent<tk2dSpriteAnimator>();
+            var template = GameObject.Find("Shadow");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
             // Spawns above the lower world are raised half the sprite height; lower ones drop 2
             // units.
             if (startY > MainGameScript2.POS_LOWER_WORLD + 16)

@@ -25,8 +25,8 @@ namespace Assets.Scripts.enemies
 
         public Zombie( float startX, float startY, bool facesRight, bool gravity )
         {
-            var aux = GameObject.Find( "Zombie" );
-            Animator = aux.GetComponent< tk2dSpriteAnimator >();
+            var template = GameObject.Find( "Zombie" );
+            Animator = template.GetComponent< tk2dSpriteAnimator >();
             Animator.Play( "AStanding" );
 
             //some zombies are in second floor - thus we must correct their position

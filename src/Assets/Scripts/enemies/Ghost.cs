@@ -23,8 +23,8 @@ namespace Assets.Scripts.enemies
         /// </summary>
         public Ghost(float startX, float startY, bool facesRight, bool gravity)
         {
-            var clone = UnityEngine.GameObject.Find("Ghost");
-            Animator = clone.GetComponent<tk2dSpriteAnimator>();
+            var template = UnityEngine.GameObject.Find("Ghost");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
             Animator.Play("FlyingStraight");
 
 

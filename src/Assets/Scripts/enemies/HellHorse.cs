@@ -40,17 +40,17 @@ namespace Assets.Scripts.enemies
                          bool gravity,
                          bool dark)
         {
-            UnityEngine.GameObject clone;
+            UnityEngine.GameObject template;
             if (dark)
             {
-                clone = UnityEngine.GameObject.Find("DarkHorse");
+                template = UnityEngine.GameObject.Find("DarkHorse");
             }
             else
             {
-                clone = UnityEngine.GameObject.Find("HellHorse");
+                template = UnityEngine.GameObject.Find("HellHorse");
             }
 
-            Animator = clone.GetComponent<tk2dSpriteAnimator>();
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
             Animator.Play("Standing");
 
             // Above the lower world band the sprite sits half a sprite higher minus 8. In the

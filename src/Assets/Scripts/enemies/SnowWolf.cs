@@ -25,8 +25,8 @@ namespace Assets.Scripts.enemies
         /// </summary>
         public SnowWolf(float startX, float startY, bool facesRight, bool gravity)
         {
-            var boss = GameObject.Find("SnowWolf");
-            Animator = boss.GetComponent<tk2dSpriteAnimator>();
+            var template = GameObject.Find("SnowWolf");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
 
             //Moving the SpriteGO so the object pivot is respected by his x, y
             if (startY > MainGameScript2.POS_LOWER_WORLD + 16)

@@ -20,8 +20,8 @@ namespace Assets.Scripts.enemies
         {
             // The scene object "SpearShadow" is a template; the body, spear and three hitbox
             // helpers are all clones of it.
-            var boss = GameObject.Find("SpearShadow");
-            Animator = boss.GetComponent<tk2dSpriteAnimator>();
+            var template = GameObject.Find("SpearShadow");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
 
             //Moving the SpriteGO so the object pivot is respected by his x, y
             if (startY > MainGameScript2.POS_LOWER_WORLD + 16)

@@ -79,8 +79,8 @@ namespace Assets.Scripts.enemies
 
         public Worm(float startX, float startY, bool facesRight, bool gravity)
         {
-            GameObject anima = GameObject.Find("Worm");
-            Animator = anima.GetComponent<tk2dSpriteAnimator>();
+            GameObject template = GameObject.Find("Worm");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
 
             // Position all worm parts
             Animator = UnityEngine.Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z),

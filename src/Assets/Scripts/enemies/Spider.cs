@@ -27,8 +27,8 @@ namespace Assets.Scripts.enemies
 
         public Spider(float startX, float startY, bool facesRight, bool gravity)
         {
-            GameObject monoBehaviourClass = GameObject.Find("Spider");
-            Animator = monoBehaviourClass.GetComponent<tk2dSpriteAnimator>();
+            GameObject template = GameObject.Find("Spider");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
 
             // Above the lower world the spider stands on normal gravity; at or below it, gravity
             // is inverted. Both branches shift the start point by half the sprite so that it marks
@@ -53,9 +53,9 @@ namespace Assets.Scripts.enemies
             Animator.gameObject.SetActive(true);
             Animator.Play("Walking");
 
-            monoBehaviourClass = GameObject.Find("SpiderThread");
+            template = GameObject.Find("SpiderThread");
 
-            _thread = monoBehaviourClass.GetComponent<tk2dClippedSprite>();
+            _thread = template.GetComponent<tk2dClippedSprite>();
             _thread = (tk2dClippedSprite)Object.Instantiate(_thread, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
             var rect = _thread.ClipRect;
             // A ClipRect y of 0 shows the whole thread sprite; CalculateAndShowThread sets the

@@ -26,8 +26,8 @@ namespace Assets.Scripts.enemies
 
         public SpikeShield(float startX, float startY, bool facesRight, bool gravity)
         {
-            GameObject monoBehaviourClass = GameObject.Find("SpikeShield");
-            Animator = monoBehaviourClass.GetComponent<tk2dSpriteAnimator>();
+            GameObject template = GameObject.Find("SpikeShield");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
 
             if (startY > MainGameScript2.POS_LOWER_WORLD+16)
             {

@@ -44,12 +44,12 @@ namespace Assets.Scripts.enemies
                 startY = startY - 2;
             }
 
-            tk2dSpriteAnimator boosGo = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
-            boosGo.gameObject.SetActive(true);
-            boosGo.Play("Walking");
+            tk2dSpriteAnimator clone = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+            clone.gameObject.SetActive(true);
+            clone.Play("Walking");
             // From here Animator refers to the new clone, never the template, so later Play calls
             // animate only this wolf.
-            Animator = boosGo;
+            Animator = clone;
             this.PositionX = startX; this.PositionY = startY;
             // The collision box is 5 narrower and 1 shorter than the sprite frame.
             this.Width = Animator.Sprite.CurrentSprite.GetBounds().size.x - 5; this.Height = Animator.Sprite.CurrentSprite.GetBounds().size.y - 1;

@@ -35,11 +35,11 @@ namespace Assets.Scripts.enemies
                 startY = startY - 2;
             }
 
-            tk2dSpriteAnimator boosGo = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+            tk2dSpriteAnimator clone = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
 
-            boosGo.gameObject.SetActive(true);
-            boosGo.Play("Standing");
-            Animator = boosGo;
+            clone.gameObject.SetActive(true);
+            clone.Play("Standing");
+            Animator = clone;
 
             // The spear clone stays hidden until a death animation plays it.
             _spear = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);

@@ -46,7 +46,7 @@ namespace Assets.Scripts.enemies
 
             // The scene object found by name is only a template. Each cloud gets its own clone, so
             // several clouds never share one animator.
-            Animator = (tk2dSpriteAnimator)UnityEngine.Object.Instantiate(Animator,
+            Animator = UnityEngine.Object.Instantiate(Animator,
                                         new Vector3(startX, startY, Animator.transform.position.z),
                                         Animator.transform.rotation);
             Animator.gameObject.SetActive(true);
@@ -54,7 +54,7 @@ namespace Assets.Scripts.enemies
 
             // The rain clone is copied from the body clone that was just made, so it starts at the
             // same place and plays "Rain" on its own animator.
-            _rain = (tk2dSpriteAnimator)UnityEngine.Object.Instantiate(Animator,
+            _rain = UnityEngine.Object.Instantiate(Animator,
                                                 new Vector3(startX, startY, Animator.transform.position.z),
                                                 Animator.transform.rotation);
             _rain.gameObject.SetActive(true);

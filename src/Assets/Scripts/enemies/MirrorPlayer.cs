@@ -41,7 +41,7 @@ namespace Assets.Scripts.enemies
             }
 
 
-            Animator = (tk2dSpriteAnimator)UnityEngine.Object.Instantiate(Animator,
+            Animator = UnityEngine.Object.Instantiate(Animator,
                                         new Vector3(startX, startY, Animator.transform.position.z),
                                         Animator.transform.rotation);
             Animator.gameObject.SetActive(true);
@@ -49,7 +49,7 @@ namespace Assets.Scripts.enemies
 
             // The arms overlay is cloned from the body and stays hidden until a walking attack
             // shows it over the "Walking Attack Legs" clip.
-            _arms = (tk2dSpriteAnimator)UnityEngine.Object.Instantiate(Animator,
+            _arms = UnityEngine.Object.Instantiate(Animator,
                                                 new Vector3(startX, startY, Animator.transform.position.z),
                                                 Animator.transform.rotation);
             _arms.gameObject.SetActive(false);

@@ -44,7 +44,7 @@ namespace Assets.Scripts.enemies
                 startY = startY - 2;
             }
 
-            tk2dSpriteAnimator clone = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+            tk2dSpriteAnimator clone = Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
             clone.gameObject.SetActive(true);
             clone.Play("Walking");
             // From here Animator refers to the new clone, never the template, so later Play calls

@@ -35,25 +35,25 @@ namespace Assets.Scripts.enemies
                 startY = startY - 2;
             }
 
-            tk2dSpriteAnimator clone = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+            tk2dSpriteAnimator clone = Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
 
             clone.gameObject.SetActive(true);
             clone.Play("Standing");
             Animator = clone;
 
             // The spear clone stays hidden until a death animation plays it.
-            _spear = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+            _spear = Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
             _spear.gameObject.SetActive(false);
 
             // The three hidden box clones each play a hitbox clip only to read its bounds; each
             // rectangle getter uses its own clone, so the clips never overwrite one another.
-            _boxes = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+            _boxes = Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
             _boxes.gameObject.SetActive(false);
 
-            _boxes2 = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+            _boxes2 = Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
             _boxes2.gameObject.SetActive(false);
 
-            _boxes3 = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+            _boxes3 = Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
             _boxes3.gameObject.SetActive(false);
 
             this.PositionX = startX; this.PositionY = startY;

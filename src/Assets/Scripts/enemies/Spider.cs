@@ -49,14 +49,14 @@ namespace Assets.Scripts.enemies
 
             // The scene object found by name serves as a template; every spider works on its own
             // clone, so the template is never moved or animated.
-            Animator = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+            Animator = Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
             Animator.gameObject.SetActive(true);
             Animator.Play("Walking");
 
             template = GameObject.Find("SpiderThread");
 
             _thread = template.GetComponent<tk2dClippedSprite>();
-            _thread = (tk2dClippedSprite)Object.Instantiate(_thread, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+            _thread = Object.Instantiate(_thread, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
             var rect = _thread.ClipRect;
             // A ClipRect y of 0 shows the whole thread sprite; CalculateAndShowThread sets the
             // real length before the thread is shown.

@@ -60,7 +60,7 @@ namespace Assets.Scripts.enemies
                 startY -= 2;
             }
 
-            Animator = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+            Animator = Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
             Animator.gameObject.SetActive(true);
             Animator.Play("Standing");
 

@@ -37,7 +37,7 @@ public class Yeti : Enemy
 
           // The template found by name is cloned, so every yeti gets its own animator at the
           // adjusted position.
-          Animator = (tk2dSpriteAnimator) UnityEngine.Object.Instantiate(Animator,
+          Animator = UnityEngine.Object.Instantiate(Animator,
                new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
 
           Animator.gameObject.SetActive(true); // makes sure the instantiated yeti animator is active

@@ -84,20 +84,20 @@ namespace Assets.Scripts.enemies
 
             // Position all worm parts
             Animator = UnityEngine.Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z),
-                Animator.transform.rotation) as tk2dSpriteAnimator;
+                Animator.transform.rotation);
             Animator.gameObject.SetActive(true);
             Animator.Play("RightHead");
             // Each part sits slightly farther back in z so the head always draws in front of the
             // body and the tail draws behind everything.
             _body1 = UnityEngine.Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z + 0.01f),
-                Animator.transform.rotation) as tk2dSpriteAnimator;
+                Animator.transform.rotation);
             _body1.gameObject.SetActive(true);
             _body1.Play("RightBody");
             _body2 = UnityEngine.Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z + 0.02f),
-                Animator.transform.rotation) as tk2dSpriteAnimator;
+                Animator.transform.rotation);
             _body2.gameObject.SetActive(true);
             _body2.Play("RightBody");
-            _tail = UnityEngine.Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z + 0.03f), Animator.transform.rotation) as tk2dSpriteAnimator;
+            _tail = UnityEngine.Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z + 0.03f), Animator.transform.rotation);
             _tail.gameObject.SetActive(true);
             _tail.Play("RightTail");
             

@@ -147,9 +147,7 @@ namespace Assets.Scripts.enemies
 
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
-            bool[] collisions;
-            collisions = Collisions.CheckCollisionWallsGeneral(deltaTime, this);
-            return collisions;
+            return Collisions.CheckCollisionWallsGeneral(deltaTime, this);
         }
 
         protected override void EnemyVSPlayerByType(Player player, List<Shot> shotList, List<Enemy> enemyList)

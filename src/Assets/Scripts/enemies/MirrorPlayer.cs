@@ -365,8 +365,7 @@ namespace Assets.Scripts.enemies
 
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
-            bool[] retVal = Collisions.CheckCollisionWallsGeneral(deltaTime, this);
-            return retVal;
+            return Collisions.CheckCollisionWallsGeneral(deltaTime, this);
         }
 
         protected override void EnemyVSPlayerByType(Player player,

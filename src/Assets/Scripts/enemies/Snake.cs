@@ -143,8 +143,7 @@ namespace Assets.Scripts.enemies {
         }
 
         protected override bool[] DetectCollisionByType(float deltaTime) {
-            var collisionsDetected = Collisions.CheckCollisionWallsGeneral(deltaTime, this);
-            return collisionsDetected;
+            return Collisions.CheckCollisionWallsGeneral(deltaTime, this);
         }
 
         protected override void EnemyVSPlayerByType(Player player, List<Shot> shotList, List<Enemy> enemyList) {

@@ -309,8 +309,7 @@ namespace Assets.Scripts.enemies
 
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
-            var collisions = Collisions.CheckCollisionWallsGeneral(deltaTime, this);
-            return collisions;
+            return Collisions.CheckCollisionWallsGeneral(deltaTime, this);
         }
 
         private Rect GetBodyHitBoxForGettingHit()

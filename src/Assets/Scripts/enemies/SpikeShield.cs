@@ -304,9 +304,7 @@ namespace Assets.Scripts.enemies
 
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
-            bool[] aux = Collisions.CheckCollisionWallsGeneral(deltaTime, this);
-            
-            return aux;
+            return Collisions.CheckCollisionWallsGeneral(deltaTime, this);
         }
 
         protected override void EnemyVSPlayerByType(Player player, List<Shot> shotList, List<Enemy> enemyList)

@@ -450,8 +450,7 @@ namespace Assets.Scripts.enemies
 
         protected override bool[] DetectCollisionByType( float deltaTime )
         {
-             var resultCollision = Collisions.CheckCollisionWallsGeneral( deltaTime, this );
-            return resultCollision;
+            return Collisions.CheckCollisionWallsGeneral( deltaTime, this );
         }
 
         protected override void EnemyVSPlayerByType( Player player, List< Shot > shotList, List< Enemy > enemyList )

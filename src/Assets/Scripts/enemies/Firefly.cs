@@ -261,9 +261,7 @@ namespace Assets.Scripts.enemies
 		protected override bool[] DetectCollisionByType (float deltaTime)
 		{
 			// Always returns no collisions, so the firefly goes through terrain.
-			var collisions = new bool[4];
-
-			return collisions;
+			return new bool[4];
 		}
 		
 		protected override void EnemyVSPlayerByType (Player player, List<Shot> shotList, List<Enemy> enemyList)

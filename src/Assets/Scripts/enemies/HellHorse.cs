@@ -441,9 +441,7 @@ namespace Assets.Scripts.enemies
 
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
-            bool[] flags = new bool[4];
-
-            return flags;
+            return new bool[4];
         }
 
         protected override void EnemyVSPlayerByType (Player player,

@@ -249,9 +249,7 @@ namespace Assets.Scripts.enemies
         /// </summary>
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
-            var EnemyCollisions = new bool[4];
-
-            return EnemyCollisions;
+            return new bool[4];
         }
 
         /// <summary>

@@ -425,8 +425,7 @@ namespace Assets.Scripts.enemies
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
             // All four collision flags stay false, so the flyer passes through walls.
-            var collisions = new bool[4];
-            return collisions;
+            return new bool[4];
         }
 
         /// <summary>

@@ -617,9 +617,7 @@ namespace Assets.Scripts.enemies
 
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
-            bool[] collisionState = new bool[4] { false, false, false, false };
-            
-            return collisionState;
+            return new bool[4] { false, false, false, false };
         }
 
         private Rect GetVsPlayerHitBox1()

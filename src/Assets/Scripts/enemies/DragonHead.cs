@@ -151,8 +151,7 @@ namespace Assets.Scripts.enemies
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
             // The head ignores tiles: no side ever reports a collision.
-            bool[] collisions ={false,false,false,false };
-            return collisions;
+            return new[] {false,false,false,false };
         }
 
         protected override void EnemyVSPlayerByType(Player player, List<Shot> shotList, List<Enemy> enemyList)
@@ -249,9 +248,7 @@ namespace Assets.Scripts.enemies
         {
             // Facing is stored only in the sprite's horizontal flip: an unflipped sprite faces
             // right.
-            get { bool flipX = !_dragonHead.Animator.Sprite.FlipX;
-                return flipX;
-            }
+            get { return !_dragonHead.Animator.Sprite.FlipX; }
             set { var flipX = !value;
                 if (_dragonHead.Animator.Sprite.FlipX != flipX)
                 {

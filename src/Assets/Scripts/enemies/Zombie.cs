@@ -317,30 +317,26 @@ namespace Assets.Scripts.enemies
         {
             // The box is centred on the sprite-bounds centre offset from the position, not on the
             // position itself.
-            var rect = new Rect
+            return new Rect
             {
                 x = PositionX + Animator.Sprite.GetBounds().center.x - GetActualWidth()/2,
                 y = PositionY + Animator.Sprite.GetBounds().center.y - GetActualHeight()/2,
                 width = GetActualWidth(),
                 height = GetActualHeight()
             };
-
-            return rect;
         }
         public override Rect GetVsPlayerHitBox()
         {
             // Shrinks the contact box by 3 units on each side. For example, a 20×30 box becomes
             // 14×24, so grazing contact does not hurt the hero.
             var voidMargin = 3;
-            var rect = new Rect
+            return new Rect
             {
                 x = PositionX + Animator.Sprite.GetBounds().center.x - GetActualWidth()/2 + voidMargin,
                 y = PositionY + Animator.Sprite.GetBounds().center.y - GetActualHeight()/2 + voidMargin,
                 width = GetActualWidth() - (voidMargin*2),
                 height = GetActualHeight() - (voidMargin*2)
             };
-
-            return rect;
         }
 
         protected override void BeingHitProType( Shot shot, bool bossActive )

@@ -304,15 +304,13 @@ namespace Assets.Scripts.enemies
             _boxes.Play("ZBoxBase");
             FlipSpriteIfNecessary(_boxes.Sprite);
             UnityEngine.Bounds bounds = _boxes.Sprite.GetBounds();
-            UnityEngine.Rect rect = new UnityEngine.Rect
+            return new UnityEngine.Rect
             {
                 x = PositionX + bounds.center.x - bounds.extents.x,
                 y = PositionY + bounds.center.y - bounds.extents.y,
                 width = bounds.size.x,
                 height = bounds.size.y
             };
-
-            return rect;
         }
         /// <summary>
         /// A body box that depends on state. In states not listed it returns an empty rect at the

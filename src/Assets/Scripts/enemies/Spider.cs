@@ -98,22 +98,22 @@ namespace Assets.Scripts.enemies
         //When the spider is climbing this returns the web where the player has to stand to break it
         public Rect GetSpiderWebRect()
         {
-            Rect aux;
+            Rect webRect;
 
             if (NormalGravity)
             {
                 // Under normal gravity the spider hangs below its anchor, so the web runs upward
                 // from the spider to _initialY. The rect is 1 unit wide and its height is how far
                 // the spider has dropped.
-                aux = new Rect(PositionX, PositionY, 1, _initialY - PositionY);
+                webRect = new Rect(PositionX, PositionY, 1, _initialY - PositionY);
             }
             else
             {
                 // Under inverted gravity the web runs from the anchor up to the spider.
-                aux = new Rect(PositionX, _initialY, 1, PositionY - _initialY);
+                webRect = new Rect(PositionX, _initialY, 1, PositionY - _initialY);
             }
             
-            return aux;
+            return webRect;
         }
 
         public override int UpdateEnemy(float deltaTime, Player player)
@@ -359,20 +359,20 @@ namespace Assets.Scripts.enemies
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
             //This one is a special call because walls are different. So we use a special method of checking collisions.
-            bool[] aux = Collisions.CheckCollisionWallsGeneral(deltaTime, this);
+            bool[] collisions = Collisions.CheckCollisionWallsGeneral(deltaTime, this);
 
-            // Wall hits flip the climb direction. In this code aux[2] forces the spider downward
-            // and aux[3] forces it upward.
-            if (EnemyState == State.Climbing && aux[2])
+            // Wall hits flip the climb direction. In this code collisions[2] forces the spider
+            // downward and collisions[3] forces it upward.
+            if (EnemyState == State.Climbing && collisions[2])
             {
                 _goesDown = true;
             }
-            else if (EnemyState == State.Climbing && aux[3])
+            else if (EnemyState == State.Climbing && collisions[3])
             {
                 _goesDown = false;
             }
 
-            return aux;
+            return collisions;
         }
 
         protected override void EnemyVSPlayerByType(Player player, List<Shot> shotList, List<Enemy> enemyList)

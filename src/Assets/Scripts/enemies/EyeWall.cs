@@ -294,21 +294,21 @@ namespace Assets.Scripts.enemies {
 		}
 
 		private void FlipAndOffsets() {
-			float auxVal = 0.0f;
+			float extraAngle = 0.0f;
 			if (EnemyState == State.EmptyTriangle) {
-				auxVal = -1;
+				extraAngle = -1;
 				if (!FacesRight)
-					auxVal += 2;
+					extraAngle += 2;
 			} else if (EnemyState == State.FullTriangle) {
-				auxVal = 1;
+				extraAngle = 1;
 				if (!FacesRight)
-					auxVal += 2;
+					extraAngle += 2;
 			} else if (EyeGravity == Gravity.Normal) {
 				Animator.Sprite.FlipY = false;
 			}
 			// Rotation is the gravity index times 90 degrees, plus the triangle offsets. For
 			// example, TowardsLeft with no offset gives 270 degrees.
-			this.Animator.transform.eulerAngles = new Vector3 (0, 0, ((int)this.EyeGravity + auxVal) * 90);
+			this.Animator.transform.eulerAngles = new Vector3 (0, 0, ((int)this.EyeGravity + extraAngle) * 90);
 		}
 
 		public Gravity EyeGravity {

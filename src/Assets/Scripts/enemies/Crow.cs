@@ -97,26 +97,26 @@ namespace Assets.Scripts.enemies
                     VelocityX = 0;
                 }
 
-                float posYTile;
+                float hoverY;
                 if (NormalGravity)
                 {
                     // Hover target is 100 units above the player in normal gravity, or 110 units
                     // beyond the player's near edge when gravity is flipped.
-                    posYTile = player.PositionY + 100;
+                    hoverY = player.PositionY + 100;
                 }
                 else
                 {
-                    posYTile = player.PositionY + player.Height / 2 - 110;
+                    hoverY = player.PositionY + player.Height / 2 - 110;
                 }
 
                 // Vertical drift is built up in steps of 0.01 per frame and fed into the sine bob
                 // below, not applied as a direct velocity.
-                if (PositionY < posYTile - 2)
+                if (PositionY < hoverY - 2)
                 {
                     _sinYmodificator += 0.01f;
 
                 }
-                else if (PositionY > posYTile + 2)
+                else if (PositionY > hoverY + 2)
                 {
                     _sinYmodificator += -0.01f;
                 }

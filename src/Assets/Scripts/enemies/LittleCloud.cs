@@ -120,8 +120,8 @@ namespace Assets.Scripts.enemies
                         // A roll of 0 picks attack B and anything else picks attack A. The split
                         // therefore depends on how many values MyRandomMovement can return for
                         // 4.0f.
-                        int phrase = MyRandomMovement(4.0f);
-                        if (phrase == 0)
+                        int roll = MyRandomMovement(4.0f);
+                        if (roll == 0)
                         {
                             EnemyState = State.AttackingB;
                             StateTime = 0;

@@ -457,7 +457,7 @@ namespace Assets.Scripts.enemies
 
         public override Rect GetRect()
         {
-            Bounds tp = Animator.Sprite.GetBounds();
+            Bounds bounds = Animator.Sprite.GetBounds();
 
             // This wide fixed rectangle around the head is what the rest of the game gets from
             // GetRect, not the sprite bounds.
@@ -623,63 +623,63 @@ namespace Assets.Scripts.enemies
         private Rect GetVsPlayerHitBox1()
         {
             // For head
-            Bounds tp = Animator.Sprite.GetBounds();
+            Bounds bounds = Animator.Sprite.GetBounds();
             return new Rect
             {
-                x = PositionX - tp.extents.x + 10,
-                y = PositionY - tp.extents.y + 10,
-                width = tp.size.x - 20,
-                height = tp.size.y - 20
+                x = PositionX - bounds.extents.x + 10,
+                y = PositionY - bounds.extents.y + 10,
+                width = bounds.size.x - 20,
+                height = bounds.size.y - 20
             };
         }
         
         private Rect GetVsPlayerHitBox2()
         {
             // For first body part
-            Bounds tp = _body1.Sprite.GetBounds();
+            Bounds bounds = _body1.Sprite.GetBounds();
             // A part that has already died returns an empty Rect at (0,0), which no longer blocks
             // shots and no longer hurts the player.
-            Rect temp = new Rect();
+            Rect rect = new Rect();
             if (_vulnerableState <= 2)
             {
-                temp.x = _body1.transform.position.x - tp.extents.x + 10;
-                temp.y = _body1.transform.position.y - tp.extents.y + 10;
-                temp.width = tp.size.x - 20;
-                temp.height = tp.size.y - 20;
+                rect.x = _body1.transform.position.x - bounds.extents.x + 10;
+                rect.y = _body1.transform.position.y - bounds.extents.y + 10;
+                rect.width = bounds.size.x - 20;
+                rect.height = bounds.size.y - 20;
             }
-            return temp;
+            return rect;
         }
 
         private Rect GetVsPlayerHitBox3()
         {
             // For second body part
-            Bounds tp = _body2.Sprite.GetBounds();
-            Rect temp = new Rect();
+            Bounds bounds = _body2.Sprite.GetBounds();
+            Rect rect = new Rect();
             if (_vulnerableState <= 1)
             {
 
-                temp.x = _body2.transform.position.x - tp.extents.x + 10;
-                temp.y = _body2.transform.position.y - tp.extents.y + 10;
-                temp.width = tp.size.x - 20;
-                temp.height = tp.size.y - 20;
+                rect.x = _body2.transform.position.x - bounds.extents.x + 10;
+                rect.y = _body2.transform.position.y - bounds.extents.y + 10;
+                rect.width = bounds.size.x - 20;
+                rect.height = bounds.size.y - 20;
             }
-            return temp;
+            return rect;
         }
 
         private Rect GetVsPlayerHitBox4()
         {
             // For tail
-            Bounds tp = _tail.Sprite.GetBounds();
-            Rect temp = new Rect();
+            Bounds bounds = _tail.Sprite.GetBounds();
+            Rect rect = new Rect();
             if (_vulnerableState == 0)
             {
 
-                temp.x = _tail.transform.position.x - tp.extents.x + 10;
-                temp.y = _tail.transform.position.y - tp.extents.y + 10;
-                temp.width = tp.size.x - 20;
-                temp.height = tp.size.y - 20;
+                rect.x = _tail.transform.position.x - bounds.extents.x + 10;
+                rect.y = _tail.transform.position.y - bounds.extents.y + 10;
+                rect.width = bounds.size.x - 20;
+                rect.height = bounds.size.y - 20;
             }
-            return temp;
+            return rect;
         }
 
         protected override void EnemyVSPlayerByType(Player player, List<Shot> shotList, List<Enemy> enemyList)

@@ -57,7 +57,7 @@ namespace Assets.Scripts.enemies
             {
                 // Tiles are 16 units tall: when moving up, the bat is placed so its top meets the
                 // underside of the blocking tile row.
-                PositionY = (tileCollisionY) * 16 - Height / 2;
+                PositionY = (tileCollisionY) * MainGameScript2.TILE_SIZE - Height / 2;
                 if (!NormalGravity)
                 {
                     PositionY += 1;
@@ -71,7 +71,7 @@ namespace Assets.Scripts.enemies
             {
                 // When moving down, the bat rests on top of the tile row, which is 16 units above
                 // that row's base.
-                PositionY = (tileCollisionY) * 16 + 16 + Height / 2-1;
+                PositionY = (tileCollisionY) * MainGameScript2.TILE_SIZE + MainGameScript2.TILE_SIZE + Height / 2-1;
             }
         }
 

@@ -66,7 +66,7 @@ namespace Assets.Scripts.enemies
             {
                 // When moving up, the skull snaps below the ceiling tile. The 1-pixel nudge
                 // happens in both gravity cases.
-                PositionY = tileCollisionY * 16 - Height / 2;
+                PositionY = tileCollisionY * MainGameScript2.TILE_SIZE - Height / 2;
 
                 if (NormalGravity == false)
                     PositionY++; 
@@ -76,7 +76,7 @@ namespace Assets.Scripts.enemies
             else if (VelocityY < 0)
             {
                 // When moving down, the skull rests on top of the tile, 1 pixel into it.
-                PositionY = tileCollisionY * 16 + 16 + Height / 2 - 1;
+                PositionY = tileCollisionY * MainGameScript2.TILE_SIZE + MainGameScript2.TILE_SIZE + Height / 2 - 1;
             }
         }
         

@@ -115,7 +115,7 @@ namespace Assets.Scripts.enemies
 			{
 				// The target is always the next waypoint, at index _actualTile + 1. LinesToFollow
 				// needs at least two entries or this index is out of range.
-				MoveTowards (_linesToFollow [_actualTile + 1] [0] * 16, _linesToFollow [_actualTile + 1] [1] * 16,
+				MoveTowards (_linesToFollow [_actualTile + 1] [0] * MainGameScript2.TILE_SIZE, _linesToFollow [_actualTile + 1] [1] * MainGameScript2.TILE_SIZE,
 				             false, _fireflySpeed, Align.center);
 				_updatedMovement = _actualTile;
 			}
@@ -123,7 +123,7 @@ namespace Assets.Scripts.enemies
 			// A waypoint counts as reached within 5 pixels on both axes. At a speed of 200 this
 			// tolerance must exceed one frame's step, or the firefly overshoots and never
 			// advances.
-			if (Math.Abs(PositionX - _linesToFollow[_actualTile + 1][0] * 16) < 5 && Math.Abs(PositionY - _linesToFollow[_actualTile + 1][1] * 16) < 5)
+			if (Math.Abs(PositionX - _linesToFollow[_actualTile + 1][0] * MainGameScript2.TILE_SIZE) < 5 && Math.Abs(PositionY - _linesToFollow[_actualTile + 1][1] * MainGameScript2.TILE_SIZE) < 5)
 			{
 				_actualTile++;
 

@@ -257,7 +257,7 @@ namespace Assets.Scripts.enemies
                 // Path entries are tile coordinates; multiplying by 16 turns them into world
                 // units, e.g. tile [12, 5] becomes (192, 80). LinesToFollow must hold at least two
                 // entries, since this always reads index _actualTile + 1.
-                MoveTowards(_linesToFollow[_actualTile + 1][0] * 16, _linesToFollow[_actualTile + 1][1] * 16, false, _wormSpeed, Align.center);
+                MoveTowards(_linesToFollow[_actualTile + 1][0] * MainGameScript2.TILE_SIZE, _linesToFollow[_actualTile + 1][1] * MainGameScript2.TILE_SIZE, false, _wormSpeed, Align.center);
                 _updatedMovement = _actualTile;
             }
 
@@ -280,8 +280,8 @@ namespace Assets.Scripts.enemies
             }
 
             // Update the movement if the worm has reached it something different takes place after
-            if (Math.Abs(PositionX - (_linesToFollow[_actualTile + 1][0] * 16)) < 5.0f 
-                && Math.Abs(PositionY - (_linesToFollow[_actualTile + 1][1] * 16)) < 5.0f)
+            if (Math.Abs(PositionX - (_linesToFollow[_actualTile + 1][0] * MainGameScript2.TILE_SIZE)) < 5.0f 
+                && Math.Abs(PositionY - (_linesToFollow[_actualTile + 1][1] * MainGameScript2.TILE_SIZE)) < 5.0f)
             {
                 _actualTile++;
                 // Returns 11 to the caller only on the frame a waypoint is reached; every other

@@ -402,10 +402,10 @@ namespace Assets.Scripts.enemies {
                     // so a point at x=37 checks column 2.
                     var collisionPoint = Collisions.checkThisTilesGeneral(
                         tileMap,
-                        (int) (_pseudoPosition.x / 16f),
-                        (int) (_pseudoPosition.x / 16f),
-                        (int) (_pseudoPosition.y / 16f),
-                        (int) (_pseudoPosition.y / 16f),
+                        (int) (_pseudoPosition.x / MainGameScript2.TILE_SIZE),
+                        (int) (_pseudoPosition.x / MainGameScript2.TILE_SIZE),
+                        (int) (_pseudoPosition.y / MainGameScript2.TILE_SIZE),
+                        (int) (_pseudoPosition.y / MainGameScript2.TILE_SIZE),
                         myRectPseudo,
                         deltaTime,
                         level

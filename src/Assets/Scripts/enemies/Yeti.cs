@@ -430,7 +430,7 @@ public class Yeti : Enemy
      {
           // Yetis that drift within 30 units of the top or bottom of the tile map are removed
           // instead of being collided, and report no contacts.
-          if ( PositionY > MainGameScript2.TileMap.height * 16 - 30.0f 
+          if ( PositionY > MainGameScript2.TileMap.height * MainGameScript2.TILE_SIZE - 30.0f 
           || PositionY < 30.0f ) // to fix a potential bug
           {
                ToBeDeleted = true;

@@ -47,7 +47,7 @@ namespace Assets.Scripts.enemies {
             if (!Dying) {
                 // The horizontal distance bands are checked in order: more than 100 means wander,
                 // 50–100 means watch, under 50 means attack. Exactly 50 or 100 matches no band.
-                if (Math.Abs(player.PositionX - PositionX) > 100f
+                if (Math.Abs(player.PositionX - PositionX) > SNAKE_ALERT_DISTANCE
                     && EnemyState != State.Attacking
                     && EnemyState != State.PreparingAttack) {
                     // When standing time falls in the 2–2.5 window, the snake picks a direction.
@@ -74,14 +74,14 @@ namespace Assets.Scripts.enemies {
                         EnemyState = State.Standing;
                         StateTime = 0;
                     }
-                } else if (Math.Abs(player.PositionX - PositionX) < 100f && Math.Abs(player.PositionX - PositionX) > 50f) {
+                } else if (Math.Abs(player.PositionX - PositionX) < SNAKE_ALERT_DISTANCE && Math.Abs(player.PositionX - PositionX) > SNAKE_ATTACK_DISTANCE) {
                     if (EnemyState == State.Walking || EnemyState == State.Standing) {
                         EnemyState = State.StandingDanger;
                         VelocityX = 0;
                         LookAtCharacter(player);
                     }
-                } else if (Math.Abs(player.PositionX - PositionX) < 50f
-                    && Math.Abs(player.PositionY - PositionY) < 60f
+                } else if (Math.Abs(player.PositionX - PositionX) < SNAKE_ATTACK_DISTANCE
+                    && Math.Abs(player.PositionY - PositionY) < SNAKE_ATTACK_DISTANCE_IN_Y
                     && EnemyState != State.PreparingAttack 
                     && EnemyState != State.Attacking) {
                     if (player.PositionX < PositionX) {

@@ -139,7 +139,7 @@ namespace Assets.Scripts.enemies
                     if (NormalGravity)
                         VelocityY = JUMP_VELOCITY;
                     else
-                        VelocityY = -300f;
+                        VelocityY = -JUMP_VELOCITY;
                     Grounded = false;
                 }
                 _jump = false;

@@ -271,8 +271,7 @@ namespace Assets.Scripts.enemies
                     }
                     else
                     {
-                        // Under flipped gravity a fixed 300 is used instead of JUMP_VELOCITY.
-                        VelocityY = -300.0f;
+                        VelocityY = -JUMP_VELOCITY;
                     }
                     _jumps = 0;
                 }

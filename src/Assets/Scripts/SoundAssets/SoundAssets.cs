@@ -440,9 +440,9 @@ namespace Assets.Scripts.SoundAssets
         /// "Music/snowSuper". The alternate track must exist under that exact name. Resources.Load
         /// returns null when nothing matches, and the cast then yields a null clip.
         /// </summary>
-        public static AudioClip LoadMusicFromResources(string v)
+        public static AudioClip LoadMusicFromResources(string path)
         {
-            var fullName = v + (SaveLoad.savedSettings.musicType == 1 ? "Super" : string.Empty);
+            var fullName = path + (SaveLoad.savedSettings.musicType == 1 ? "Super" : string.Empty);
             return (AudioClip)Resources.Load(fullName);
         }
 

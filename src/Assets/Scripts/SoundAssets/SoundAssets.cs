@@ -522,8 +522,7 @@ namespace Assets.Scripts.SoundAssets
         public static void PlaySoundFairy(string name, float volume)
         {
             audioSourceSoundsFairy.clip = sounds[name];
-            float vol = volume * ((float)SaveLoad.savedSettings.soundVolume * 0.01f) * ((float)SaveLoad.savedSettings.globalVolume * 0.01f);
-            audioSourceSoundsFairy.volume = vol;
+            audioSourceSoundsFairy.volume = volume * ((float)SaveLoad.savedSettings.soundVolume * 0.01f) * ((float)SaveLoad.savedSettings.globalVolume * 0.01f);
             audioSourceSoundsFairy.Play();
         }
 

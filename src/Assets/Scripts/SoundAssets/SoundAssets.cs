@@ -440,9 +440,9 @@ namespace Assets.Scripts.SoundAssets
         /// "Music/snowSuper". The alternate track must exist under that exact name. Resources.Load
         /// returns null when nothing matches, and the cast then yields a null clip.
         /// </summary>
-        public static AudioClip LoadMusicFromResources(string v)
+        public static AudioClip LoadMusicFromResources(string path)
         {
-            var fullName = v + (SaveLoad.savedSettings.musicType == 1 ? "Super" : string.Empty);
+            var fullName = path + (SaveLoad.savedSettings.musicType == 1 ? "Super" : string.Empty);
             return (AudioClip)Resources.Load(fullName);
         }
 
@@ -522,8 +522,7 @@ namespace Assets.Scripts.SoundAssets
         public static void PlaySoundFairy(string name, float volume)
         {
             audioSourceSoundsFairy.clip = sounds[name];
-            float vol = volume * ((float)SaveLoad.savedSettings.soundVolume * 0.01f) * ((float)SaveLoad.savedSettings.globalVolume * 0.01f);
-            audioSourceSoundsFairy.volume = vol;
+            audioSourceSoundsFairy.volume = volume * ((float)SaveLoad.savedSettings.soundVolume * 0.01f) * ((float)SaveLoad.savedSettings.globalVolume * 0.01f);
             audioSourceSoundsFairy.Play();
         }
 

@@ -13,8 +13,8 @@ namespace Assets.Scripts.enemies
     {
         public Bat(float startX, float startY, bool facesRight, bool gravity)
         {
-            var cosito = GameObject.Find("Bat");
-            Animator = cosito.GetComponent<tk2dSpriteAnimator>();
+            var template = GameObject.Find("Bat");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
 
             // Spawns above the lower-world boundary are shifted by half the sprite size on both
             // axes; lower-world spawns are nudged down 2 units instead, and 10 units back up in
@@ -57,7 +57,7 @@ namespace Assets.Scripts.enemies
             {
                 // Tiles are 16 units tall: when moving up, the bat is placed so its top meets the
                 // underside of the blocking tile row.
-                PositionY = (tileCollisionY) * 16 - Height / 2;
+                PositionY = (tileCollisionY) * MainGameScript2.TILE_SIZE - Height / 2;
                 if (!NormalGravity)
                 {
                     PositionY += 1;
@@ -71,7 +71,7 @@ namespace Assets.Scripts.enemies
             {
                 // When moving down, the bat rests on top of the tile row, which is 16 units above
                 // that row's base.
-                PositionY = (tileCollisionY) * 16 + 16 + Height / 2-1;
+                PositionY = (tileCollisionY) * MainGameScript2.TILE_SIZE + MainGameScript2.TILE_SIZE + Height / 2-1;
             }
         }
 
@@ -147,9 +147,7 @@ namespace Assets.Scripts.enemies
 
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
-            bool[] collisions;
-            collisions = Collisions.CheckCollisionWallsGeneral(deltaTime, this);
-            return collisions;
+            return Collisions.CheckCollisionWallsGeneral(deltaTime, this);
         }
 
         protected override void EnemyVSPlayerByType(Player player, List<Shot> shotList, List<Enemy> enemyList)

@@ -23,8 +23,8 @@ namespace Assets.Scripts.enemies
         /// </summary>
         public Ghost(float startX, float startY, bool facesRight, bool gravity)
         {
-            var clone = UnityEngine.GameObject.Find("Ghost");
-            Animator = clone.GetComponent<tk2dSpriteAnimator>();
+            var template = UnityEngine.GameObject.Find("Ghost");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
             Animator.Play("FlyingStraight");
 
 
@@ -199,9 +199,7 @@ namespace Assets.Scripts.enemies
         /// </summary>
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
-            bool[] flags = new bool[4];
-
-            return flags;
+            return new bool[4];
         }
 
         protected override void EnemyVSPlayerByType(Player player,

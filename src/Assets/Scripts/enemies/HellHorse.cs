@@ -40,17 +40,17 @@ namespace Assets.Scripts.enemies
                          bool gravity,
                          bool dark)
         {
-            UnityEngine.GameObject clone;
+            UnityEngine.GameObject template;
             if (dark)
             {
-                clone = UnityEngine.GameObject.Find("DarkHorse");
+                template = UnityEngine.GameObject.Find("DarkHorse");
             }
             else
             {
-                clone = UnityEngine.GameObject.Find("HellHorse");
+                template = UnityEngine.GameObject.Find("HellHorse");
             }
 
-            Animator = clone.GetComponent<tk2dSpriteAnimator>();
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
             Animator.Play("Standing");
 
             // Above the lower world band the sprite sits half a sprite higher minus 8. In the
@@ -304,15 +304,13 @@ namespace Assets.Scripts.enemies
             _boxes.Play("ZBoxBase");
             FlipSpriteIfNecessary(_boxes.Sprite);
             UnityEngine.Bounds bounds = _boxes.Sprite.GetBounds();
-            UnityEngine.Rect rect = new UnityEngine.Rect
+            return new UnityEngine.Rect
             {
                 x = PositionX + bounds.center.x - bounds.extents.x,
                 y = PositionY + bounds.center.y - bounds.extents.y,
                 width = bounds.size.x,
                 height = bounds.size.y
             };
-
-            return rect;
         }
         /// <summary>
         /// A body box that depends on state. In states not listed it returns an empty rect at the
@@ -441,9 +439,7 @@ namespace Assets.Scripts.enemies
 
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
-            bool[] flags = new bool[4];
-
-            return flags;
+            return new bool[4];
         }
 
         protected override void EnemyVSPlayerByType (Player player,

@@ -66,8 +66,8 @@ namespace Assets.Scripts.enemies
         {
             // The scene object named "Nesyks" acts as a template; it is cloned below, so it must
             // exist and carry a tk2dSpriteAnimator or this throws.
-            var auxiliar = UnityEngine.GameObject.Find("Nesyks");
-            Animator = auxiliar.GetComponent<tk2dSpriteAnimator>();
+            var template = UnityEngine.GameObject.Find("Nesyks");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
             // Spawns above the lower world are shifted up by half the sprite height; spawns at or
             // below it are dropped 30 units instead.
             if (startY > MainGameScript2.POS_LOWER_WORLD + 16)
@@ -425,8 +425,7 @@ namespace Assets.Scripts.enemies
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
             // All four collision flags stay false, so the flyer passes through walls.
-            var collisions = new bool[4];
-            return collisions;
+            return new bool[4];
         }
 
         /// <summary>

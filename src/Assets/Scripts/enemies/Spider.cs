@@ -27,8 +27,8 @@ namespace Assets.Scripts.enemies
 
         public Spider(float startX, float startY, bool facesRight, bool gravity)
         {
-            GameObject monoBehaviourClass = GameObject.Find("Spider");
-            Animator = monoBehaviourClass.GetComponent<tk2dSpriteAnimator>();
+            GameObject template = GameObject.Find("Spider");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
 
             // Above the lower world the spider stands on normal gravity; at or below it, gravity
             // is inverted. Both branches shift the start point by half the sprite so that it marks
@@ -49,14 +49,14 @@ namespace Assets.Scripts.enemies
 
             // The scene object found by name serves as a template; every spider works on its own
             // clone, so the template is never moved or animated.
-            Animator = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+            Animator = Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
             Animator.gameObject.SetActive(true);
             Animator.Play("Walking");
 
-            monoBehaviourClass = GameObject.Find("SpiderThread");
+            template = GameObject.Find("SpiderThread");
 
-            _thread = monoBehaviourClass.GetComponent<tk2dClippedSprite>();
-            _thread = (tk2dClippedSprite)Object.Instantiate(_thread, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+            _thread = template.GetComponent<tk2dClippedSprite>();
+            _thread = Object.Instantiate(_thread, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
             var rect = _thread.ClipRect;
             // A ClipRect y of 0 shows the whole thread sprite; CalculateAndShowThread sets the
             // real length before the thread is shown.
@@ -98,22 +98,22 @@ namespace Assets.Scripts.enemies
         //When the spider is climbing this returns the web where the player has to stand to break it
         public Rect GetSpiderWebRect()
         {
-            Rect aux;
+            Rect webRect;
 
             if (NormalGravity)
             {
                 // Under normal gravity the spider hangs below its anchor, so the web runs upward
                 // from the spider to _initialY. The rect is 1 unit wide and its height is how far
                 // the spider has dropped.
-                aux = new Rect(PositionX, PositionY, 1, _initialY - PositionY);
+                webRect = new Rect(PositionX, PositionY, 1, _initialY - PositionY);
             }
             else
             {
                 // Under inverted gravity the web runs from the anchor up to the spider.
-                aux = new Rect(PositionX, _initialY, 1, PositionY - _initialY);
+                webRect = new Rect(PositionX, _initialY, 1, PositionY - _initialY);
             }
             
-            return aux;
+            return webRect;
         }
 
         public override int UpdateEnemy(float deltaTime, Player player)
@@ -359,20 +359,20 @@ namespace Assets.Scripts.enemies
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
             //This one is a special call because walls are different. So we use a special method of checking collisions.
-            bool[] aux = Collisions.CheckCollisionWallsGeneral(deltaTime, this);
+            bool[] collisions = Collisions.CheckCollisionWallsGeneral(deltaTime, this);
 
-            // Wall hits flip the climb direction. In this code aux[2] forces the spider downward
-            // and aux[3] forces it upward.
-            if (EnemyState == State.Climbing && aux[2])
+            // Wall hits flip the climb direction. In this code collisions[2] forces the spider
+            // downward and collisions[3] forces it upward.
+            if (EnemyState == State.Climbing && collisions[2])
             {
                 _goesDown = true;
             }
-            else if (EnemyState == State.Climbing && aux[3])
+            else if (EnemyState == State.Climbing && collisions[3])
             {
                 _goesDown = false;
             }
 
-            return aux;
+            return collisions;
         }
 
         protected override void EnemyVSPlayerByType(Player player, List<Shot> shotList, List<Enemy> enemyList)

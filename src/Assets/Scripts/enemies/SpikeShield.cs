@@ -26,8 +26,8 @@ namespace Assets.Scripts.enemies
 
         public SpikeShield(float startX, float startY, bool facesRight, bool gravity)
         {
-            GameObject monoBehaviourClass = GameObject.Find("SpikeShield");
-            Animator = monoBehaviourClass.GetComponent<tk2dSpriteAnimator>();
+            GameObject template = GameObject.Find("SpikeShield");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
 
             if (startY > MainGameScript2.POS_LOWER_WORLD+16)
             {
@@ -60,7 +60,7 @@ namespace Assets.Scripts.enemies
                 startY -= 2;
             }
 
-            Animator = (tk2dSpriteAnimator)Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
+            Animator = Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
             Animator.gameObject.SetActive(true);
             Animator.Play("Standing");
 
@@ -304,9 +304,7 @@ namespace Assets.Scripts.enemies
 
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
-            bool[] aux = Collisions.CheckCollisionWallsGeneral(deltaTime, this);
-            
-            return aux;
+            return Collisions.CheckCollisionWallsGeneral(deltaTime, this);
         }
 
         protected override void EnemyVSPlayerByType(Player player, List<Shot> shotList, List<Enemy> enemyList)

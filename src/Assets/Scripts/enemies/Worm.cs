@@ -79,25 +79,25 @@ namespace Assets.Scripts.enemies
 
         public Worm(float startX, float startY, bool facesRight, bool gravity)
         {
-            GameObject anima = GameObject.Find("Worm");
-            Animator = anima.GetComponent<tk2dSpriteAnimator>();
+            GameObject template = GameObject.Find("Worm");
+            Animator = template.GetComponent<tk2dSpriteAnimator>();
 
             // Position all worm parts
             Animator = UnityEngine.Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z),
-                Animator.transform.rotation) as tk2dSpriteAnimator;
+                Animator.transform.rotation);
             Animator.gameObject.SetActive(true);
             Animator.Play("RightHead");
             // Each part sits slightly farther back in z so the head always draws in front of the
             // body and the tail draws behind everything.
             _body1 = UnityEngine.Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z + 0.01f),
-                Animator.transform.rotation) as tk2dSpriteAnimator;
+                Animator.transform.rotation);
             _body1.gameObject.SetActive(true);
             _body1.Play("RightBody");
             _body2 = UnityEngine.Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z + 0.02f),
-                Animator.transform.rotation) as tk2dSpriteAnimator;
+                Animator.transform.rotation);
             _body2.gameObject.SetActive(true);
             _body2.Play("RightBody");
-            _tail = UnityEngine.Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z + 0.03f), Animator.transform.rotation) as tk2dSpriteAnimator;
+            _tail = UnityEngine.Object.Instantiate(Animator, new Vector3(startX, startY, Animator.transform.position.z + 0.03f), Animator.transform.rotation);
             _tail.gameObject.SetActive(true);
             _tail.Play("RightTail");
             
@@ -257,7 +257,7 @@ namespace Assets.Scripts.enemies
                 // Path entries are tile coordinates; multiplying by 16 turns them into world
                 // units, e.g. tile [12, 5] becomes (192, 80). LinesToFollow must hold at least two
                 // entries, since this always reads index _actualTile + 1.
-                MoveTowards(_linesToFollow[_actualTile + 1][0] * 16, _linesToFollow[_actualTile + 1][1] * 16, false, _wormSpeed, Align.center);
+                MoveTowards(_linesToFollow[_actualTile + 1][0] * MainGameScript2.TILE_SIZE, _linesToFollow[_actualTile + 1][1] * MainGameScript2.TILE_SIZE, false, _wormSpeed, Align.center);
                 _updatedMovement = _actualTile;
             }
 
@@ -280,8 +280,8 @@ namespace Assets.Scripts.enemies
             }
 
             // Update the movement if the worm has reached it something different takes place after
-            if (Math.Abs(PositionX - (_linesToFollow[_actualTile + 1][0] * 16)) < 5.0f 
-                && Math.Abs(PositionY - (_linesToFollow[_actualTile + 1][1] * 16)) < 5.0f)
+            if (Math.Abs(PositionX - (_linesToFollow[_actualTile + 1][0] * MainGameScript2.TILE_SIZE)) < 5.0f 
+                && Math.Abs(PositionY - (_linesToFollow[_actualTile + 1][1] * MainGameScript2.TILE_SIZE)) < 5.0f)
             {
                 _actualTile++;
                 // Returns 11 to the caller only on the frame a waypoint is reached; every other
@@ -457,7 +457,7 @@ namespace Assets.Scripts.enemies
 
         public override Rect GetRect()
         {
-            Bounds tp = Animator.Sprite.GetBounds();
+            Bounds bounds = Animator.Sprite.GetBounds();
 
             // This wide fixed rectangle around the head is what the rest of the game gets from
             // GetRect, not the sprite bounds.
@@ -617,71 +617,69 @@ namespace Assets.Scripts.enemies
 
         protected override bool[] DetectCollisionByType(float deltaTime)
         {
-            bool[] collisionState = new bool[4] { false, false, false, false };
-            
-            return collisionState;
+            return new bool[4] { false, false, false, false };
         }
 
         private Rect GetVsPlayerHitBox1()
         {
             // For head
-            Bounds tp = Animator.Sprite.GetBounds();
+            Bounds bounds = Animator.Sprite.GetBounds();
             return new Rect
             {
-                x = PositionX - tp.extents.x + 10,
-                y = PositionY - tp.extents.y + 10,
-                width = tp.size.x - 20,
-                height = tp.size.y - 20
+                x = PositionX - bounds.extents.x + 10,
+                y = PositionY - bounds.extents.y + 10,
+                width = bounds.size.x - 20,
+                height = bounds.size.y - 20
             };
         }
         
         private Rect GetVsPlayerHitBox2()
         {
             // For first body part
-            Bounds tp = _body1.Sprite.GetBounds();
+            Bounds bounds = _body1.Sprite.GetBounds();
             // A part that has already died returns an empty Rect at (0,0), which no longer blocks
             // shots and no longer hurts the player.
-            Rect temp = new Rect();
+            Rect rect = new Rect();
             if (_vulnerableState <= 2)
             {
-                temp.x = _body1.transform.position.x - tp.extents.x + 10;
-                temp.y = _body1.transform.position.y - tp.extents.y + 10;
-                temp.width = tp.size.x - 20;
-                temp.height = tp.size.y - 20;
+                rect.x = _body1.transform.position.x - bounds.extents.x + 10;
+                rect.y = _body1.transform.position.y - bounds.extents.y + 10;
+                rect.width = bounds.size.x - 20;
+                rect.height = bounds.size.y - 20;
             }
-            return temp;
+            return rect;
         }
 
         private Rect GetVsPlayerHitBox3()
         {
             // For second body part
-            Bounds tp = _body2.Sprite.GetBounds();
-            Rect temp = new Rect();
+            Bounds bounds = _body2.Sprite.GetBounds();
+            Rect rect = new Rect();
             if (_vulnerableState <= 1)
             {
 
-                temp.x = _body2.transform.position.x - tp.extents.x + 10;
-                temp.y = _body2.transform.position.y - tp.extents.y + 10;
-                temp.width = tp.size.x - 20;
-                temp.height = tp.size.y - 20;
+                rect.x = _body2.transform.position.x - bounds.extents.x + 10;
+                rect.y = _body2.transform.position.y - bounds.extents.y + 10;
+                rect.width = bounds.size.x - 20;
+                rect.height = bounds.size.y - 20;
             }
-            return temp;
+            return rect;
         }
 
         private Rect GetVsPlayerHitBox4()
         {
             // For tail
-            Bounds tp = _tail.Sprite.GetBounds();
-            Rect temp = new Rect();
+            Bounds bounds = _tail.Sprite.GetBounds();
+            Rect rect = new Rect();
             if (_vulnerableState == 0)
             {
 
-                temp.x = _tail.transform.position.x - tp.extents.x + 10;
-                temp.y = _tail.transform.position.y - tp.extents.y + 10;
-                temp.width = tp.size.x - 20;
-                temp.height = tp.size.y - 20;
+                rect.x = _tail.transform.position.x - bounds.extents.x + 10;
+                rect.y = _tail.transform.position.y - bounds.extents.y + 10;
+                rect.width = bounds.size.x - 20;
+                rect.height = bounds.size.y - 20;
             }
-            return temp;
+            return rect;
         }
 
         protected override void EnemyVSPlayerByType(Player player, List<Shot> shotList, List<Enemy> enemyList)

@@ -37,7 +37,7 @@ public class Yeti : Enemy
 
           // The template found by name is cloned, so every yeti gets its own animator at the
           // adjusted position.
-          Animator = (tk2dSpriteAnimator) UnityEngine.Object.Instantiate(Animator,
+          Animator = UnityEngine.Object.Instantiate(Animator,
                new Vector3(startX, startY, Animator.transform.position.z), Animator.transform.rotation);
 
           Animator.gameObject.SetActive(true); // makes sure the instantiated yeti animator is active
@@ -430,7 +430,7 @@ public class Yeti : Enemy
      {
           // Yetis that drift within 30 units of the top or bottom of the tile map are removed
           // instead of being collided, and report no contacts.
-          if ( PositionY > MainGameScript2.TileMap.height * 16 - 30.0f 
+          if ( PositionY > MainGameScript2.TileMap.height * MainGameScript2.TILE_SIZE - 30.0f 
           || PositionY < 30.0f ) // to fix a potential bug
           {
                ToBeDeleted = true;

@@ -25,8 +25,8 @@ namespace Assets.Scripts.enemies
 
         public Zombie( float startX, float startY, bool facesRight, bool gravity )
         {
-            var aux = GameObject.Find( "Zombie" );
-            Animator = aux.GetComponent< tk2dSpriteAnimator >();
+            var template = GameObject.Find( "Zombie" );
+            Animator = template.GetComponent< tk2dSpriteAnimator >();
             Animator.Play( "AStanding" );
 
             //some zombies are in second floor - thus we must correct their position
@@ -317,30 +317,26 @@ namespace Assets.Scripts.enemies
         {
             // The box is centred on the sprite-bounds centre offset from the position, not on the
             // position itself.
-            var rect = new Rect
+            return new Rect
             {
                 x = PositionX + Animator.Sprite.GetBounds().center.x - GetActualWidth()/2,
                 y = PositionY + Animator.Sprite.GetBounds().center.y - GetActualHeight()/2,
                 width = GetActualWidth(),
                 height = GetActualHeight()
             };
-
-            return rect;
         }
         public override Rect GetVsPlayerHitBox()
         {
             // Shrinks the contact box by 3 units on each side. For example, a 20×30 box becomes
             // 14×24, so grazing contact does not hurt the hero.
             var voidMargin = 3;
-            var rect = new Rect
+            return new Rect
             {
                 x = PositionX + Animator.Sprite.GetBounds().center.x - GetActualWidth()/2 + voidMargin,
                 y = PositionY + Animator.Sprite.GetBounds().center.y - GetActualHeight()/2 + voidMargin,
                 width = GetActualWidth() - (voidMargin*2),
                 height = GetActualHeight() - (voidMargin*2)
             };
-
-            return rect;
         }
 
         protected override void BeingHitProType( Shot shot, bool bossActive )
@@ -450,8 +446,7 @@ namespace Assets.Scripts.enemies
 
         protected override bool[] DetectCollisionByType( float deltaTime )
         {
-             var resultCollision = Collisions.CheckCollisionWallsGeneral( deltaTime, this );
-            return resultCollision;
+            return Collisions.CheckCollisionWallsGeneral( deltaTime, this );
         }
 
         protected override void EnemyVSPlayerByType( Player player, List< Shot > shotList, List< Enemy > enemyList )

@@ -336,8 +336,8 @@ namespace Assets.Scripts.Bosses
                 }
 
                 // _animationFinished is set from the AttackingFireIceA completion callback in
-                // RenderBoss. It is cleared here so that a stale completion cannot skip the
-                // wind-up of a later attack.
+                // RenderBoss. It is cleared on entering the wind-up, so that a completion left
+                // from an earlier clip cannot skip it.
                 if (_animationFinished)
                 {
                     _animationFinished = false;

@@ -209,6 +209,9 @@ public class BossTests
         session.Run("--level 3 --map " + map + " --frames 700 --keys 30-160:RightArrow");
         for (int attack = 1; attack <= 2; attack++)
         {
+            // The cloud's own pick may be mid wind-up; standing for a frame starts each one anew.
+            Play.Attack(session, "Standing");
+            Play.On(session, 1);
             Play.Attack(session, "PrepareAttackFire");
             Play.On(session, 20);
             Assert.Equal("PrepareAttackFire", Play.Flow(session));

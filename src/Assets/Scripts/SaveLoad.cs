@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Serialization;
 using UnityEngine;
 using System.Runtime.Serialization.Formatters.Binary; // for binary serialization
 using System.IO; // for file creation writing reading
@@ -61,7 +65,7 @@ namespace Assets.Scripts {
                 //if the path exist
                 if (File.Exists(SAVE_PATH)) {
 
-                    BinaryFormatter bf = new BinaryFormatter();
+                    BinaryFormatter bf = new BinaryFormatter { Binder = new SaveFileBinder() };
                     file = File.Open (SAVE_PATH, FileMode.Open);            
 
                     //set the savedGames to the retrieve files and cast it
@@ -89,7 +93,7 @@ namespace Assets.Scripts {
                     //if the path exist
                     if (File.Exists(SAVE_PATH_BACKUP)) {
 
-                        BinaryFormatter bf = new BinaryFormatter();
+                        BinaryFormatter bf = new BinaryFormatter { Binder = new SaveFileBinder() };
                         FileStream file2 = File.Open (SAVE_PATH_BACKUP, FileMode.Open);            
 
                         //set the savedGames to the retrieve files and cast it
@@ -120,7 +124,7 @@ namespace Assets.Scripts {
                 //if the path exist
                 if (File.Exists(SAVE_PATH_SETTINGS)) {
 
-                    BinaryFormatter bf = new BinaryFormatter();
+                    BinaryFormatter bf = new BinaryFormatter { Binder = new SaveFileBinder() };
                     file = File.Open (SAVE_PATH_SETTINGS, FileMode.Open);            
 
                     //set the savedGames to the retrieve files and cast it
@@ -150,7 +154,7 @@ namespace Assets.Scripts {
                     //if the path exist
                     if (File.Exists(SAVE_PATH_SETTINGS_BACKUP)) {
 
-                        BinaryFormatter bf = new BinaryFormatter();
+                        BinaryFormatter bf = new BinaryFormatter { Binder = new SaveFileBinder() };
                         FileStream file2 = File.Open (SAVE_PATH_SETTINGS_BACKUP, FileMode.Open);            
 
                         //set the savedGames to the retrieve files and cast it
@@ -170,5 +174,25 @@ namespace Assets.Scripts {
                 }
             }
         }        
+
+        //a save file holds only these types, their arrays and plain values; a file that names any
+        //other type is refused before anything of it is built, and the load goes on as for a damaged file
+        private sealed class SaveFileBinder : SerializationBinder {
+
+            private static readonly HashSet<Type> SAVE_TYPES = new HashSet<Type> {
+                typeof(SaveGame), typeof(SaveSettings), typeof(MyVector2), typeof(MainGameScript2.StageAndPosition),
+                typeof(Dictionary<MainGameScript2.StageAndPosition, bool>), typeof(KeyValuePair<MainGameScript2.StageAndPosition, bool>),
+                EqualityComparer<MainGameScript2.StageAndPosition>.Default.GetType()
+            };
+
+            public override Type BindToType(string assemblyName, string typeName) {
+                Assembly game = typeof(SaveGame).Assembly;
+                Type type = Type.GetType(typeName + ", " + assemblyName, name => name.Name == game.GetName().Name ? game : Assembly.Load(name), null);
+                Type elementType = type != null && type.IsArray ? type.GetElementType() : type;
+                if (elementType == null || !(elementType.IsPrimitive || SAVE_TYPES.Contains(elementType)))
+                    throw new SerializationException("A save file does not hold " + typeName);
+                return type;
+            }
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Runtime.Serialization;
 using UnityEngine;
 using System.Runtime.Serialization.Formatters.Binary; // for binary serialization
@@ -186,8 +185,7 @@ namespace Assets.Scripts {
             };
 
             public override Type BindToType(string assemblyName, string typeName) {
-                Assembly game = typeof(SaveGame).Assembly;
-                Type type = Type.GetType(typeName + ", " + assemblyName, name => name.Name == game.GetName().Name ? game : Assembly.Load(name), null);
+                Type type = Type.GetType(typeName + ", " + assemblyName);
                 Type elementType = type != null && type.IsArray ? type.GetElementType() : type;
                 if (elementType == null || !(elementType.IsPrimitive || SAVE_TYPES.Contains(elementType)))
                     throw new SerializationException("A save file does not hold " + typeName);
